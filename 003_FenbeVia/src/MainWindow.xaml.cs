@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using System.Security.Cryptography;
+using System.ServiceProcess;
+
+using Visifire.Charts;
+using GifImageLib;
+
+namespace FenbeVia
+{
+    /// <summary>
+    /// Parameterless callback; subscribers must refresh the prompt table themselves, nothing is
+    /// passed.
+    /// </summary>
+    public delegate void ChangeTblPromptInTransPWin();
+}

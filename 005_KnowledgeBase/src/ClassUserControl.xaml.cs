@@ -1,0 +1,173 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+ 
+ namespace KnowledgeBase
+{
+    /// <summary>
+    /// ClassUserControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class ClassUserControl : UserControl
+    {
+        /// <summary>
+        /// 类属性
+        /// </summary>
+        public TermClass Termclass
+        {
+            get { return (TermClass)GetValue(cProperty); }
+            set { SetValue(cProperty, value); }
+        }
+        public static readonly DependencyProperty cProperty =
+                    DependencyProperty.Register("Termclass", typeof(TermClass),typeof( ClassUserControl),new FrameworkPropertyMetadata(new PropertyChangedCallback(OnProChanged)));
+        /// <summary>
+        /// 类属性改变
+        /// </summary>
+        /// <param name="o"></param>
+        /// <param name="e"></param>
+        private static void OnProChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
+        {  
+           ClassUserControl userC= o as ClassUserControl;
+           TermClass ckp = (TermClass)e.NewValue;
+           userC.tbkName.Text = ckp.cname;
+           userC.tbkName.ToolTip = ckp.cname;
+           userC.tbkName.Tag = ckp.id;
+           userC.txbNum.Text = ckp.cnum.ToString();
+           // Only "U" counts as a user category; any other value, including null, gets the file
+           // style.
+           if (ckp.no== "U")
+           {
+               userC.imgNo.Tag = "user";
+           }
+           else
+           {
+               userC.imgNo.Tag = "file";
+           }
+           // Stored as "True" or "False", the text form of the bool.
+           userC.tboxNew.Tag = ckp.isCreateNewClass.ToString();
+        }
+
+        public ClassUserControl()
+        {
+            InitializeComponent();
+        }
+        /// <summary>
+        /// False while the new-name box has focus, so hovering does not replace the white
+        /// background.
+        /// </summary>
+        private bool isMouseEvent = true;
+        #region userControl事件
+        /// <summary>
+        /// 进控件
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void UserControl_MouseEnter(object sender, MouseEventArgs e)
+        {
+            if (!isMouseEvent)
+            {
+                return;
+            }
+            SolidColorBrush bla= new SolidColorBrush();
+            bla.Color = Color.FromArgb(0,0,0, 0);
+            this.rect.Fill=bla;
+        }
+        /// <summary>
+        /// 离控件
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void UserControl_MouseLeave(object sender, MouseEventArgs e)
+        {
+            if (!isMouseEvent)
+            {
+                return;
+            }
+            SolidColorBrush bla = new SolidColorBrush();
+            bla.Color = Color.FromArgb(0, 0, 0, 0);
+            this.rect.Fill = bla;
+        }
+        #endregion
+
+        #region 文本框事件
+
+        /// <summary>
+        /// 文本框内 获取焦点
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void tboxNew_GotFocus(object sender, RoutedEventArgs e)
+        {
+            this.isMouseEvent = false;
+        }
+        /// <summary>
+        /// 文本框内 失去焦点
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void tboxNew_LostFocus(object sender, RoutedEventArgs e)
+        {
+            this.tboxInputFinished();
+        }
+        /// <summary>
+        /// 文本框失去焦点后,创建新类再创建完成之前点击其他按钮进行处理
+        /// </summary>
+        private void tboxInputFinished()
+        {
+            // Only acts while the box is visible, so LostFocus on a hidden box creates nothing.
+            if (this.tboxNew.Visibility == Visibility.Visible)
+            {
+                SolidColorBrush bla = new SolidColorBrush();
+                bla.Color = Color.FromArgb(0, 0, 0, 0);
+                this.rect.Fill = bla;
+                this.isMouseEvent = true;
+                TermClass a = new TermClass();
+                a.cname = this.tboxNew.Text.ToString();
+                a.prename = this.tbkName.Text.ToString();
+                // These parses read back what OnProChanged wrote, so Termclass must have been set
+                // before the box commits.
+                a.id =long.Parse(this.tbkName.Tag.ToString());
+                a.no = "U";
+                a.isCreateNewClass = true;
+                a.cnum = int.Parse(this.txbNum.Text);
+                // Setting the property runs OnProChanged, which shows the typed name in tbkName
+                // and sets tboxNew.Tag to "True".
+                this.SetValue(cProperty, a);
+            }
+        }
+        #endregion
+
+
+        /// <summary>
+        /// 文本框是否显示
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void tboxNew_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            // IsVisibleChanged also fires when the box hides; only showing it clears, focuses and
+            // highlights.
+            if (this.tboxNew.Visibility == Visibility.Visible)
+            {
+                this.tboxNew.Text = "";
+                // Focusing raises GotFocus, which suspends hover handling until input is finished.
+                this.tboxNew.Focus();
+                this.rect.Fill = Brushes.White;
+            }
+        }
+
+        /// <summary>
+        /// 回车或Esc事件：完成新类输入
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void tb_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Enter || e.Key == Key.Escape)
+            {
+                this.tboxInputFinished();
+            }
+        }
+  
+    }
+}
