@@ -197,7 +197,7 @@ namespace FenbeVia
                 #region 检测最新的产品升级
                 //检测更新
                 string ret = Globals.ThisAddIn.client.UpdateKoala();
-                if (ret.Contains("http://www.vendor.example")
+                if (ret.Contains(Globals.ThisAddIn.client.GetConfigValue("URL", "http://www.transportal.example"))
                     && System.IO.File.Exists(CommonUtils.AppDirectory + "KoalaUpdate.exe"))
                 {
                     this.ProcessStart("KoalaUpdate.exe", ret);
@@ -337,7 +337,7 @@ namespace FenbeVia
             {
                 //检测更新
                 string ret = Globals.ThisAddIn.client.UpdateKoala();
-                if (ret.Contains("http://www.vendor.example"))
+                if (ret.Contains(Globals.ThisAddIn.client.GetConfigValue("URL", "http://www.transportal.example")))
                 {
                     if (System.IO.File.Exists(CommonUtils.AppDirectory + "KoalaUpdate.exe"))
                     {

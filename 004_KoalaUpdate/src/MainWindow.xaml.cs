@@ -133,7 +133,8 @@ namespace KoalaUpdate
             }
             catch (System.Exception)
             {
-                KMessageBox.Show("下载失败！", "提示！");
+                // A message box can only be made on the window's thread.
+                this.Dispatcher.Invoke(new Action(() => KMessageBox.Show("下载失败！", "提示！")));
             }
         }
 
@@ -184,7 +185,7 @@ namespace KoalaUpdate
             }
             catch (System.Exception e)
             {
-                KMessageBox.Show(e.ToString());
+                this.Dispatcher.Invoke(new Action(() => KMessageBox.Show(e.ToString())));
             }
         }
 

@@ -144,7 +144,7 @@ namespace FenbeViaTray {
                     LoadExe("KoalaStart", "KoalaStart");
                     break;
                 case 3:
-                    LoadExe("KnowledgeBase", "考拉知识库");
+                    LoadExe("KnowledgeBase", "用户知识库");
                     break;
                 case 4:
                     LoadExe("RepairTool", "修复工具");
@@ -187,7 +187,8 @@ namespace FenbeViaTray {
             string jsonPath = "Software\\Microsoft\\Office\\Word\\Addins\\FenbeVia"; //HKEY_CURRENT_USER下完整的注册表项
             // Throws if the key or its Manifest value is absent.
             Microsoft.Win32.RegistryKey myKey2 = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(jsonPath, true);
-            string installPath = myKey2.GetValue("Manifest").ToString().Replace(@"file:\\\", ""); //获取插件的安装路径
+            // The value is "file:///" + the .vsto path (forward or back slashes) + "|vstolocal".
+            string installPath = myKey2.GetValue("Manifest").ToString().Replace(@"file:\\\", "").Replace("file:///", "").Replace('/', '\\'); //获取插件的安装路径
             // Drops everything after the last backslash, e.g. "C:\Koala\Addin.vsto" becomes
             // "C:\Koala\".
             installPath = System.Text.RegularExpressions.Regex.Replace(installPath, @"[^\\]*$", "");

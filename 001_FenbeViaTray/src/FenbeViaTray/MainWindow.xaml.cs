@@ -23,6 +23,9 @@ namespace FenbeViaTray {
 
             // The Exit menu item ends the whole application through this handler.
             syncNI.FuncExitNotifyIcon += new KoalaTray.ExitNotifyIcon(ExitNotifyIcon);
+
+            // The window stays hidden, so its Loaded never comes to create the icon.
+            syncTb.ForceCreate(false);
         }
 
         private void ExitNotifyIcon() => System.Windows.Application.Current.Shutdown();
