@@ -159,7 +159,7 @@ namespace KnowledgeBase
 
         private void LoadLanInfo()
         {
-            string sql = MainWindow.client.Search("SELECT No,NameCH FROM Lan;");
+            string sql = MainWindow.ServerClient.Search("SELECT No,NameCH FROM Lan;");
             // The query result is a JSON array, which BsonDocument.Parse will not take directly,
             // so it is wrapped as the value of a single key and unwrapped below.
             sql = "{ \"\" :" + sql + "}";

@@ -10,15 +10,15 @@ namespace KnowledgeBase
 
         void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // Clearing first forces a rebind even when filterList is the same instance, so its
+            // Clearing first forces a rebind even when FilterList is the same instance, so its
             // current contents are re-read.
             filterbox.ItemsSource = null;
-            filterbox.ItemsSource = MainWindow.filterList;
+            filterbox.ItemsSource = MainWindow.FilterList;
         }
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-           MainWindow.mainObj.FilterChanged();
-            MainWindow.mainObj.termlv.Focus();
+           MainWindow.MainObj.FilterChanged();
+            MainWindow.MainObj.dgdTransData.Focus();
             
           
         }
@@ -26,7 +26,7 @@ namespace KnowledgeBase
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
             // Cancel only returns focus; the term list is left unchanged.
-            MainWindow.mainObj.termlv.Focus();
+            MainWindow.MainObj.dgdTransData.Focus();
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Threading;
-using DataMgrClient;
 using System.Windows;
 
 namespace KnowledgeBase.ViewModel
