@@ -1,8 +1,6 @@
 using System.Security;
 using System.Security.Cryptography;
 
-using DF = DiffLib;
-
 namespace TransKernel
 {
     /// <summary>
