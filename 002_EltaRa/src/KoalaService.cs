@@ -788,7 +788,7 @@ namespace EltaRa
             {
                 return "";
             }
-            string url = string.Format("http://203.0.113.25/index.aspx?text={0}", src);
+            string url = string.Format("{0}?text={1}", IxneTra.GetValue("RootWordURL", "http://203.0.113.25/index.aspx"), src);
             return WebComObj.GetHttpRequest(url,false);
         }
 
@@ -901,7 +901,7 @@ namespace EltaRa
         {
             try
             {
-                if (!CommonUtils.SrcLan.Equals(tarLan) || !CommonUtils.TarLan.Equals(srcLan))
+                if (!CommonUtils.SrcLan.Equals(srcLan) || !CommonUtils.TarLan.Equals(tarLan))
                 {
                     CommonUtils.SelSenLibIDS = "";
                     CommonUtils.SelTermLibIDS = "";
@@ -967,8 +967,8 @@ namespace EltaRa
                 CommonUtils.DocName = DocName;
                 CommonUtils.SrcLan = (LangType)int.Parse(GetConfigValue("Trans/SrcLan", "1033"));
                 CommonUtils.TarLan = (LangType)int.Parse(GetConfigValue("Trans/TarLan", "2052"));
-                CommonUtils.SelSenLibIDS = GetConfigValue("Trans/SelSenLib ", "");
-                CommonUtils.SelTermLibIDS = GetConfigValue("Trans/SelTermLib ", "");
+                CommonUtils.SelSenLibIDS = GetConfigValue("Trans/SelSenLib", "");
+                CommonUtils.SelTermLibIDS = GetConfigValue("Trans/SelTermLib", "");
                 CommonUtils.DefSenLibID = int.Parse(GetConfigValue("Trans/DefSenLib", "-1"));
                 CommonUtils.DefTermLibID = int.Parse(GetConfigValue("Trans/DefTermLib", "-1"));
                 string sql = string.Format("SELECT * FROM Doc WHERE Name='{0}'", DocName.Replace("'", "''"));
@@ -979,6 +979,8 @@ namespace EltaRa
                                       VALUES('{0}',0, 0, 0, '{1}', {2:D}, {3:D}, {4}, {5}, '{6}', '{7}', '{8}')";
                     sql = string.Format(TEMPLATE, DocName.Replace("'", "''"), EscapeSql(CommonUtils.Account), CommonUtils.SrcLan, CommonUtils.TarLan, CommonUtils.DefSenLibID, CommonUtils.DefTermLibID, EscapeSql(CommonUtils.SelSenLibIDS), EscapeSql(CommonUtils.SelTermLibIDS), DateTime.Now.ToString("yyyyMMddHHmmss"));
                     KoalaDBObj.Execute(sql);
+                    arrayData = KoalaDBObj.Search("SELECT ID FROM Doc WHERE Name = ?", DocName);
+                    CommonUtils.DocID = (null == arrayData || arrayData.Count == 0) ? "" : arrayData[0]["ID"].ToString();
                     return false;
                 }
                 else

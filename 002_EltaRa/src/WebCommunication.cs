@@ -11,6 +11,7 @@ using System.Threading;
 using System.Xml;
 using System.Net.Sockets;
 using System.Web.Services.Description;
+using TransKernel;
 
 namespace EltaRa
 {
@@ -98,7 +99,7 @@ namespace EltaRa
                 BsonValue value;
                 if (doc.TryGetValue("login", out value))
                 {
-                    if (!value.ToBoolean())
+                    if (!(value.IsString ? value.AsString.Equals("true", StringComparison.OrdinalIgnoreCase) : value.ToBoolean()))
                     {
                         CommonUtils.Account = string.Empty;
                         CommonUtils.UserName = string.Empty;
@@ -116,7 +117,7 @@ namespace EltaRa
                 }
                 if (doc.TryGetValue("autotransurl", out value))
                 {
-                    AutoTransURL = "http://autotrans.service.example/api/autotrans/get";
+                    AutoTransURL = value.ToString();
                 }
                 if (doc.TryGetValue("ticket", out value))
                 {
@@ -146,13 +147,13 @@ namespace EltaRa
         public void UserModel(string account, string IP)
         {
             
-            string userCountUrl = string.Format("http://user.service.example/newTime/insertLogin?username={0}&ip={1}", account, CommonUtils.LocalIP);
+            string userCountUrl = string.Format("{0}/newTime/insertLogin?username={1}&ip={2}", CommonUtils.UserModel, account, CommonUtils.LocalIP);
             GetHttpRequest(userCountUrl, false);
         }
 
         private void Upload(string src, string tar, string types)
         {
-            string upUrl = string.Format("{0}?src={1}&tar={2}&what={3}&srclan={4}&tarlan={5}", AutoTransUploadURL, src, tar, types, CommonUtils.SrcLan.ToString(), CommonUtils.TarLan.ToString());
+            string upUrl = string.Format("{0}?src={1}&tar={2}&what={3}&srclan={4}&tarlan={5}", IxneTra.GetValue("AutoTrans/UploadURL", AutoTransUploadURL), src, tar, types, CommonUtils.SrcLan.ToString(), CommonUtils.TarLan.ToString());
             GetHttpRequest(upUrl, true);
         }
 
@@ -234,6 +235,7 @@ namespace EltaRa
                 if (isPost)
                 {
                     request.Method = "POST";
+                    request.ContentLength = 0;
                 }
                 request.ServicePoint.Expect100Continue = false;
                 request.Timeout = 5000;
@@ -535,9 +537,10 @@ namespace EltaRa
                         FenbeViaLog.KoalaError(typeof(WebCommunication),string.Format("本地服务程序集版本号:{0}",localAssVer));
                         FenbeViaLog.KoalaError(typeof(WebCommunication), string.Format("服务器最新版本号:{0}", lastesVersion));
                         FenbeViaLog.KoalaError(typeof(WebCommunication), string.Format("本地配置文件版本号:{0}", CommonUtils.KoalaVer));
-                        if (localAssVer.CompareTo(lastesVersion) >= 0)
+                        Version configVer;
+                        if (new Version(localAssVer).CompareTo(new Version(lastesVersion)) >= 0)
                         {
-                            if (CommonUtils.KoalaVer.CompareTo(localAssVer) < 0)
+                            if (!Version.TryParse(CommonUtils.KoalaVer, out configVer) || configVer.CompareTo(new Version(localAssVer)) < 0)
                             {
                                 KoalaService.KoalaDBObj.UpdateDB();
                                 return "数据库更新成功";
@@ -576,7 +579,7 @@ namespace EltaRa
             try
             {
                 string account = HttpUtility.UrlEncode(CommonUtils.Account);
-                string url = string.Format("{0}?account={1}", AutoTransCountURL, account);
+                string url = string.Format("{0}?account={1}", IxneTra.GetValue("AutoTrans/CountURL", AutoTransCountURL), account);
                 return GetHttpRequest(url, true);
             }
             catch (Exception ex)

@@ -49,14 +49,41 @@ namespace TransKernel
             this.Visibility = Visibility.Hidden;
         }
 
+        public delegate bool FuncEditTerm(UserTermInfo term);
+
+        /// <summary>
+        /// Set by the host: store the row's changed translation, and delete the row's translation.
+        /// Each returns whether the service did it.
+        /// </summary>
+        public FuncEditTerm CallModifyTerm;
+        public FuncEditTerm CallDeleteTerm;
+
         private void BtnFix(object sender, RoutedEventArgs e)
         {
-            System.Windows.MessageBox.Show("fix");
+            UserTermInfo term = (sender as Button).DataContext as UserTermInfo;
+            string tar = Microsoft.VisualBasic.Interaction.InputBox(term.Src, "修改译文", term.Tar);
+            if (string.IsNullOrEmpty(tar) || tar == term.Tar) return;
+
+            string oldTar = term.Tar;
+            term.Tar = tar;
+            if (!CallModifyTerm(term))
+            {
+                term.Tar = oldTar;
+            }
+            InitData(term.Src);
         }
 
         private void BtnDelete(object sender, RoutedEventArgs e)
         {
-            System.Windows.MessageBox.Show("del");
+            UserTermInfo term = (sender as Button).DataContext as UserTermInfo;
+            if (CallDeleteTerm(term))
+            {
+                // The host may have read the terms anew meanwhile; either way the row is gone.
+                List<UserTermInfo> terms = htTerm[term.Src] as List<UserTermInfo>;
+                if (terms != null) terms.Remove(term);
+                lstTermTrans.ItemsSource = null;
+                lstTermTrans.ItemsSource = terms;
+            }
         }
     }
 }

@@ -1,6 +1,8 @@
 using MongoDB.Bson;
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -15,6 +17,12 @@ using System.Windows.Documents;
 
 namespace TransKernel
 {
+    /// <summary>
+    /// The host's segmentation call (TransWnd.CallTransParticiple). It stands outside TransWnd so
+    /// that Participles, which holds one, loads without WPF.
+    /// </summary>
+    public delegate string FuncTransParticiple(string src);
+
     /// <summary>
     /// TransWnd.xaml 的交互逻辑
     /// </summary>
@@ -37,11 +45,18 @@ namespace TransKernel
         public FuncSearchFromRefer CallSearchText;
 
         private FuncTransParticiple _CallTransParticiple;
-        public delegate string FuncTransParticiple(string src);
         public delegate void FuncSetSliderShowValue();
         public FuncSetSliderShowValue CallSliderShowValue;
 
         bool IsDoubleShow;
+
+        /// <summary>
+        /// The saved translations of the terms marked in the source text, shown when the pointer
+        /// rests on a marked term. The host sets its DropTermInsertText, CallModifyTerm and
+        /// CallDeleteTerm.
+        /// </summary>
+        public FloatTerm FloatTermObj = new FloatTerm();
+        string ShownTerm;
 
         public TransWnd()
         {
@@ -701,6 +716,64 @@ namespace TransKernel
             
             
             }
+        }
+
+        /// <summary>
+        /// Takes the service's AnalyseTerm rows wrapped as {"list": [...]}, groups them by source
+        /// term into FloatTermObj and marks those terms in the source text. It may be called off
+        /// the panel's thread.
+        /// </summary>
+        public void TermParse(string json)
+        {
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                FloatTermObj.htTerm = new Hashtable(StringComparer.OrdinalIgnoreCase);
+                ShownTerm = null;
+                foreach (BsonDocument row in BsonDocument.Parse(json)["list"].AsBsonArray)
+                {
+                    string src = row.GetValue("Src", "").ToString();
+                    List<UserTermInfo> terms = FloatTermObj.htTerm[src] as List<UserTermInfo>;
+                    if (terms == null)
+                    {
+                        terms = new List<UserTermInfo>();
+                        FloatTermObj.htTerm[src] = terms;
+                    }
+                    terms.Add(new UserTermInfo(src, row.GetValue("Tar", "").ToString(), row.GetValue("Name", "").ToString(),
+                        row.GetValue("Time", "").ToString(), row.GetValue("Author", "").ToString())
+                    {
+                        TransID = row.GetValue("TransID", "").ToString(),
+                        InfoID = row.GetValue("InfoID", "").ToString(),
+                        InfoType = int.Parse(row.GetValue("InfoType", "0").ToString())
+                    });
+                }
+
+                if (FloatTermObj.htTerm.Count > 0)
+                {
+                    MarksTermColor(string.Join("|", FloatTermObj.htTerm.Keys.Cast<string>()));
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Resting on a marked term opens FloatTermObj with its translations right under the
+        /// pointer, so leaving the window hides it again. It opens once per visit of the term.
+        /// </summary>
+        private void rtbSrc_MouseMove(object sender, MouseEventArgs e)
+        {
+            TextPointer pointer = rtbSrc.GetPositionFromPoint(e.GetPosition(rtbSrc), false);
+            Run run = pointer == null ? null : pointer.Parent as Run;
+            string term = run == null ? null : run.Text.Trim();
+            if (term == ShownTerm) return;
+
+            ShownTerm = term;
+            if (term == null || FloatTermObj.htTerm[term] == null) return;
+
+            FloatTermObj.InitData(term);
+            Point point = rtbSrc.PointToScreen(e.GetPosition(rtbSrc));
+            point = PresentationSource.FromVisual(rtbSrc).CompositionTarget.TransformFromDevice.Transform(point);
+            FloatTermObj.Left = point.X - 4;
+            FloatTermObj.Top = point.Y - 4;
+            FloatTermObj.Show();
         }
 
         /// <summary>

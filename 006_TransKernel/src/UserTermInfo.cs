@@ -14,6 +14,10 @@ namespace TransKernel
         public string LibName { get; set; }
         public string Time { get; set; }
         public string Author { get; set; }
+        // The service's keys of this translation, which Fix and Delete hand back to it.
+        public string TransID { get; set; }
+        public string InfoID { get; set; }
+        public int InfoType { get; set; }
         public UserTermInfo(string src, string tar, string libName, string time, string author)
         {
             this.Src = src;

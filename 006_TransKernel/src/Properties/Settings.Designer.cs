@@ -35,7 +35,7 @@ namespace TransKernel
         /// </summary>
         public List<WordInfo> WordList;
 
-        public TransWnd.FuncTransParticiple CallTransParticiple;
+        public FuncTransParticiple CallTransParticiple;
 
         /// <summary>
         /// 源语种类型
@@ -131,7 +131,9 @@ namespace TransKernel
             ClearAll();
             if (!string.IsNullOrEmpty(res))
             {
-                List<string> items = DataParse(res);
+                // A framed server reply arrives as the JSON that BulidStructService unpacked; the
+                // service's GetTransParticiple list arrives already parsed, one item per line.
+                List<string> items = res.StartsWith("{\"words\":") ? DataParse(res) : res.Split('\n').ToList();
                 DataStructuring(text, items);
             }
 
@@ -151,7 +153,7 @@ namespace TransKernel
             for (int i = 0; i < words.Count; i++)
             {
                 var word = words[i];
-                string[] val = Regex.Split(word, "");
+                string[] val = Regex.Split(word, "[\u0001\u0002\u0003]");
                 if (val.Length >= 4)
                 {
                     string hasMore = val[3];
@@ -316,7 +318,7 @@ namespace TransKernel
                                 else
                                 {
 
-                                    var tarSplits = Regex.Split(out_str, "").ToList();
+                                    var tarSplits = Regex.Split(out_str, "\u0006").ToList();
 
                                     out_str = String.Format("{0}{1}{2}{3}", src, (char)1, lev, (char)2);
 
@@ -378,7 +380,7 @@ namespace TransKernel
             }
             else
             {
-                return "";
+                return res;
             }
             
             var compressValue = CommonBase64.Base64ToBytes(res);
