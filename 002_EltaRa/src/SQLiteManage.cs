@@ -333,14 +333,21 @@ namespace EltaRa
         }
 
         /// <summary>
-        /// Marks the libraries of a comma-separated ID list deleted.
+        /// Purges the libraries of a comma-separated ID list with their entries (the recycle bin is
+        /// ModifyLib's status 1).
         /// </summary>
         public int DeleteLib(string ids)
         {
             try
             {
                 List<object> values = new List<object>();
-                return Execute(string.Format("UPDATE Info SET Status = 1 WHERE ID IN ({0})", IdList(ids, values)), values.ToArray());
+                string idList = IdList(ids, values);
+                if (Execute(string.Format("DELETE FROM TransTerm WHERE InfoID IN ({0})", idList), values.ToArray()) == -1
+                    || Execute(string.Format("DELETE FROM TransSen WHERE InfoID IN ({0})", idList), values.ToArray()) == -1)
+                {
+                    return -1;
+                }
+                return Execute(string.Format("DELETE FROM Info WHERE ID IN ({0})", idList), values.ToArray());
             }
             catch (Exception ex)
             {

@@ -116,8 +116,10 @@ namespace EltaRa.Tests
             Assert.Equal("renamed", row["Name"].AsString);
             Assert.Equal("1", row["Type"].AsString);
             int other = Service.NewLib(1);
+            Service.AddEntry(lib, "Purged with its library.", "随库删除。", 1);
             Assert.Equal(2, Client.DeleteLib(lib + "," + other));
-            Assert.Equal(2, Client.GetCount(string.Format("SELECT ID FROM Info WHERE ID IN ({0},{1}) AND Status = 1", lib, other)));
+            Assert.Equal(0, Client.GetCount(string.Format("SELECT ID FROM Info WHERE ID IN ({0},{1})", lib, other)));
+            Assert.Equal(0, Client.GetCount("SELECT ID FROM TransSen WHERE InfoID = " + lib));
 
             string name = "twin" + Guid.NewGuid().ToString("N");
             int first = Service.NewLib(0, name), second = Service.NewLib(0, name);
