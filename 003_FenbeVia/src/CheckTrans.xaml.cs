@@ -904,5 +904,30 @@ namespace FenbeVia
 
             btnCheck.Style = (Style)this.FindResource("CheckbtnStyle");
         }
+
+        /// <summary>
+        /// 修改译文后写回文档中该单元的译文
+        /// </summary>
+        private void Row_EditEnding(object sender, DataGridCellEditEndingEventArgs e)
+        {
+            ErrorData data = e.Row.Item as ErrorData;
+            TextBox box = e.EditingElement as TextBox;
+            if (e.EditAction == DataGridEditAction.Commit && data != null && box != null)
+            {
+                Globals.ThisAddIn.TransEditerObj.SetTarText(data.Bk, box.Text);
+            }
+        }
+
+        /// <summary>
+        /// 双击错误行：跳到文档中该单元的书签
+        /// </summary>
+        private void DataGrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            ErrorData data = ErrorDataGrid.SelectedItem as ErrorData;
+            if (data != null && Globals.ThisAddIn.TransEditerObj.Doc.Bookmarks.Exists(data.Bk))
+            {
+                Globals.ThisAddIn.TransEditerObj.Doc.Bookmarks[data.Bk].Select();
+            }
+        }
     }
 }

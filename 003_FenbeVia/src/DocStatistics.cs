@@ -4,7 +4,6 @@ using Koala.AutoTrans;
 using Microsoft.Office.Core;
 using System.ServiceModel;
 using System.ComponentModel;
-using FenbeVia.FenbeViaService;
 
 namespace FenbeVia
 {

@@ -9,6 +9,8 @@ namespace FenbeVia
   /// </summary>
   public class Kernel32
   {
+    // CreateToolhelp32Snapshot: 快照包含系统中的所有进程
+    public const uint TH32CS_SNAPPROCESS = 0x00000002;
     /// <summary>
     /// 获取当前系统的快照
     /// </summary>

@@ -18,6 +18,8 @@ namespace FenbeVia
 
     public partial class KoalaCallBack : ISyncServiceCallback
     {
+        private ToolsRibbon ToolsRibbonObj;
+
         public KoalaCallBack(ToolsRibbon instance)
         {
             ToolsRibbonObj = instance;

@@ -56,7 +56,7 @@ namespace FenbeVia
                 string ret = Globals.ThisAddIn.client.Search(sql);
                 if (!string.IsNullOrEmpty(ret) && ret != "[]")
                 {
-                    Globals.ThisAddIn.client.MergeLib(null);
+                    Globals.ThisAddIn.client.MergeLib(null, null, null, null, null);
                 }
                 
                 Globals.ThisAddIn.TransEditerObj.RefreshReference(null);
@@ -72,7 +72,7 @@ namespace FenbeVia
                     {
                         // The password is kept only in encrypted form; unchecking "remember"
                         // stores an empty value, which later leaves the box empty on reopening.
-                        var passwordCrypted = Globals.ThisAddIn.client.StringToEncrypt(password);
+                        var passwordCrypted = Globals.ThisAddIn.client.StringToEncrypt(password, true);
                         Globals.ThisAddIn.client.SetConfigValue("PW", passwordCrypted);
                     }
                     else
@@ -216,9 +216,9 @@ namespace FenbeVia
         {
             if (this.Visibility == System.Windows.Visibility.Visible)
             {
-                UserEdit.Text = Globals.ThisAddIn.client.GetConfigValue("Account");
+                UserEdit.Text = Globals.ThisAddIn.client.GetConfigValue("Account", "");
                 PasswordBox.Visibility = System.Windows.Visibility.Visible;
-                string passwordCrypted = Globals.ThisAddIn.client.GetConfigValue("PW");
+                string passwordCrypted = Globals.ThisAddIn.client.GetConfigValue("PW", "");
                 // The false argument reverses the encryption done at sign-in, giving back the
                 // plain password.
                 string pw = Globals.ThisAddIn.client.StringToEncrypt(passwordCrypted, false);
@@ -228,7 +228,7 @@ namespace FenbeVia
                 {
                     chkRememberPassword.IsChecked = true;
                 }
-                if (Globals.ThisAddIn.client.GetConfigBool("AutoLogin"))
+                if (Globals.ThisAddIn.client.GetConfigBool("AutoLogin", false))
                 {
                     chkAutoLogin.IsChecked = true;
                 }

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Security.Cryptography;
 using System.ServiceProcess;
 
-using Visifire.Charts;
 using GifImageLib;
 
 namespace FenbeVia

@@ -493,7 +493,7 @@ namespace FenbeVia
         public void timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             //判断是否是显示预翻译窗口
-            if (Globals.Ribbons.ToolsRibbon.PreTransWinObj.Visibility == Visibility.Visible)
+            if (Dispatcher.Invoke(() => Globals.Ribbons.ToolsRibbon.PreTransWinObj.Visibility) == Visibility.Visible)
             {
                 //判断word窗口是否最小化
                 if (Globals.ThisAddIn.Application.WindowState == Microsoft.Office.Interop.Word.WdWindowState.wdWindowStateMinimize)

@@ -350,6 +350,7 @@ namespace FenbeVia
             this.Name = "ToolsRibbon";
             this.RibbonType = "Microsoft.Word.Document";
             this.Tabs.Add(this.TransAddIn);
+            this.Load += new Microsoft.Office.Tools.Ribbon.RibbonUIEventHandler(this.ToolsRibbon_Load);
             this.TransAddIn.ResumeLayout(false);
             this.TransAddIn.PerformLayout();
             this.GroupUser.ResumeLayout(false);
@@ -366,6 +367,35 @@ namespace FenbeVia
         }
 
         #endregion
+
+        internal Microsoft.Office.Tools.Ribbon.RibbonTab TransAddIn;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup GroupUser;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup Trans;
+        internal Microsoft.Office.Tools.Ribbon.RibbonDropDown SrcLan;
+        internal Microsoft.Office.Tools.Ribbon.RibbonDropDown TarLan;
+        internal Microsoft.Office.Tools.Ribbon.RibbonSeparator separator1;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup Tools;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup Assist;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup Help;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnUserStart;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnUserLogin;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnUserName;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnUserSetting;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnExchangeLan;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnTransEditerBtn;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnBookmarkCombine;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnBookmarkSplit;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnUserTermDB;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnExportTar;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnExportBil;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnTransPreTrans;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnCheckTransBtn;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnSingleWnd;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnCombWnd;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnHelpIdea;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnHelpUpdate;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnHelpAbout;
+
         // Runtime定时器
         static readonly System.Threading.TimerCallback CallTimerObj = new System.Threading.TimerCallback(ReconnectServer);
         static System.Threading.Timer TimerObj = null;

@@ -21,6 +21,39 @@ namespace FenbeVia
     // 功能模块<Tab页>控制类
     public partial class ToolsRibbon : RibbonBase
     {
+        // The windows are kept behind object fields: a class with a field of a WPF type can't even
+        // be loaded where WPF is missing (the tests under Mono).
+        private object settingWin, preTransWin, checkTrans, loginWin, feedbackWin, aboutWin;
+        public SettingWin SettingWinObj { get { return (SettingWin)settingWin; } set { settingWin = value; } }
+        public PreTransWin PreTransWinObj { get { return (PreTransWin)preTransWin; } set { preTransWin = value; } }
+        public CheckTrans CheckTransObj { get { return (CheckTrans)checkTrans; } set { checkTrans = value; } }
+        public LoginWin Login { get { return (LoginWin)loginWin; } set { loginWin = value; } }
+        public TransHelp FeedbackWinObj { get { return (TransHelp)feedbackWin; } set { feedbackWin = value; } }
+        public TransHelp AboutWinObj { get { return (TransHelp)aboutWin; } set { aboutWin = value; } }
+        // 原文分析窗口跟随Word窗口状态
+        public System.Timers.Timer timer = new System.Timers.Timer(500);
+        private Thread StartTray;
+        public bool IsEnable = false;
+        public string StartPath = "";
+        public System.Collections.Generic.List<NationLan> NationRList = new System.Collections.Generic.List<NationLan>();
+        private int PreSrcSelIndex = 0;
+        private int PreTarSelIndex = 0;
+
+        [DllImport("user32.dll")]
+        private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
+        [DllImport("user32.dll")]
+        private static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
+        [DllImport("user32.dll")]
+        private static extern bool SetForegroundWindow(IntPtr hWnd);
+
+        // 功能区加载：登录、反馈及关于窗口
+        private void ToolsRibbon_Load(object sender, RibbonUIEventArgs e)
+        {
+            Login = new LoginWin();
+            FeedbackWinObj = new TransHelp(TransHelp.WinType.Feedback);
+            AboutWinObj = new TransHelp(TransHelp.WinType.About);
+        }
+
         //启动考拉托盘程序
         private void StartKoalaTray()
         {
@@ -224,7 +257,7 @@ namespace FenbeVia
             if (AboutWinObj.Visibility == System.Windows.Visibility.Visible)
                 AboutWinObj.Visibility = System.Windows.Visibility.Hidden;
             PreTransWinObj.Visibility = System.Windows.Visibility.Hidden;
-            timer.Close();
+            timer.Stop();
             if (!Globals.ThisAddIn.client.GetConfigBool("AutoLogin", false))
             {
                 Globals.ThisAddIn.client.Logout();
@@ -295,7 +328,7 @@ namespace FenbeVia
             {
                 //toggle function
                 PreTransWinObj.Visibility = System.Windows.Visibility.Hidden;
-                timer.Close();
+                timer.Stop();
             }
             else
             {

@@ -65,14 +65,6 @@ namespace FenbeVia
 			this.Path = CommonUtils.AppDirectory + "transrefer.html";
 			this.webBrowser.Navigate(this.Path);
 			this.webBrowser.Refresh();
-			// The HTML event handlers are attached only here, and only if Document already exists
-			// right after Navigate.
-			if (null != this.webBrowser.Document)
-			{
-				this.webBrowser.Document.ContextMenuShowing += new HtmlElementEventHandler(this.Document_ContextMenuShowing);
-				this.webBrowser.Document.MouseDown += new HtmlElementEventHandler(this.Document_MouseDown);
-				this.webBrowser.Document.MouseUp += new HtmlElementEventHandler(this.Document_MouseUp);
-			}
 		}
 		/// <summary>
 		/// Any mouse-up that leaves a non-empty selection opens the insert menu and remembers that
@@ -838,10 +830,20 @@ namespace FenbeVia
 			this.webBrowser.Document.Body.InnerHtml = html;
 		}
 		/// <summary>
-		/// Only the first completed load is snapshotted. Later loads leave BodyHtml unchanged.
+		/// The loaded page gets the HTML event handlers (once each). Only the first completed load
+		/// is snapshotted. Later loads leave BodyHtml unchanged.
 		/// </summary>
 		private void WebBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
 		{
+			if (null != this.webBrowser.Document)
+			{
+				this.webBrowser.Document.ContextMenuShowing -= new HtmlElementEventHandler(this.Document_ContextMenuShowing);
+				this.webBrowser.Document.MouseDown -= new HtmlElementEventHandler(this.Document_MouseDown);
+				this.webBrowser.Document.MouseUp -= new HtmlElementEventHandler(this.Document_MouseUp);
+				this.webBrowser.Document.ContextMenuShowing += new HtmlElementEventHandler(this.Document_ContextMenuShowing);
+				this.webBrowser.Document.MouseDown += new HtmlElementEventHandler(this.Document_MouseDown);
+				this.webBrowser.Document.MouseUp += new HtmlElementEventHandler(this.Document_MouseUp);
+			}
 			if (string.IsNullOrEmpty(this.BodyHtml) && null != this.webBrowser.Document)
 			{
 				this.BodyHtml = this.webBrowser.Document.Body.InnerHtml;
