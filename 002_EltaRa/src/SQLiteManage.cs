@@ -20,9 +20,10 @@ namespace EltaRa
     {
         /// <summary>
         /// Range of a cloud sync: Maintain keeps the one SetSyncStatus stored, None syncs nothing,
-        /// Selected the libraries whose sync is on, All every library of the account.
+        /// Selected the libraries whose sync is on, All every library of the account. The add-in's
+        /// settings send 0 (保持现状) and 1 (随心云同步).
         /// </summary>
-        public enum SyncRangeType { Maintain, None, Selected, All }
+        public enum SyncRangeType { Maintain, All, Selected, None }
 
         public const string DBName = "KoalaDB.db";
         private readonly object DBLock = new object();

@@ -127,16 +127,6 @@ namespace Microsoft.Office.Tools
             return pane;
         }
 
-        public bool Remove(CustomTaskPane customTaskPane)
-        {
-            return panes.Remove(customTaskPane);
-        }
-
-        public int Count
-        {
-            get { return panes.Count; }
-        }
-
         public void Dispose()
         {
             panes.Clear();

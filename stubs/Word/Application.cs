@@ -65,24 +65,6 @@ namespace Microsoft.Office.Interop.Word
             get { return List.Count; }
         }
 
-        /// <summary>A document by its 1-based index or by its name or full name.</summary>
-        public Document this[object Index]
-        {
-            get
-            {
-                if (Index is int)
-                {
-                    return List[(int)Index - 1];
-                }
-                Document doc = List.Find(d => d.Name == Index.ToString() || d.FullName == Index.ToString());
-                if (doc == null)
-                {
-                    throw new COMException("The requested member of the collection does not exist.");
-                }
-                return doc;
-            }
-        }
-
         /// <summary>Opens a text file (the file's lines become paragraphs) and activates it.</summary>
         public Document Open(object FileName, object ConfirmConversions = null, object ReadOnly = null,
             object AddToRecentFiles = null, object PasswordDocument = null, object PasswordTemplate = null,
@@ -100,17 +82,16 @@ namespace Microsoft.Office.Interop.Word
             return doc;
         }
 
-        /// <summary>A new document, empty or holding the text of the template file, activated.</summary>
+        /// <summary>A new empty document, activated.</summary>
         public Document Add(object Template = null, object NewTemplate = null, object DocumentType = null, object Visible = null)
         {
-            string text = Template == null ? "" : File.ReadAllText(Template.ToString());
-            Document doc = new Document(app, "Document" + (++untitled), "", text);
+            Document doc = new Document(app, "Document" + (++untitled), "", "");
             List.Add(doc);
             doc.Activate();
             return doc;
         }
 
-        /// <summary>Closes every document, saving those that have a file when SaveChanges says so.</summary>
+        /// <summary>Closes every document without saving it.</summary>
         public void Close(object SaveChanges = null, object OriginalFormat = null, object RouteDocument = null)
         {
             foreach (Document doc in List.ToArray())

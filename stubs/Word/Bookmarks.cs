@@ -24,11 +24,6 @@ namespace Microsoft.Office.Interop.Word
             get { return doc.Marks.OrderBy(b => b.Span.Start).ThenBy(b => b.Span.End).ToList(); }
         }
 
-        public int Count
-        {
-            get { return doc.Marks.Count; }
-        }
-
         /// <summary>
         /// Marks the range (the selection when none is given) with the name; a bookmark of that
         /// name already there moves to the range. Names start with a letter and hold letters,
@@ -58,14 +53,12 @@ namespace Microsoft.Office.Interop.Word
             return doc.Marks.Exists(b => b.Name.Equals(Name, StringComparison.OrdinalIgnoreCase));
         }
 
-        /// <summary>A bookmark by its name or its 1-based place.</summary>
+        /// <summary>A bookmark by its name.</summary>
         public Bookmark this[object Index]
         {
             get
             {
-                Bookmark mark = Index is int
-                    ? Sorted.ElementAtOrDefault((int)Index - 1)
-                    : doc.Marks.Find(b => b.Name.Equals(Index.ToString(), StringComparison.OrdinalIgnoreCase));
+                Bookmark mark = doc.Marks.Find(b => b.Name.Equals(Index.ToString(), StringComparison.OrdinalIgnoreCase));
                 if (mark == null)
                 {
                     throw new COMException("The requested member of the collection does not exist.");
@@ -96,18 +89,11 @@ namespace Microsoft.Office.Interop.Word
         public int Start
         {
             get { return Span.Start; }
-            set { Span.Start = doc.Clamp(value); Span.End = Math.Max(Span.Start, Span.End); }
         }
 
         public int End
         {
             get { return Span.End; }
-            set { Span.End = doc.Clamp(value); Span.Start = Math.Min(Span.Start, Span.End); }
-        }
-
-        public bool Empty
-        {
-            get { return Span.Start == Span.End; }
         }
 
         /// <summary>A new range over the bookmark's text.</summary>
@@ -146,25 +132,9 @@ namespace Microsoft.Office.Interop.Word
             }
         }
 
-        public int Count
-        {
-            get { return list.Count; }
-        }
-
-        /// <summary>A paragraph by its 1-based place.</summary>
-        public Paragraph this[int Index]
-        {
-            get { return list[Index - 1]; }
-        }
-
         public Paragraph First
         {
             get { return list[0]; }
-        }
-
-        public Paragraph Last
-        {
-            get { return list[list.Count - 1]; }
         }
 
         public IEnumerator GetEnumerator()

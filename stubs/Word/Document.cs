@@ -13,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -39,7 +38,6 @@ namespace Microsoft.Office.Interop.Word
             Chars = new StringBuilder(Regex.Replace(text, "\r\n|\n", "\r").TrimEnd('\r') + "\r");
             Bookmarks = new Bookmarks(this);
             Selection = new Selection(this);
-            Saved = true;
         }
 
         public Application Application { get; private set; }
@@ -53,8 +51,6 @@ namespace Microsoft.Office.Interop.Word
         {
             get { return Path == "" ? Name : System.IO.Path.Combine(Path, Name); }
         }
-
-        public bool Saved { get; set; }
 
         public Bookmarks Bookmarks { get; private set; }
 
@@ -95,16 +91,6 @@ namespace Microsoft.Office.Interop.Word
             Application.Active = this;
         }
 
-        public void Save()
-        {
-            if (Path == "")
-            {
-                throw new COMException("The document has no file yet: use SaveAs2.");
-            }
-            File.WriteAllText(FullName, Chars.ToString().Replace("\r", "\r\n"));
-            Saved = true;
-        }
-
         /// <summary>Writes the text to the file, which becomes the document's file.</summary>
         public void SaveAs2(object FileName = null, object FileFormat = null, object LockComments = null,
             object Password = null, object AddToRecentFiles = null)
@@ -112,16 +98,12 @@ namespace Microsoft.Office.Interop.Word
             string path = System.IO.Path.GetFullPath(FileName.ToString());
             Name = System.IO.Path.GetFileName(path);
             Path = System.IO.Path.GetDirectoryName(path);
-            Save();
+            File.WriteAllText(FullName, Chars.ToString().Replace("\r", "\r\n"));
         }
 
+        /// <summary>Closes the document without saving it (the add-in closes with SaveChanges false).</summary>
         public void Close(object SaveChanges = null, object OriginalFormat = null, object RouteDocument = null)
         {
-            if (SaveChanges != null && !Saved && Path != ""
-                && (SaveChanges.Equals(true) || SaveChanges.Equals(WdSaveOptions.wdSaveChanges) || SaveChanges.Equals((int)WdSaveOptions.wdSaveChanges)))
-            {
-                Save();
-            }
             Application.Documents.Remove(this);
         }
 
@@ -165,7 +147,6 @@ namespace Microsoft.Office.Interop.Word
                 span.Start = Move(span.Start, start, end, text.Length, true);
                 span.End = Math.Max(span.Start, Move(span.End, start, end, text.Length, false));
             }
-            Saved = false;
             OnReplaced(start, end, text.Length);
             return start;
         }
@@ -197,21 +178,14 @@ namespace Microsoft.Office.Interop.Word
 
         public Document Document { get; private set; }
 
-        public Application Application
-        {
-            get { return Document.Application; }
-        }
-
         public int Start
         {
             get { return Span.Start; }
-            set { SetRange(value, Math.Max(value, Span.End)); }
         }
 
         public int End
         {
             get { return Span.End; }
-            set { SetRange(Math.Min(value, Span.Start), value); }
         }
 
         public string Text
@@ -229,37 +203,6 @@ namespace Microsoft.Office.Interop.Word
         {
             Span.Start = Document.Clamp(Math.Min(Start, End));
             Span.End = Document.Clamp(Math.Max(Start, End));
-        }
-
-        public void InsertBefore(string Text)
-        {
-            int end = Span.End;
-            Span.Start = Document.Replace(Span, Span.Start, Span.Start, Text);
-            Span.End = end + Text.Length;
-        }
-
-        public void InsertAfter(string Text)
-        {
-            int at = Document.Replace(Span, Span.End, Span.End, Text);
-            Span.End = at + Text.Length;
-            Span.Start = Math.Min(Span.Start, at);
-        }
-
-        public void Delete()
-        {
-            Text = "";
-        }
-
-        public void Collapse(object Direction = null)
-        {
-            if (Direction != null && Convert.ToInt32(Direction) == (int)WdCollapseDirection.wdCollapseEnd)
-            {
-                Span.Start = Span.End;
-            }
-            else
-            {
-                Span.End = Span.Start;
-            }
         }
 
         /// <summary>A new range with the same extent.</summary>
@@ -288,13 +231,6 @@ namespace Microsoft.Office.Interop.Word
             {
                 case WdStatistic.wdStatisticPages:
                     return text.Count(c => c == '\f') + 1;
-                case WdStatistic.wdStatisticParagraphs:
-                case WdStatistic.wdStatisticLines:
-                    return text.Split('\r').Count(p => p.Trim().Length > 0);
-                case WdStatistic.wdStatisticCharacters:
-                    return text.Count(c => !char.IsWhiteSpace(c));
-                case WdStatistic.wdStatisticCharactersWithSpaces:
-                    return text.Count(c => c != '\r' && c != '\f');
                 case WdStatistic.wdStatisticFarEastCharacters:
                     return text.Count(IsFarEast);
                 default:
@@ -327,7 +263,6 @@ namespace Microsoft.Office.Interop.Word
         public int Start
         {
             get { return Span.Start; }
-            set { SetRange(value, Math.Max(value, Span.End)); }
         }
 
         public int End
@@ -341,42 +276,6 @@ namespace Microsoft.Office.Interop.Word
             Span.Start = Document.Clamp(Math.Min(Start, End));
             Span.End = Document.Clamp(Math.Max(Start, End));
             OnChanged();
-        }
-
-        public Range Range
-        {
-            get { return new Range(Document, Span.Start, Span.End); }
-        }
-
-        public string Text
-        {
-            get { return Document.Chars.ToString(Span.Start, Span.End - Span.Start); }
-            set
-            {
-                string text = value ?? "";
-                Span.Start = Document.Replace(Span, Span.Start, Span.End, text);
-                Span.End = Span.Start + text.Length;
-                OnChanged();
-            }
-        }
-
-        /// <summary>Puts the text in place of the selection and leaves the cursor after it.</summary>
-        public void TypeText(string Text)
-        {
-            this.Text = Text;
-            SetRange(Span.End, Span.End);
-        }
-
-        public void Collapse(object Direction = null)
-        {
-            if (Direction != null && Convert.ToInt32(Direction) == (int)WdCollapseDirection.wdCollapseEnd)
-            {
-                SetRange(Span.End, Span.End);
-            }
-            else
-            {
-                SetRange(Span.Start, Span.Start);
-            }
         }
     }
 }

@@ -5,11 +5,7 @@ namespace Microsoft.Office.Interop.Word
     public enum WdStatistic
     {
         wdStatisticWords = 0,
-        wdStatisticLines = 1,
         wdStatisticPages = 2,
-        wdStatisticCharacters = 3,
-        wdStatisticParagraphs = 4,
-        wdStatisticCharactersWithSpaces = 5,
         wdStatisticFarEastCharacters = 6
     }
 
@@ -18,18 +14,5 @@ namespace Microsoft.Office.Interop.Word
         wdWindowStateNormal = 0,
         wdWindowStateMaximize = 1,
         wdWindowStateMinimize = 2
-    }
-
-    public enum WdCollapseDirection
-    {
-        wdCollapseEnd = 0,
-        wdCollapseStart = 1
-    }
-
-    public enum WdSaveOptions
-    {
-        wdPromptToSaveChanges = -2,
-        wdSaveChanges = -1,
-        wdDoNotSaveChanges = 0
     }
 }

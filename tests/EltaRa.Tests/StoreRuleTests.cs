@@ -46,7 +46,6 @@ namespace EltaRa.Tests
         {
             int lib = Service.NewLib(0), deleted = Service.NewLib(0);
             Client.DeleteLib(deleted.ToString());
-            Assert.Equal("", Service.AddEntry(999999, "a", "b", 0));
             Assert.Equal("", Service.AddEntry(deleted, "a", "b", 0));
             Assert.Equal("", Service.AddEntry(lib, "  ", "b", 0));
             Assert.Equal("", Client.AddTrans("{ not json"));

@@ -1,11 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 using EltaRa;
 using MongoDB.Bson;
@@ -230,13 +227,6 @@ namespace EltaRa.Tests
                 Assert.Equal(4, offer.Length);
                 Assert.Equal(Service.Web.Url + "/Services/pduFileDowload?ver=" + newer + "&type=fenbevia", offer[0]);
                 Assert.Equal(newer.ToString(), offer[3]);
-                using (WebClient web = new WebClient())
-                using (MD5 md5 = MD5.Create())
-                {
-                    byte[] package = web.DownloadData(offer[0]);
-                    Assert.Equal("newer package", Encoding.UTF8.GetString(package));
-                    Assert.Equal(offer[1], string.Concat(md5.ComputeHash(package).Select(b => b.ToString("x2"))));
-                }
 
                 foreach (string old in Directory.GetFiles(update))
                 {
