@@ -173,15 +173,13 @@ namespace KnowledgeBase
                 FieldDescriptor.RemoveValueChanged(ctl, FieldChanged);
             }
             lstField.Items.Clear();
-            string sql = string.Format(@"SELECT Field.*, (SELECT count(ID) FROM Info WHERE FieldID = Field.ID AND Status <> 1
-                                         AND (Author IN ('system', '{0}', '') OR Author ISNULL)) AS Num FROM Field ORDER BY Field.ID;",
-                                         Account.Replace("'", "''"));
-            foreach (BsonValue row in SearchRows(sql))
+            List<BsonValue> libs = SearchRows("SELECT FieldID, Author FROM Info WHERE Status <> 1;").Where(IsOwnLib).ToList();
+            foreach (BsonValue row in SearchRows("SELECT * FROM Field ORDER BY ID;"))
             {
                 FieldData field = new FieldData();
                 field.id = ToInt(Str(row, "ID"));
                 field.name = Str(row, "Name");
-                field.num = ToInt(Str(row, "Num"));
+                field.num = libs.Count(lib => Str(lib, "FieldID") == Str(row, "ID"));
                 FieldUserControl ctl = AddFieldItem(field);
                 if (field.id == selId || lstField.SelectedItem == null)
                 {
@@ -249,13 +247,12 @@ namespace KnowledgeBase
             }
             wrpLib.Children.Clear();
             wrpClean.Children.Clear();
-            string sql = string.Format(@"SELECT Info.*,
+            string sql = @"SELECT Info.*,
                                          (SELECT count(ID) FROM TransTerm WHERE InfoID = Info.ID AND Status <> 1) AS TermNum,
                                          (SELECT count(ID) FROM TransSen WHERE InfoID = Info.ID AND Status <> 1) AS SenNum
-                                         FROM Info WHERE (Author IN ('system', '{0}', '') OR Author ISNULL) ORDER BY Type, ID;",
-                                         Account.Replace("'", "''"));
+                                         FROM Info ORDER BY Type, ID;";
             LibData shown = null;
-            foreach (BsonValue row in SearchRows(sql))
+            foreach (BsonValue row in SearchRows(sql).Where(IsOwnLib))
             {
                 LibData lib = new LibData();
                 lib.id = ToInt(Str(row, "ID"));
@@ -408,6 +405,15 @@ namespace KnowledgeBase
         {
             BsonDocument doc = BsonDocument.Parse(string.Format("{{ \"\" :{0}}}", ServerClient.Search(sql)));
             return doc[""].AsBsonArray;
+        }
+
+        /// <summary>
+        /// 系统库、本账号的库和未署名的库
+        /// </summary>
+        private static bool IsOwnLib(BsonValue row)
+        {
+            string author = Str(row, "Author");
+            return author == "system" || author == "" || author == Account;
         }
 
         private static string Str(BsonValue row, string key)
