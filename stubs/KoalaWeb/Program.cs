@@ -190,9 +190,7 @@ namespace KoalaWeb
         /// <summary>cont = Base64(AES-256-ECB(UTF-8 "account##ip##appid##password")), checked against accounts.txt (account, password, user name).</summary>
         static string Login(string cont, string self)
         {
-            RijndaelManaged rm = new RijndaelManaged { Key = Encoding.UTF8.GetBytes(PasswordKey), Mode = CipherMode.ECB, Padding = PaddingMode.PKCS7 };
-            byte[] data = Convert.FromBase64String(cont ?? "");
-            string[] parts = Encoding.UTF8.GetString(rm.CreateDecryptor().TransformFinalBlock(data, 0, data.Length)).Split(new[] { "##" }, 4, StringSplitOptions.None);
+            string[] parts = EltaRa.Transcoding.AesDecrypt(cont, PasswordKey).Split(new[] { "##" }, 4, StringSplitOptions.None);
             string[] user = parts.Length < 4 ? null : ReadData("accounts.txt", 3).FirstOrDefault(f => f[0] == parts[0] && f[1] == parts[3]);
             if (user == null)
             {
