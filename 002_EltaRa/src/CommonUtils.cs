@@ -51,8 +51,8 @@ namespace EltaRa
         private static string _SelSenLibIDS = string.Empty;
         private static int _DefTermLibID = -1;
         private static string _SelTermLibIDS = string.Empty;
-        private static int _FilterMatch = 75;                   //句库匹配度
-        private static int _FilterCount = 15;                   //句库结果显示范围
+        internal static int _FilterMatch = 75;                   //句库匹配度
+        internal static int _FilterCount = 15;                   //句库结果显示范围
         private static bool _IsProxyed = false;                 //是否开启代理
         public static string Account
         {
@@ -190,7 +190,7 @@ namespace EltaRa
                 {
                     CommonUtils._FilterMatch = value;
                     // This stores the bare integer, for example "75". The default file holds
-                    // "80%", and nothing shown parses this key back into FilterMatch.
+                    // "80%"; IxneTra.Init reads either form back at start.
                     IxneTra.SetValue("Trans/MatchingDegree", CommonUtils._FilterMatch.ToString(), true);
                 }
             }

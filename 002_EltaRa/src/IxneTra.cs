@@ -80,6 +80,13 @@ namespace EltaRa
                 {
                     CommonUtils.TarLan = (LangType)(int.Parse(tarLan));
                 }
+
+                // The saved memory-match filter, into the fields so that the file keeps its "80%".
+                int filter;
+                if (int.TryParse(GetValue("Trans/MatchingDegree", "", false).TrimEnd('%'), out filter))
+                    CommonUtils._FilterMatch = filter;
+                if (int.TryParse(GetValue("Trans/SenCount", "", false), out filter))
+                    CommonUtils._FilterCount = filter;
                 return true;
             }
             catch (Exception ex)

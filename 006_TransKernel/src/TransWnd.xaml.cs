@@ -651,9 +651,8 @@ namespace TransKernel
         }
 
         /// <summary>
-        /// terms is separated by '|'. Each term goes into the regex pattern as is, so any regex
-        /// metacharacters in a term act as pattern syntax. Any exception ends the whole marking
-        /// silently.
+        /// terms is separated by '|'. Each term is escaped into the regex pattern, so it matches
+        /// as literal text. Any exception ends the whole marking silently.
         /// </summary>
         public void MarksTermColor(string terms)
         {
@@ -677,11 +676,11 @@ namespace TransKernel
                                 // around the term.
                                 if (ParticiplesObj.SrcLan == Participles.LangType.CHN || ParticiplesObj.SrcLan == Participles.LangType.JPN)
                                 {
-                                    patt = string.Format("{0}", term);
+                                    patt = string.Format("{0}", Regex.Escape(term));
                                 }
                                 else
                                 {
-                                    patt = string.Format(@"\b{0}\b", term);
+                                    patt = string.Format(@"\b{0}\b", Regex.Escape(term));
                                 }
 
                                 // Only the first match in each text run is coloured. The scan then

@@ -81,10 +81,10 @@ namespace EltaRa.Tests
             Client.GetDoc("chinese.docx");
             int lib = Client.AddLib("中英句库", "", 1, 0, 2052, 1033);
             Service.AddEntry(lib, "今天天气很好。", "The weather is fine today.", 1);
-            Service.AddEntry(lib, "He said stop now.", "他说现在停下。", 1);
+            Service.AddEntry(lib, "He said stop now and went home.", "他说现在停下，然后回家了。", 1);
             Client.SetSelLib(1, lib.ToString());
             Assert.Equal("The weather is fine today.", Assert.Single(ServiceFixture.Rows(Client.SearchEx("今天天气很好", 2, true, "K001")))["Tar"].AsString);
-            Assert.Equal("他说现在停下。", Assert.Single(ServiceFixture.Rows(Client.SearchEx("He said \"stop\" - now*", 2, true, "K001")))["Tar"].AsString);
+            Assert.Equal("他说现在停下，然后回家了。", Assert.Single(ServiceFixture.Rows(Client.SearchEx("He said \"stop\" - now* and went home", 2, true, "K001")))["Tar"].AsString);
         }
 
         [Fact]

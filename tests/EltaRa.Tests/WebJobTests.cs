@@ -225,6 +225,7 @@ namespace EltaRa.Tests
             {
                 string[] offer = Client.UpdateKoala().Split(' ');
                 Assert.Equal(4, offer.Length);
+                Assert.DoesNotContain("", offer);
                 Assert.Equal(Service.Web.Url + "/Services/pduFileDowload?ver=" + newer + "&type=fenbevia", offer[0]);
                 Assert.Equal(newer.ToString(), offer[3]);
 

@@ -1,5 +1,7 @@
 using System.Diagnostics;
 
+[assembly: System.Reflection.AssemblyVersion("1.0.1.0")]
+
 namespace FenbeViaTray {
     /// <summary>
     /// App.xaml 的交互逻辑
