@@ -24,7 +24,7 @@ namespace KnowledgeBase
         /// a modified clone, and its status field ("add", "edit", "delete", "restore",
         /// "realdelete") tells observers what was requested.
         /// </summary>
-        public static readonly DependencyProperty cProperty = DependencyProperty.Register("Termbase", typeof(TermBase), typeof(BaseUserControl),
+        public static readonly DependencyProperty cProperty = DependencyProperty.Register("Termbase", typeof(LibData), typeof(BaseUserControl),
                                               new FrameworkPropertyMetadata(new PropertyChangedCallback(OnProChanged)));
 
         private enum defaultDictID : int
@@ -33,11 +33,11 @@ namespace KnowledgeBase
             SenDictID = 1,
         }
 
-        public TermBase Termbase
+        public LibData Termbase
         {
             get
             {
-                return (TermBase)GetValue(cProperty);
+                return (LibData)GetValue(cProperty);
             }
             set
             {
@@ -46,14 +46,14 @@ namespace KnowledgeBase
         }
 
         /// <summary>
-        /// Redraws the card from the new TermBase. winIndex picks which of the four grid columns is
+        /// Redraws the card from the new LibData. winIndex picks which of the four grid columns is
         /// visible.
         /// </summary>
         private static void OnProChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
         {
             BaseUserControl tud = o as BaseUserControl;
-            TermBase termB = (TermBase)e.NewValue;
-            if (termB.bname != null)
+            LibData termB = (LibData)e.NewValue;
+            if (termB.name != null)
             {
                 if (termB.type == (int)Constant_CommonTermBase.typeT)
                 {
@@ -80,14 +80,14 @@ namespace KnowledgeBase
                     }
                 }
             }
-            tud.labName.Text = termB.bname;
-            tud.labName.ToolTip = termB.bname;
-            tud.labNote.Content = termB.bnote;
-            tud.labCount.Content = termB.btermcount + " 条";
-            tud.cleansourceName.Content = termB.bsource;
-            tud.cleanlabName.Text = termB.bname;
-            tud.labLanguage.Content = termB.blanguage;
-            tud.cleanlabLanguage.Content = termB.blanguage;
+            tud.labName.Text = termB.name;
+            tud.labName.ToolTip = termB.name;
+            tud.labNote.Content = termB.note;
+            tud.labCount.Content = termB.count + " 条";
+            tud.cleansourceName.Content = termB.source;
+            tud.cleanlabName.Text = termB.name;
+            tud.labLanguage.Content = termB.lan;
+            tud.cleanlabLanguage.Content = termB.lan;
 
             // Ids 1 and 2 are the built-in sentence and term libraries. Hidden rather than
             // Collapsed, so the buttons keep their space.
@@ -225,13 +225,13 @@ namespace KnowledgeBase
             string lanS = (string)cmboxSrcLang.SelectionBoxItem;
             string lanT = (string)cmboxTarLang.SelectionBoxItem;
 
-            TermBase temp = new TermBase();
-            temp = (TermBase)Termbase.Clone();
-            temp.bname = tName;
+            LibData temp = new LibData();
+            temp = (LibData)Termbase.Clone();
+            temp.name = tName;
             // The pair is stored as source + "—" + target, e.g. "X" and "Y" give "X—Y".
             // Editbtn_Click splits on this same connector.
-            temp.blanguage = lanS + lanconnect + lanT;
-            temp.bnote = rtboxNote.Text.Trim();
+            temp.lan = lanS + lanconnect + lanT;
+            temp.note = rtboxNote.Text.Trim();
 
             if (str == "术语库")
             {
@@ -276,7 +276,7 @@ namespace KnowledgeBase
             this.Height = 148;
             labName.Text = Termbase.prebname;
             labNote.Content = Termbase.prebnote;
-            Termbase.bname = Termbase.prebname;
+            Termbase.name = Termbase.prebname;
             // A null prebname means there is no saved library behind the card, so the colour is
             // left alone.
             if (Termbase.prebname != null)
@@ -297,8 +297,8 @@ namespace KnowledgeBase
                 }
             }
             labLanguage.Content = Termbase.preblanguage;
-            Termbase.blanguage = Termbase.preblanguage;
-            Termbase.bnote = Termbase.prebnote;
+            Termbase.lan = Termbase.preblanguage;
+            Termbase.note = Termbase.prebnote;
 
             // A cancelled edit goes back to the manager view. A cancelled add goes back to the "+
             // 新建库" column (WinEdit).
@@ -324,8 +324,8 @@ namespace KnowledgeBase
             var str = KMessageBox.Show("是否删除该库？", "警告", bt);
             if ((str == MessageBoxResult.OK))
             {
-                TermBase temp = new TermBase();
-                temp = (TermBase)Termbase.Clone();
+                LibData temp = new LibData();
+                temp = (LibData)Termbase.Clone();
                 temp.status = "delete";
 
                 SetValue(cProperty, temp);
@@ -345,11 +345,11 @@ namespace KnowledgeBase
             rect.Tag = "base";
             status = "edit"; //编辑状态设为修改
 
-            TermBase temp = new TermBase();
+            LibData temp = new LibData();
 
             // Set before cloning, so the clone also carries WinAdd.
             Termbase.winIndex = (int)WinIndex.WinAdd;
-            temp = (TermBase)Termbase.Clone();
+            temp = (LibData)Termbase.Clone();
             // type is used directly as the item index, so it must match the item order: 0 is 句子库,
             // 1 is 术语库.
             cmbBaseChoose.SelectedIndex = temp.type;
@@ -371,8 +371,8 @@ namespace KnowledgeBase
         /// </summary>
         private void CleanReturnbtn_Click(object sender, RoutedEventArgs e)
         {
-            TermBase temp = new TermBase();
-            temp = (TermBase)Termbase.Clone();
+            LibData temp = new LibData();
+            temp = (LibData)Termbase.Clone();
             temp.status = "restore";
 
             SetValue(cProperty, temp);
@@ -384,8 +384,8 @@ namespace KnowledgeBase
             var str = KMessageBox.Show("彻底删除后将不可恢复，确定要彻底删除该术语库吗？", "警告", bt);
             if ((str == MessageBoxResult.OK))
             {
-                TermBase temp = new TermBase();
-                temp = (TermBase)Termbase.Clone();
+                LibData temp = new LibData();
+                temp = (LibData)Termbase.Clone();
                 temp.status = "realdelete";
 
                 SetValue(cProperty, temp);
@@ -503,5 +503,26 @@ namespace KnowledgeBase
             preSrcSelIndex = cmboxSrcLang.SelectedIndex;
             preTarSelIndex = cmboxTarLang.SelectedIndex;
         }
+    }
+
+    /// <summary>
+    /// BaseUserControl's views, one grid column each: the card, the "+ 新建库" button, the form
+    /// and the recycle-bin card.
+    /// </summary>
+    public enum WinIndex
+    {
+        WinManager = 1,
+        WinEdit = 2,
+        WinAdd = 3,
+        WinClean = 4
+    }
+
+    /// <summary>
+    /// BaseUserControl's library types, in the order of its cmbBaseChoose items.
+    /// </summary>
+    public enum Constant_CommonTermBase
+    {
+        typeS = 0,
+        typeT = 1
     }
 }

@@ -13,13 +13,13 @@ using System.Windows.Media;
         /// <summary>
         /// 类属性
         /// </summary>
-        public TermClass Termclass
+        public FieldData Termclass
         {
-            get { return (TermClass)GetValue(cProperty); }
+            get { return (FieldData)GetValue(cProperty); }
             set { SetValue(cProperty, value); }
         }
         public static readonly DependencyProperty cProperty =
-                    DependencyProperty.Register("Termclass", typeof(TermClass),typeof( ClassUserControl),new FrameworkPropertyMetadata(new PropertyChangedCallback(OnProChanged)));
+                    DependencyProperty.Register("Termclass", typeof(FieldData),typeof( ClassUserControl),new FrameworkPropertyMetadata(new PropertyChangedCallback(OnProChanged)));
         /// <summary>
         /// 类属性改变
         /// </summary>
@@ -28,11 +28,11 @@ using System.Windows.Media;
         private static void OnProChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
         {  
            ClassUserControl userC= o as ClassUserControl;
-           TermClass ckp = (TermClass)e.NewValue;
-           userC.tbkName.Text = ckp.cname;
-           userC.tbkName.ToolTip = ckp.cname;
+           FieldData ckp = (FieldData)e.NewValue;
+           userC.tbkName.Text = ckp.name;
+           userC.tbkName.ToolTip = ckp.name;
            userC.tbkName.Tag = ckp.id;
-           userC.txbNum.Text = ckp.cnum.ToString();
+           userC.txbNum.Text = ckp.num.ToString();
            // Only "U" counts as a user category; any other value, including null, gets the file
            // style.
            if (ckp.no== "U")
@@ -121,15 +121,15 @@ using System.Windows.Media;
                 bla.Color = Color.FromArgb(0, 0, 0, 0);
                 this.rect.Fill = bla;
                 this.isMouseEvent = true;
-                TermClass a = new TermClass();
-                a.cname = this.tboxNew.Text.ToString();
+                FieldData a = new FieldData();
+                a.name = this.tboxNew.Text.ToString();
                 a.prename = this.tbkName.Text.ToString();
                 // These parses read back what OnProChanged wrote, so Termclass must have been set
                 // before the box commits.
                 a.id =long.Parse(this.tbkName.Tag.ToString());
                 a.no = "U";
                 a.isCreateNewClass = true;
-                a.cnum = int.Parse(this.txbNum.Text);
+                a.num = int.Parse(this.txbNum.Text);
                 // Setting the property runs OnProChanged, which shows the typed name in tbkName
                 // and sets tboxNew.Tag to "True".
                 this.SetValue(cProperty, a);

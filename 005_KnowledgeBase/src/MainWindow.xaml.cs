@@ -352,10 +352,11 @@ namespace KnowledgeBase
             if (curLib != null)
             {
                 string sql = string.Format(@"SELECT transObj.ID AS ID, dataObj.Src AS Src, dataObj.Tar AS Tar, dataObj.SrcLanNo AS SrcLanNo,
-                                             dataObj.TarLanNo AS TarLanNo, transObj.Author AS Author FROM Data dataObj INNER JOIN {0} transObj
-                                             ON dataObj.ID = transObj.DataID WHERE transObj.InfoID = {1} AND transObj.Status <> 1 ORDER BY Src;",
-                                             curLib.type == 0 ? "TransTerm" : "TransSen", curLib.id);
-                foreach (BsonValue row in SearchRows(sql))
+                                             dataObj.TarLanNo AS TarLanNo, transObj.Author AS Author, transObj.InfoID AS InfoID FROM Data dataObj
+                                             INNER JOIN {0} transObj ON dataObj.ID = transObj.DataID WHERE transObj.Status <> 1 ORDER BY Src;",
+                                             curLib.type == 0 ? "TransTerm" : "TransSen");
+                // The library is picked here: Search takes SQL alone.
+                foreach (BsonValue row in SearchRows(sql).Where(x => Str(x, "InfoID") == curLib.id.ToString()))
                 {
                     Term term = new Term();
                     term.Id = ToInt(Str(row, "ID"));

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace KnowledgeBase
 {
     /// <summary>
-    /// Wraps a TermBase for binding. trimTermBase runs inside NotifyPropertyChanged, after the new
+    /// Wraps a LibData for binding. trimTermBase runs inside NotifyPropertyChanged, after the new
     /// value is stored, and only while PropertyChanged has a subscriber.
     /// </summary>
     public class TermBaseBinding : INotifyPropertyChanged
@@ -12,7 +12,7 @@ namespace KnowledgeBase
         public delegate void TrimTermBase(TermBaseBinding termB);
         public event TrimTermBase trimTermBase;
 
-        public TermBase termB { get; set; }
+        public LibData termB { get; set; }
 
         public TermBaseBinding()
         {
@@ -33,7 +33,7 @@ namespace KnowledgeBase
             }
         }
 
-        public TermBase TermB
+        public LibData TermB
         {
             get
             {

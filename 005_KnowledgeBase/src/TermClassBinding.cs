@@ -3,15 +3,15 @@ using System.ComponentModel;
 namespace KnowledgeBase
 {
     /// <summary>
-    /// Wraps a TermClass for binding. The TermC setter passes the new value to trimTermClass before
+    /// Wraps a FieldData for binding. The TermC setter passes the new value to trimTermClass before
     /// storing it, so subscribers can still read the old one from termC.
     /// </summary>
     public class TermClassBinding : INotifyPropertyChanged
     {
-        public delegate void TrimTermClass(TermClass termC);
+        public delegate void TrimTermClass(FieldData termC);
         public event TrimTermClass trimTermClass;
 
-        public TermClass termC { get; set; }
+        public FieldData termC { get; set; }
 
         public TermClassBinding()
         {
@@ -28,7 +28,7 @@ namespace KnowledgeBase
             }
         }
 
-        public TermClass TermC
+        public FieldData TermC
         {
             get
             {
