@@ -99,12 +99,12 @@ namespace EltaRa.Tests
             int field = Client.AddField("law", "legal texts");
             Assert.True(field > 0);
             Assert.Equal(1, Client.ModifyField(field.ToString(), "law2", "contracts"));
-            Assert.Equal("law2", ServiceFixture.Rows(Client.Search("SELECT Name FROM Field WHERE ID = " + field))[0]["Name"].AsString);
+            Assert.Equal("law2", Service.Where("SELECT ID, Name FROM Field", "ID", field)[0]["Name"].AsString);
             int lib = Client.AddLib("in field", "", 0, field, 1033, 2052);
 
             Assert.Equal(1, Client.DeleteField(field.ToString()));
-            Assert.Equal(0, Client.GetCount("SELECT ID FROM Field WHERE ID = " + field));
-            Assert.Equal("1", ServiceFixture.Rows(Client.Search("SELECT Status FROM Info WHERE ID = " + lib))[0]["Status"].AsString);
+            Assert.Empty(Service.Where("SELECT ID FROM Field", "ID", field));
+            Assert.Equal("1", Service.Where("SELECT ID, Status FROM Info", "ID", lib)[0]["Status"].AsString);
         }
 
         [Fact]
@@ -112,22 +112,22 @@ namespace EltaRa.Tests
         {
             int lib = Service.NewLib(1);
             Assert.Equal(1, Client.ModifyLib(lib.ToString(), 1, 0, "renamed", "note", 1033, 2052, 0));
-            BsonDocument row = ServiceFixture.Rows(Client.Search("SELECT Name, Note, Type, Author FROM Info WHERE ID = " + lib))[0].AsBsonDocument;
+            BsonDocument row = Service.Where("SELECT ID, Name, Note, Type, Author FROM Info", "ID", lib)[0];
             Assert.Equal("renamed", row["Name"].AsString);
             Assert.Equal("1", row["Type"].AsString);
             int other = Service.NewLib(1);
             Service.AddEntry(lib, "Purged with its library.", "随库删除。", 1);
             Assert.Equal(2, Client.DeleteLib(lib + "," + other));
-            Assert.Equal(0, Client.GetCount(string.Format("SELECT ID FROM Info WHERE ID IN ({0},{1})", lib, other)));
-            Assert.Equal(0, Client.GetCount("SELECT ID FROM TransSen WHERE InfoID = " + lib));
+            Assert.Empty(Service.Where("SELECT ID FROM Info", "ID", lib, other));
+            Assert.Empty(Service.Where("SELECT InfoID FROM TransSen", "InfoID", lib));
 
             string name = "twin" + Guid.NewGuid().ToString("N");
             int first = Service.NewLib(0, name), second = Service.NewLib(0, name);
             Service.AddEntry(first, "kept", "保留", 0);
             string moved = Service.AddEntry(second, "moved", "移动", 0);
             Client.MergeLib(null, null, null, null, null);
-            Assert.Equal("1", ServiceFixture.Rows(Client.Search("SELECT Status FROM Info WHERE ID = " + second))[0]["Status"].AsString);
-            Assert.Equal(first.ToString(), ServiceFixture.Rows(Client.Search("SELECT InfoID FROM TransTerm WHERE ID = " + moved))[0]["InfoID"].AsString);
+            Assert.Equal("1", Service.Where("SELECT ID, Status FROM Info", "ID", second)[0]["Status"].AsString);
+            Assert.Equal(first.ToString(), Service.Where("SELECT ID, InfoID FROM TransTerm", "ID", moved)[0]["InfoID"].AsString);
         }
 
         [Fact]
@@ -137,8 +137,8 @@ namespace EltaRa.Tests
             string id = Service.AddEntry(lib, " Neural Network ", "神经网络", 0);
             Assert.NotEqual("", id);
             Assert.Equal(id, Service.AddEntry(lib, "Neural Network", "神经网络", 0));
-            BsonDocument data = ServiceFixture.Rows(Client.Search(
-                "SELECT Src, SrcLanNo, TarLanNo, SrcHashCode FROM Data INNER JOIN TransTerm ON TransTerm.DataID = Data.ID WHERE TransTerm.ID = " + id))[0].AsBsonDocument;
+            BsonDocument data = Service.Where(
+                "SELECT TransTerm.ID AS ID, Src, SrcLanNo, TarLanNo, SrcHashCode FROM Data INNER JOIN TransTerm ON TransTerm.DataID = Data.ID", "ID", id)[0];
             Assert.Equal("Neural Network", data["Src"].AsString);
             Assert.Equal("1033", data["SrcLanNo"].AsString);
             List<int> codes = new List<int>();
@@ -146,10 +146,10 @@ namespace EltaRa.Tests
             Assert.Contains(int.Parse(data["SrcHashCode"].AsString), codes);
 
             Assert.Equal(int.Parse(id), Client.ModifyTrans(id, "neural net", "神经网", lib.ToString(), 0));
-            Assert.Equal("neural net", ServiceFixture.Rows(Client.Search(
-                "SELECT Src FROM Data INNER JOIN TransTerm ON TransTerm.DataID = Data.ID WHERE TransTerm.ID = " + id))[0]["Src"].AsString);
+            Assert.Equal("neural net", Service.Where(
+                "SELECT TransTerm.ID AS ID, Src FROM Data INNER JOIN TransTerm ON TransTerm.DataID = Data.ID", "ID", id)[0]["Src"].AsString);
             Assert.True(Client.DeleteTrans(id, lib.ToString(), 0));
-            Assert.Equal("1", ServiceFixture.Rows(Client.Search("SELECT Status FROM TransTerm WHERE ID = " + id))[0]["Status"].AsString);
+            Assert.Equal("1", Service.Where("SELECT ID, Status FROM TransTerm", "ID", id)[0]["Status"].AsString);
         }
 
         [Fact]
@@ -219,7 +219,7 @@ namespace EltaRa.Tests
         {
             string name = "doc" + Guid.NewGuid().ToString("N") + ".docx";
             Assert.False(Client.GetDoc(name));
-            string docID = ServiceFixture.Rows(Client.Search("SELECT ID FROM Doc WHERE Name = '" + name + "'"))[0]["ID"].AsString;
+            string docID = Service.Where("SELECT ID, Name FROM Doc", "Name", name)[0]["ID"].AsString;
             Assert.Equal(docID, CommonUtils.DocID);
             Assert.True(Client.SetLan(LangType.CHN, LangType.ENG));
             Client.SetSelLib(1, "1");

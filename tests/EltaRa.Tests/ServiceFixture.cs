@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
@@ -62,6 +63,15 @@ namespace EltaRa.Tests
         public static BsonArray Rows(string json)
         {
             return BsonDocument.Parse("{\"\" : " + json + "}")[""].AsBsonArray;
+        }
+
+        /// <summary>
+        /// The rows of a query whose column holds one of the values. Search takes SQL alone, so the
+        /// values are matched here rather than written into the SQL.
+        /// </summary>
+        public BsonDocument[] Where(string sql, string column, params object[] values)
+        {
+            return Rows(Client.Search(sql)).Select(x => x.AsBsonDocument).Where(x => values.Any(v => v.ToString() == x[column].ToString())).ToArray();
         }
 
         /// <summary>A new library with a unique name; its ID.</summary>

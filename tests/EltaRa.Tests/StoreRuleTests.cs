@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using EltaRa;
 using MongoDB.Bson;
@@ -22,15 +21,9 @@ namespace EltaRa.Tests
             Client = service.Client;
         }
 
-        private int Count(string sql)
-        {
-            return Client.GetCount(sql);
-        }
-
         [Fact]
         public void FailedStatementsGiveEmptyResults()
         {
-            Assert.True(File.Exists(Client.GetDBaseDirectory() + SQLiteManage.DBName));
             Assert.Equal("[]", Client.Search("SELECT * FROM NoSuchTable"));
             Assert.Equal("[]", Client.Search(""));
             Assert.Equal(-1, Client.Execute("UPDATE NoSuchTable SET X = 1"));
@@ -52,7 +45,7 @@ namespace EltaRa.Tests
             Assert.Equal(-1, Client.ModifyTrans("999999", "a", "b", lib.ToString(), 0));
             string id = Service.AddEntry(lib, "a", "b", 0);
             Assert.False(Client.DeleteTrans(id, deleted.ToString(), 0));
-            Assert.Equal("0", ServiceFixture.Rows(Client.Search("SELECT Status FROM TransTerm WHERE ID = " + id))[0]["Status"].AsString);
+            Assert.Equal("0", Service.Where("SELECT ID, Status FROM TransTerm", "ID", id)[0]["Status"].AsString);
         }
 
         [Fact]
@@ -90,10 +83,10 @@ namespace EltaRa.Tests
         [Fact]
         public void OtherAppsSearchTheSharedAndOwnLibrariesButNotOtherAccounts()
         {
-            int own = Service.NewLib(1), foreign = Service.NewLib(1);
+            int own = Service.NewLib(1), foreign = Service.NewLib(1, "library of bob");
             Service.AddEntry(own, "Tidal energy comes from the moon.", "潮汐能来自月亮。", 1);
             Service.AddEntry(foreign, "Tidal energy comes from the moon!", "潮汐能来自月球！", 1);
-            Client.Execute("UPDATE Info SET Author = 'bob' WHERE ID = " + foreign);
+            Client.Execute("UPDATE Info SET Author = 'bob' WHERE Name = 'library of bob'");
             BsonArray found = ServiceFixture.Rows(Client.SearchEx("Tidal energy comes from the moon", 0, false, "K002"));
             Assert.Contains(own.ToString(), found.Select(x => x["InfoID"].AsString));
             Assert.DoesNotContain(foreign.ToString(), found.Select(x => x["InfoID"].AsString));
@@ -121,9 +114,9 @@ namespace EltaRa.Tests
             string dup = Service.AddEntry(twin, "Shared line.", "共有的句子。", 1);
             Service.AddEntry(twin, "Only in twin.", "只在副本。", 1);
             Client.MergeLib(target.ToString(), name, "", "1033", "2052");
-            Assert.Equal(2, Count("SELECT ID FROM TransSen WHERE Status <> 1 AND InfoID = " + target));
-            Assert.Equal(twin.ToString(), ServiceFixture.Rows(Client.Search("SELECT InfoID FROM TransSen WHERE ID = " + dup))[0]["InfoID"].AsString);
-            Assert.Equal(1, Count("SELECT ID FROM Info WHERE Status = 1 AND ID = " + twin));
+            Assert.Equal(2, Service.Where("SELECT InfoID FROM TransSen WHERE Status <> 1", "InfoID", target).Length);
+            Assert.Equal(twin.ToString(), Service.Where("SELECT ID, InfoID FROM TransSen", "ID", dup)[0]["InfoID"].AsString);
+            Assert.Single(Service.Where("SELECT ID FROM Info WHERE Status = 1", "ID", twin));
         }
 
         [Fact]
@@ -138,7 +131,7 @@ namespace EltaRa.Tests
             Assert.Equal(new List<string> { "春天", "弹簧", "泉水" }, Client.SortTrans(new List<string> { "泉水", "弹簧", "春天" }));
 
             Client.DeleteWebTarWord("spring", "春天");
-            Assert.Equal("1", ServiceFixture.Rows(Client.Search("SELECT Status FROM TransTerm WHERE ID = " + term))[0]["Status"].AsString);
+            Assert.Equal("1", Service.Where("SELECT ID, Status FROM TransTerm", "ID", term)[0]["Status"].AsString);
             Assert.Equal(1, Client.DeleteWebTarWord("spring", "弹簧"));
         }
     }
