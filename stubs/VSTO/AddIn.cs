@@ -1,6 +1,6 @@
 // Stand-in for the Visual Studio Tools for Office runtime (Microsoft.Office.Tools): the add-in
-// base class, the factory that Word hands to the add-in, and custom task panes. Office's own
-// loading sequence is the Host* members: a test (or anything playing Word) calls them.
+// base class, the factory that Word hands to the add-in, and custom task panes. Loading the
+// add-in is Word's part; nothing here plays it.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -35,8 +35,6 @@ namespace Microsoft.Office.Tools
             this.serviceProvider = serviceProvider;
         }
 
-        public event EventHandler Startup;
-
         public event EventHandler Shutdown;
 
         /// <summary>The host's object of the given type (for Word, its Application).</summary>
@@ -60,26 +58,11 @@ namespace Microsoft.Office.Tools
 
         protected virtual void OnStartup()
         {
-            if (Startup != null) Startup(this, EventArgs.Empty);
         }
 
         protected virtual void OnShutdown()
         {
             if (Shutdown != null) Shutdown(this, EventArgs.Empty);
-        }
-
-        /// <summary>Loading the add-in: it takes the host's objects, makes its ribbons and starts.</summary>
-        public void HostStartup()
-        {
-            Initialize();
-            CreateRibbonObjects();
-            FinishInitialization();
-        }
-
-        /// <summary>Unloading the add-in, as when Word closes.</summary>
-        public void HostShutdown()
-        {
-            OnShutdown();
         }
     }
 
@@ -90,14 +73,8 @@ namespace Microsoft.Office.Tools
 
         internal CustomTaskPane(UserControl control, string title)
         {
-            Control = control;
-            Title = title;
             Width = control.Width;
         }
-
-        public UserControl Control { get; private set; }
-
-        public string Title { get; private set; }
 
         public int Width { get; set; }
 

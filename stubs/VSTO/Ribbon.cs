@@ -1,12 +1,14 @@
 // Stand-in for the Visual Studio Tools for Office runtime (Microsoft.Office.Tools.Ribbon): a ribbon
 // and its controls as plain objects that hold what the add-in sets. Office draws them and raises
-// their events; here the Host* members do the latter. A control's Id is its Name.
+// their events. A control's Id is its Name.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using Microsoft.Office.Core;
+
+#pragma warning disable CS0067 // the events are Office's to raise
 
 namespace Microsoft.Office.Tools.Ribbon
 {
@@ -16,7 +18,6 @@ namespace Microsoft.Office.Tools.Ribbon
 
     public class RibbonControlEventArgs : EventArgs
     {
-        public RibbonControl Control { get; internal set; }
     }
 
     public class RibbonUIEventArgs : EventArgs
@@ -65,12 +66,6 @@ namespace Microsoft.Office.Tools.Ribbon
         public IList<RibbonTab> Tabs { get; private set; }
 
         public event RibbonUIEventHandler Load;
-
-        /// <summary>Office shows the ribbon.</summary>
-        public void HostLoad()
-        {
-            if (Load != null) Load(this, new RibbonUIEventArgs());
-        }
     }
 
     /// <summary>The add-in's ribbons, by type.</summary>
@@ -163,24 +158,11 @@ namespace Microsoft.Office.Tools.Ribbon
         public bool ShowLabel { get; set; }
 
         public event RibbonControlEventHandler Click;
-
-        /// <summary>The user clicks the button.</summary>
-        public void HostClick()
-        {
-            if (Click != null) Click(this, new RibbonControlEventArgs { Control = this });
-        }
     }
 
     public class RibbonToggleButton : RibbonButton
     {
         public bool Checked { get; set; }
-
-        /// <summary>The user clicks the button, which turns it over first.</summary>
-        public new void HostClick()
-        {
-            Checked = !Checked;
-            base.HostClick();
-        }
     }
 
     public class RibbonDropDownItem : RibbonComponent
@@ -211,13 +193,6 @@ namespace Microsoft.Office.Tools.Ribbon
         }
 
         public event RibbonControlEventHandler SelectionChanged;
-
-        /// <summary>The user chooses the item at the index.</summary>
-        public void HostSelect(int index)
-        {
-            selected = index;
-            if (SelectionChanged != null) SelectionChanged(this, new RibbonControlEventArgs { Control = this });
-        }
     }
 
     public class RibbonSeparator : RibbonControl

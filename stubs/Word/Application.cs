@@ -1,7 +1,6 @@
 // Stand-in for Word's object model (Microsoft.Office.Interop.Word): the application, its open
 // documents and the selection of the active one. See Document.cs for the document model.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -49,7 +48,7 @@ namespace Microsoft.Office.Interop.Word
         }
     }
 
-    public partial class Documents : IEnumerable
+    public partial class Documents
     {
         internal readonly List<Document> List = new List<Document>();
         private readonly Application app;
@@ -98,11 +97,6 @@ namespace Microsoft.Office.Interop.Word
             {
                 doc.Close(SaveChanges);
             }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return List.ToArray().GetEnumerator();
         }
 
         internal void Remove(Document doc)

@@ -40,7 +40,7 @@ namespace Microsoft.Office.Interop.Word
             Selection = new Selection(this);
         }
 
-        public Application Application { get; private set; }
+        internal Application Application { get; private set; }
 
         public string Name { get; private set; }
 
@@ -176,7 +176,7 @@ namespace Microsoft.Office.Interop.Word
             doc.Track(this);
         }
 
-        public Document Document { get; private set; }
+        internal Document Document { get; private set; }
 
         public int Start
         {
@@ -255,7 +255,7 @@ namespace Microsoft.Office.Interop.Word
             Document = doc;
         }
 
-        public Document Document { get; private set; }
+        internal Document Document { get; private set; }
 
         /// <summary>Called after the selection was moved through its members.</summary>
         partial void OnChanged();

@@ -11,7 +11,6 @@ namespace Microsoft.Office.Interop.Word
 
     public enum WdWindowState
     {
-        wdWindowStateNormal = 0,
         wdWindowStateMaximize = 1,
         wdWindowStateMinimize = 2
     }

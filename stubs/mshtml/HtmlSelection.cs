@@ -17,6 +17,6 @@ namespace mshtml
 
     public interface IHTMLTxtRange
     {
-        string text { get; set; }
+        string text { get; }
     }
 }

@@ -268,11 +268,6 @@ namespace FenbeVia.ServiceReference {
         }
         
         /// <remarks/>
-        public string GetAutoTransBalance() {
-            return base.Channel.GetAutoTransBalance();
-        }
-        
-        /// <remarks/>
         public void UploadAutoTrans(string src, string tar, string types) {
             base.Channel.UploadAutoTrans(src, tar, types);
         }

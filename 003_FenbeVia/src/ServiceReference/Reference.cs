@@ -187,9 +187,6 @@ namespace FenbeVia.ServiceReference {
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IKoalaService/GetTransParticiple", ReplyAction="http://tempuri.org/IKoalaService/GetTransParticipleResponse")]
         System.Collections.Generic.List<string> GetTransParticiple(string src);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IKoalaService/GetAutoTransBalance", ReplyAction="http://tempuri.org/IKoalaService/GetAutoTransBalanceResponse")]
-        string GetAutoTransBalance();
-        
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IKoalaService/UploadAutoTrans", ReplyAction="http://tempuri.org/IKoalaService/UploadAutoTransResponse")]
         void UploadAutoTrans(string src, string tar, string types);
         
