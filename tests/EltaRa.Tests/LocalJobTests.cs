@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.ServiceModel;
 using EltaRa;
 using MongoDB.Bson;
 using Xunit;
@@ -21,6 +23,36 @@ namespace EltaRa.Tests
         {
             Service = service;
             Client = service.Client;
+        }
+
+        [Fact]
+        public void EltaRaExeServesTheAddressItsConfigNames()
+        {
+            // A copy of the built service with its own config and port; its database goes under the
+            // copy's folder, which stands in for the user's home.
+            string bin = KoalaWebProcess.Bin(), folder = Path.Combine(Path.GetTempPath(), "EltaRa.Start." + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(folder);
+            foreach (string file in Directory.GetFiles(bin).Where(x => x.EndsWith(".dll") || x.EndsWith(".so") || x.EndsWith(".dll.config") || x.EndsWith("EltaRa.exe")))
+            {
+                File.Copy(file, folder + Path.GetFileName(file));
+            }
+            int port = KoalaWebProcess.FreePort();
+            File.WriteAllText(folder + "EltaRa.exe.config", File.ReadAllText(Path.Combine(bin, "EltaRa.exe.config")).Replace("localhost:4394", "localhost:" + port));
+            ProcessStartInfo start = new ProcessStartInfo(folder + "EltaRa.exe");
+            start.EnvironmentVariables["HOME"] = folder;
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = folder + ".config";
+            Process proc = KoalaWebProcess.Start(start, port);
+            try
+            {
+                IKoalaService client = new ChannelFactory<IKoalaService>(ServiceFixture.Binding(), "net.tcp://localhost:" + port + "/KoalaService").CreateChannel();
+                Assert.StartsWith(folder, client.GetDBaseDirectory());
+            }
+            finally
+            {
+                proc.Kill();
+                proc.WaitForExit();
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]

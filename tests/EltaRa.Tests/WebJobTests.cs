@@ -23,12 +23,7 @@ namespace EltaRa.Tests
 
         public KoalaWebProcess(string appDirectory)
         {
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(bin, "FenbeVia.sln")))
-            {
-                bin = Path.GetDirectoryName(bin.TrimEnd(Path.DirectorySeparatorChar));
-            }
-            bin = Path.Combine(bin, "bin", "Debug");
+            string bin = Bin();
             DataDir = Path.Combine(appDirectory, "web");
             foreach (string file in Directory.GetFiles(Path.Combine(bin, "KoalaWeb"), "*", SearchOption.AllDirectories))
             {
@@ -36,27 +31,55 @@ namespace EltaRa.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
                 File.Copy(file, copy);
             }
+            int port = FreePort();
+            Url = "http://127.0.0.1:" + port;
+            File.WriteAllText(appDirectory + "FenbeVia.config", File.ReadAllText(Path.Combine(DataDir, "FenbeVia.config")).Replace("http://127.0.0.1:8090", Url));
+            Proc = Start(new ProcessStartInfo(Path.Combine(bin, "KoalaWeb.exe"), port + " \"" + DataDir + "\""), port);
+        }
+
+        /// <summary>bin/Debug/ of the repository, where the programs are built.</summary>
+        public static string Bin()
+        {
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(bin, "FenbeVia.sln")))
+            {
+                bin = Path.GetDirectoryName(bin.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            return Path.Combine(bin, "bin", "Debug");
+        }
+
+        public static int FreePort()
+        {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Url = "http://127.0.0.1:" + port;
-            File.WriteAllText(appDirectory + "FenbeVia.config", File.ReadAllText(Path.Combine(DataDir, "FenbeVia.config")).Replace("http://127.0.0.1:8090", Url));
-            string exe = Path.Combine(bin, "KoalaWeb.exe"), args = port + " \"" + DataDir + "\"";
-            bool mono = Type.GetType("Mono.Runtime") != null;
-            Proc = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + args : args) { UseShellExecute = false });
-            for (int i = 0; i < 100; i++)
+            return port;
+        }
+
+        /// <summary>Starts the program (through mono under Mono) and waits until it listens on the port.</summary>
+        public static Process Start(ProcessStartInfo start, int port)
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                start.Arguments = "\"" + start.FileName + "\" " + start.Arguments;
+                start.FileName = "mono";
+            }
+            start.UseShellExecute = false;
+            Process proc = Process.Start(start);
+            for (int i = 0; i < 200; i++)
             {
                 try
                 {
                     new TcpClient("127.0.0.1", port).Close();
-                    return;
+                    break;
                 }
                 catch (SocketException)
                 {
                     Thread.Sleep(100);
                 }
             }
+            return proc;
         }
 
         /// <summary>The text of a file that KoalaWeb writes in its data folder, waiting for it to hold the text.</summary>
