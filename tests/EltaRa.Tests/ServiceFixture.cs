@@ -2,8 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.ServiceModel;
 using EltaRa;
 using MongoDB.Bson;
@@ -31,10 +29,7 @@ namespace EltaRa.Tests
             // Set before KoalaService's type initialiser creates SQLiteManage, which keeps them.
             CommonUtils.AppDirectory = Folder;
             CommonUtils.DBaseDirectory = Folder + "db" + Path.DirectorySeparatorChar;
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Address = string.Format("net.tcp://localhost:{0}/KoalaService", ((IPEndPoint)probe.LocalEndpoint).Port);
-            probe.Stop();
+            Address = string.Format("net.tcp://localhost:{0}/KoalaService", KoalaWebProcess.FreePort());
             Web = new KoalaWebProcess(Folder);      // writes FenbeVia.config, pointing at it
             Host = new ServiceHost(typeof(KoalaService));
             NetTcpBinding binding = Binding();
