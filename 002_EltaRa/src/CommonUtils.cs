@@ -305,14 +305,13 @@ namespace EltaRa
                             {
                                 int num = j;
                                 int num2 = 1;
-                                // This finds the far end of the window starting at j. The test
-                                // checks list[j], which is already known to be non-whitespace, so
-                                // num2 rises every step, and num ends at j+maxLength-1 or is
-                                // clamped to the last token.
+                                // This finds the far end of the window starting at j. num2 counts
+                                // the non-whitespace tokens, so num ends where the window holds
+                                // maxLength of them, or is clamped to the last token.
                                 while (num2 != maxLength)
                                 {
                                     num++;
-                                    if (!Regex.IsMatch(list[j], "\\s"))
+                                    if (num < count && !Regex.IsMatch(list[num], "\\s"))
                                     {
                                         num2++;
                                     }

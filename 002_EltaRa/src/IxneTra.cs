@@ -29,7 +29,11 @@ namespace EltaRa
                 xml.XmlResolver = null;
                 if (!File.Exists(ConfigPath))
                 {
-                    if (!CreateConfig()) return false;
+                    if (!CreateConfig())
+                    {
+                        xml = null;
+                        return false;
+                    }
                 }
                 else
                 {
@@ -142,8 +146,6 @@ namespace EltaRa
                 XmlElement segment = xml.CreateElement("Segment");
                 XmlElement chmatch = xml.CreateElement("CHMatch");
                 XmlElement enmatch = xml.CreateElement("ENMatch"); 
-                // Only Segment, CHMatch and ENMatch are attached below. The other match elements
-                // are created but left out of the file, so Init leaves their URLs empty.
                 XmlElement crmatch = xml.CreateElement("CRMatch");      //cr rc cj jc ck kc
                 XmlElement rcmatch = xml.CreateElement("RCMatch"); 
                 XmlElement cjmatch = xml.CreateElement("CJMatch"); 
@@ -164,6 +166,8 @@ namespace EltaRa
                 transKernel.AppendChild(segment);
                 transKernel.AppendChild(chmatch);
                 transKernel.AppendChild(enmatch);
+                transKernel.AppendChild(crmatch); transKernel.AppendChild(rcmatch); transKernel.AppendChild(cjmatch);
+                transKernel.AppendChild(jcmatch); transKernel.AppendChild(ckmatch); transKernel.AppendChild(kcmatch);
                 transKernel.AppendChild(fontSize);
 				XmlElement RefElement = xml.CreateElement("Reference");
 				XmlElement UserSenReferElement = xml.CreateElement("UserSen");

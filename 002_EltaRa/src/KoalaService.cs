@@ -788,7 +788,7 @@ namespace EltaRa
             {
                 return "";
             }
-            string url = string.Format("{0}?text={1}", IxneTra.GetValue("RootWordURL", "http://203.0.113.25/index.aspx"), src);
+            string url = string.Format("{0}?text={1}", IxneTra.GetValue("RootWordURL", "http://203.0.113.25/index.aspx"), HttpUtility.UrlEncode(src));
             return WebComObj.GetHttpRequest(url,false);
         }
 

@@ -77,6 +77,7 @@ namespace EltaRa
         public decimal LevenshteinDistancePercent(string str1, string str2)
         {
             int maxLen = str1.Length > str2.Length ? str1.Length : str2.Length;
+            if (maxLen == 0) return 100;
             int df = Levenshtein_Distance(str1, str2);
             return (1 - (decimal)df / maxLen) * 100;
         }

@@ -496,7 +496,7 @@ namespace EltaRa
                     GetIP();
                 }
                 string url = string.Format("{0}/dict/advise?con={1}&ip={2}&acc={3}&ver={4}&pdutype={5}", CommonUtils.KoalaURL,
-                                                    content, CommonUtils.LocalIP, CommonUtils.Account, CommonUtils.KoalaVer,appid);
+                                                    HttpUtility.UrlEncode(content), CommonUtils.LocalIP, CommonUtils.Account, CommonUtils.KoalaVer,appid);
                 string result = GetHttpRequest(url);
                 if (result.ToUpper().Equals("TRUE"))
                 {
@@ -677,7 +677,8 @@ namespace EltaRa
                 WriteRequestData(request, data);
                 XmlDocument doc = new XmlDocument();
                 XmlDocument xmldoc = new XmlDocument();
-                xmldoc = ReadXmlResponse(request.GetResponse());
+                using (WebResponse response = request.GetResponse())
+                    xmldoc = ReadXmlResponse(response);
                 XmlNamespaceManager manager = new XmlNamespaceManager(xmldoc.NameTable);
                 manager.AddNamespace("soap", "http://schemas.xmlsoap.org/soap/envelope/");
                 //获得返回值  

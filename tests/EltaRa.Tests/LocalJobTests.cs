@@ -46,6 +46,8 @@ namespace EltaRa.Tests
             {
                 IKoalaService client = new ChannelFactory<IKoalaService>(ServiceFixture.Binding(), "net.tcp://localhost:" + port + "/KoalaService").CreateChannel();
                 Assert.StartsWith(folder, client.GetDBaseDirectory());
+                // The first start writes the default settings, every language pair's match server among them.
+                Assert.Contains("_dbBase=KC", client.GetConfigValue("TransKernel/KCMatch", ""));
             }
             finally
             {
