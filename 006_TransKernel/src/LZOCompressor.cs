@@ -32,14 +32,15 @@ namespace TransKernel
             byte[] dstBuffer = new byte[src.Length + (src.Length / 64) + 16 + 3+4];
             int dstLen = 0;
 
-            compress(src, src.Length-4, dstBuffer, ref dstLen, _workMemory);
+            compress(src, src.Length, dstBuffer, ref dstLen, _workMemory);
             if (_traceSwitch.TraceVerbose)
             {
                 Trace.WriteLine(string.Format("LZOCompressor: compressed {0} to {1} bytes", src.Length, dstLen));
             }
             byte[] returnValue = new byte[dstLen+4];
             Array.Copy(dstBuffer, 0, returnValue, 0, dstLen);
-            byte[] lenv = BitConverter.GetBytes(src.Length);
+            // The length goes in whole KiB, rounded up, as Decompress reads it.
+            byte[] lenv = BitConverter.GetBytes((src.Length + 1023) / 1024);
             Array.Copy(lenv, 0, returnValue, dstLen, 4);
             return returnValue;
         }
@@ -63,7 +64,10 @@ namespace TransKernel
             byte[] destBuffer = new byte[uncompLen];
             int destLen = uncompLen;
 
-            decompress(src, src.Length - 4, destBuffer, ref destLen, _workMemory);
+            if (decompress(src, src.Length - 4, destBuffer, ref destLen, _workMemory) != 0)
+            {
+                throw new ArgumentException("Compressed data is corrupt.", "src");
+            }
             if (_traceSwitch.TraceVerbose)
             {
                 Trace.WriteLine(string.Format("LZOCompressor: decompressed {0} to {1} bytes", src.Length, uncompLen));

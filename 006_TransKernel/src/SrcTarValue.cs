@@ -55,7 +55,7 @@ namespace TransKernel
         public Brush Foreground
         {
             get { return this.foreground; }
-            set { foreground = value; }
+            set { foreground = value; NotifyPropertyChanged("Foreground"); }
         }
 
         public string Num

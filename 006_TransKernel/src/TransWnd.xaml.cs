@@ -257,10 +257,10 @@ namespace TransKernel
         /// </summary>
         private void btnSplit_Click(object sender, RoutedEventArgs e)
         {
+            if (LastSelectedNum < 0 || LastSelectedNum >= SrcTarValues.Count) return;
             popusTrans.IsOpen = false;
             IsShowTransWin = false;
 
-            // LastSelectedNum has to be a valid index here; this path does not check for -1.
             List<WordInfo> CurrentSplitList = SrcTarValues[LastSelectedNum].SplitList; 
             SrcTarValues.RemoveAt(LastSelectedNum);
 
@@ -568,6 +568,8 @@ namespace TransKernel
 
             listView.ItemsSource = null;
             listView.ItemsSource = SrcTarValues; 
+            // The items' containers are made first, so that the font reaches them.
+            listView.UpdateLayout();
             // 设置字体
             SetFontFamily();
 

@@ -65,6 +65,21 @@ namespace TransKernel.Tests
         }
 
         [Fact]
+        public void CompressedDataComesBackWholeAndTruncatedDataIsRefused()
+        {
+            LZOCompressor lzo = new LZOCompressor();
+            byte[] data = Encoding.UTF8.GetBytes("[[{\"src\":\"hello\",\"level\":\"normal\"}]]");
+            byte[] packed = lzo.Compress(data);
+
+            byte[] back = lzo.Decompress(packed);
+            Assert.Equal(1024, back.Length);
+            Assert.Equal(data, back.Take(data.Length));
+
+            byte[] truncated = packed.Take(packed.Length / 2).Concat(packed.Skip(packed.Length - 4)).ToArray();
+            Assert.Throws<ArgumentException>(() => lzo.Decompress(truncated));
+        }
+
+        [Fact]
         public void ReplyWithoutSeparatorsGivesNoWords()
         {
             Assert.Empty(With("<html>error</html>").GetParticiples("hello"));

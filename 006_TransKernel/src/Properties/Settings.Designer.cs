@@ -411,7 +411,7 @@ namespace TransKernel
                 {
                     c[i] = (char)12288;
                 }
-                else if(c[i] < 127)
+                else if(c[i] > 32 && c[i] < 127)
                 {
                     c[i] = (char)(c[i] + 65248);
                 }
