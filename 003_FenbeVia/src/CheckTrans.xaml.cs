@@ -652,11 +652,11 @@ namespace FenbeVia
         private void btnGo_Click(object sender, RoutedEventArgs e)
         {
             // This pattern has no anchors, so it matches any text that holds a nonzero digit. The
-            // input handlers on tbxPageNum keep it to digits only, so int.Parse succeeds unless
-            // the number overflows int.
-            if (tbxPageNum.Text != "" && new Regex("[1-9]\\d*").IsMatch(tbxPageNum.Text))
+            // input handlers on tbxPageNum keep it to digits only; a number too large for int is
+            // ignored like any other page out of range.
+            int curPage;
+            if (tbxPageNum.Text != "" && new Regex("[1-9]\\d*").IsMatch(tbxPageNum.Text) && int.TryParse(tbxPageNum.Text, out curPage))   //成为要跳转的页数
             {
-                int curPage = int.Parse(tbxPageNum.Text);   //成为要跳转的页数
                 int totalPage = int.Parse(tbkTotal.Text);   //总页数
                 // Out-of-range page numbers are ignored, and the box keeps the typed value.
                 if (curPage >= 1 && curPage <= totalPage)   //判断是否要跳转
@@ -674,10 +674,10 @@ namespace FenbeVia
 
         private void btnUp_Click(object sender, RoutedEventArgs e)
         {
-            // int.Parse throws if the box is empty. The input filters block non-digits but not
-            // deleting all text.
-            int curPage = int.Parse(tbxPageNum.Text);   //成为要跳转的页数
-            if (curPage > 1)
+            // The input filters block non-digits but not deleting all text; an empty box moves
+            // nowhere.
+            int curPage;   //成为要跳转的页数
+            if (int.TryParse(tbxPageNum.Text, out curPage) && curPage > 1)
             {
                 Binding(Num, curPage - 1);
             }
@@ -686,8 +686,8 @@ namespace FenbeVia
         private void btnNext_Click(object sender, RoutedEventArgs e)
         {
             int totalPage = int.Parse(tbkTotal.Text);   //总页数
-            int curPage = int.Parse(tbxPageNum.Text);
-            if (curPage < totalPage)
+            int curPage;
+            if (int.TryParse(tbxPageNum.Text, out curPage) && curPage < totalPage)
             {
                 Binding(Num, curPage + 1);
             }
@@ -830,11 +830,13 @@ namespace FenbeVia
         /// <param name="e"></param>
         private void pageChange_LostFocus(object sender, RoutedEventArgs e)
         {
-            // This pattern accepts only digits. The empty string and "0" are excluded because Num
-            // is a divisor in Binding. On bad input the box is reset to the current page size.
-            if (tbxShowNum.Text != "" && new Regex(@"^\d*$").IsMatch(tbxShowNum.Text) && tbxShowNum.Text != "0")  //文本框不为空且只输入数字
+            // This pattern accepts only digits. The empty string and zero (in any number of digits)
+            // are excluded because Num is a divisor in Binding. On bad input the box is reset to
+            // the current page size.
+            int size;
+            if (tbxShowNum.Text != "" && new Regex(@"^\d*$").IsMatch(tbxShowNum.Text) && int.TryParse(tbxShowNum.Text, out size) && size != 0)  //文本框不为空且只输入数字
             {
-                Num = int.Parse(tbxShowNum.Text);   //将显示条数赋值
+                Num = size;   //将显示条数赋值
                 Binding(Num, 1);
             }
             else

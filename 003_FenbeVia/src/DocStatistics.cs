@@ -68,11 +68,11 @@ namespace FenbeVia
       set
       {
         // Set Words before FarEastWords, because this derives UnFarEastWords from the current
-        // Words. For example, 500 words with 320 far-east gives 180. The derived field is written
-        // directly, so only "FarEastWords" is announced.
+        // Words. For example, 500 words with 320 far-east gives 180. The derived value goes
+        // through its property, which announces it too.
         _FarEastWords = value;
         // 计算非中文及日韩语字符数，统计英文、数字、标点和特殊字符总数
-        _UnFarEastWords = _Words - _FarEastWords;
+        UnFarEastWords = _Words - _FarEastWords;
         // 如果有绑定控件，则通知属性变化
         if (PropertyChanged != null)
           PropertyChanged(this, new PropertyChangedEventArgs("FarEastWords"));
@@ -130,12 +130,12 @@ namespace FenbeVia
       set
       {
         _TransWords = value;
-        // Both derived fields are written directly, so only "TransWords" is announced. For
+        // Both derived values go through their properties, which announce them too. For
         // example, 30 of 120 translated gives UnTransWords 90 and progress "025%", zero-padded to
-        // three digits.
-        _UnTransWords = _TotalTransWords - _TransWords;
+        // three digits; with no words on the page the progress is "000%".
+        UnTransWords = _TotalTransWords - _TransWords;
         // 计算本页翻译进度内容
-        _TransProgress = string.Format("{0:000}%", (float)_TransWords / _TotalTransWords * 100);
+        TransProgress = string.Format("{0:000}%", _TotalTransWords == 0 ? 0 : (float)_TransWords / _TotalTransWords * 100);
         // 如果有绑定控件，则通知属性变化
         if (PropertyChanged != null)
           PropertyChanged(this, new PropertyChangedEventArgs("TransWords"));

@@ -8,6 +8,8 @@ namespace FenbeVia
     public partial class KTMessageBox : Window
     {
         Button copyBtn;
+        // ShowDialog gives false both for No and for a box closed without a choice.
+        bool isNo;
 
         public KTMessageBox()
         {
@@ -51,7 +53,7 @@ namespace FenbeVia
             this.tbInfo.Text = MessageBoxText;
             bool? result = this.ShowDialog();
 
-            if (result == null && button == MessageBoxButton.YesNoCancel) return MessageBoxResult.Cancel;
+            if (result != true && !isNo && button == MessageBoxButton.YesNoCancel) return MessageBoxResult.Cancel;
             return GetMBoxBtnResult(button, result == true);
         }
 
@@ -210,6 +212,7 @@ namespace FenbeVia
 
         private void btnYNCNo_PreviewMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
+            isNo = true;
             this.DialogResult = false;
             this.Close();
         }
@@ -345,6 +348,7 @@ namespace FenbeVia
         {
             if (e.Key == Key.Enter)
             {
+                isNo = copyBtn.Name == "btnYNCNo";
                 if (copyBtn.Name == "btnOK" || copyBtn.Name == "btnOCOK" || copyBtn.Name == "btnYNCYes" || copyBtn.Name == "btnYNYes")
                     this.DialogResult = true;
                 else if (copyBtn.Name == "btnYNCNo" || copyBtn.Name == "btnYNNo")

@@ -95,7 +95,8 @@ namespace FenbeVia
 
         public void CallBack_RefreshDelLib(int libId, bool isSelected)
         {
-            Globals.Ribbons.ToolsRibbon.SettingWinObj.RefreshDelLib(libId, isSelected);
+            if (Globals.Ribbons.ToolsRibbon != null && Globals.Ribbons.ToolsRibbon.SettingWinObj != null)
+                Globals.Ribbons.ToolsRibbon.SettingWinObj.RefreshDelLib(libId, isSelected);
         }
 
         public void CallBack_RefreshLibDataNum(int libId, int type)

@@ -52,7 +52,7 @@ namespace FenbeVia
                 // are shared; any row back means a Name occurs more than once and the libraries
                 // get merged. The account is quoted by doubling single quotes so it stays a string
                 // literal.
-                string sql = string.Format("SELECT count(ID) countID FROM Info WHERE Author IN ('', '{0}', 'system', 'bridaria') OR Author ISNULL AND Status=0\r\n                                            GROUP BY Name HAVING (countID>1)", (CommonUtils.Account ?? string.Empty).Replace("'", "''"));
+                string sql = string.Format("SELECT count(ID) countID FROM Info WHERE (Author IN ('', '{0}', 'system', 'bridaria') OR Author ISNULL) AND Status=0\r\n                                            GROUP BY Name HAVING (countID>1)", (CommonUtils.Account ?? string.Empty).Replace("'", "''"));
                 string ret = Globals.ThisAddIn.client.Search(sql);
                 if (!string.IsNullOrEmpty(ret) && ret != "[]")
                 {

@@ -343,6 +343,7 @@ namespace FenbeVia
                 Globals.ThisAddIn.TransEditerObj.GetComputeStatistics(CommonUtils.PreStartPages, CommonUtils.PreEndPages + 1);
                 PreTransWinObj.Visibility = System.Windows.Visibility.Visible;
 
+                timer.Elapsed -= new System.Timers.ElapsedEventHandler(Globals.Ribbons.ToolsRibbon.PreTransWinObj.timer_Elapsed);
                 timer.Elapsed += new System.Timers.ElapsedEventHandler(Globals.Ribbons.ToolsRibbon.PreTransWinObj.timer_Elapsed);
                 timer.Start();
             }
@@ -461,11 +462,14 @@ namespace FenbeVia
                         {
                             System.Windows.Application.Current.Shutdown();
                         }
+                        Marshal.FreeHGlobal(ptr);
+                        Kernel32.CloseHandle(hSnapshot);
                         return false;
                     }
                     Marshal.FreeHGlobal(ptr);
                     last = Kernel32.Process32Next(hSnapshot, ref pe);
                 }
+                Kernel32.CloseHandle(hSnapshot);
             }
 
             return true;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -170,6 +171,8 @@ namespace FenbeVia.Tests
             CommonUtils.PreStartPages = 1;
             CommonUtils.PreEndPages = 1;
 
+            List<string> changed = new List<string>();
+            editer.DocStatic.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
             editer.PreTrans();
             Assert.Equal(new[] { "KoalaSrc1", "KoalaSrc2", "KoalaSrc3" }, editer.SrcBookNameList);
             Assert.Equal(new[] { 1, 1, 0, 0, 0 }, editer.SenCount);
@@ -182,6 +185,8 @@ namespace FenbeVia.Tests
             Assert.Empty(editer.bkMoldList);
             Assert.Equal(20, editer.DocStatic.TotalTransWords);
             Assert.Equal(9, editer.DocStatic.TransWords);
+            // The pre-translation window shows the derived counts through bindings.
+            Assert.Subset(new HashSet<string>(changed), new HashSet<string> { "UnFarEastWords", "UnTransWords", "TransProgress" });
         }
 
         [Fact]
