@@ -9,6 +9,9 @@ namespace KoalaUpdate
     /// </summary>
     public partial class KTMessageBox : Window
     {
+        // ShowDialog gives false both for No and for a box closed without a choice.
+        bool isNo;
+
         public KTMessageBox()
         {
             InitializeComponent();
@@ -36,6 +39,7 @@ namespace KoalaUpdate
             this.tbTitle.Text = caption;
             this.tbInfo.Text = MessageBoxText;
             bool? result = ShowDialog();
+            if (result != true && !isNo && button == MessageBoxButton.YesNoCancel) return MessageBoxResult.Cancel;
             return GetMBoxBtnResult(button, result.Value);
         }
 
@@ -158,6 +162,7 @@ namespace KoalaUpdate
 
         private void btnYNCNo_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            isNo = true;
             DialogResult = false;
             Close();
         }

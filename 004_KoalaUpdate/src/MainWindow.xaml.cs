@@ -151,7 +151,10 @@ namespace KoalaUpdate
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
-                Install.Visibility = Visibility.Visible;
+                if (e.Error != null || e.Cancelled)
+                    KMessageBox.Show("下载失败！", "提示！");
+                else
+                    Install.Visibility = Visibility.Visible;
             }));
         }
 
