@@ -434,6 +434,7 @@ namespace KnowledgeBase
             }
             else
             {
+                txtBox.PreviewMouseDown -= OnPreviewMouseDown;
                 txtBox.PreviewMouseDown += OnPreviewMouseDown;
             }
         }

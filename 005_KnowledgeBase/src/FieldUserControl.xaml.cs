@@ -155,7 +155,7 @@ namespace KnowledgeBase
         }
         public int GetHashCode(FieldData obj)
         {
-            return obj.GetHashCode();
+            return obj.name.GetHashCode();
         }
     } 
 }

@@ -2,7 +2,7 @@ using System.ComponentModel;
 
 namespace KnowledgeBase
 {
-    public class FilterItem
+    public class FilterItem : INotifyPropertyChanged
     {
         /// <summary>
         /// Setting this field directly skips the change notification that IsCheck raises.

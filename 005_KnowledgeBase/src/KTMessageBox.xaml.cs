@@ -18,6 +18,8 @@ namespace KnowledgeBase {
         /// set before the first key arrives.
         /// </summary>
         Button copyBtn = null;                                                  // 现焦点按扭
+        // ShowDialog gives false both for No and for a box closed without a choice.
+        bool isNo;
         #endregion 内部变量
 
         #region == 构造函数 ==
@@ -62,7 +64,9 @@ namespace KnowledgeBase {
 
             var result = this.ShowDialog();
 
-            // Only true and false are told apart; GetMBoxBtnResult maps them to the button set.
+            // A Yes/No/Cancel box closed without Yes or No is Cancel; otherwise GetMBoxBtnResult
+            // maps true and false to the button set.
+            if (result != true && !isNo && button == MessageBoxButton.YesNoCancel) return MessageBoxResult.Cancel;
             return GetMBoxBtnResult(button, result.Value);
         }
 
@@ -218,6 +222,7 @@ namespace KnowledgeBase {
         }
 
         private void btnYNCNo_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
+            isNo = true;
             DialogResult = false;
             this.Close();
         }
@@ -305,6 +310,7 @@ namespace KnowledgeBase {
             // PreviewKeyDown on the window sees Return before the focused button does. Marking it
             // handled keeps the button from acting on the same key.
             if (e.Key == Key.Return) {                                          // 执行控件
+                isNo = copyBtn.Name == "btnYNCNo";
                 if (copyBtn.Name == "btnOK" || copyBtn.Name == "btnOCOK" || copyBtn.Name == "btnYNCYes" || copyBtn.Name == "btnYNYes") {
                     DialogResult = true;
                 } else if (copyBtn.Name == "btnYNCNo" || copyBtn.Name == "btnYNNo") {

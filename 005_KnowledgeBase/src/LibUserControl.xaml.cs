@@ -463,6 +463,7 @@ namespace KnowledgeBase
             {
                 // Reached only when the box keeps real text; an empty box gets the placeholder
                 // again above.
+                wTxtBox.PreviewMouseDown -= OnPreviewMouseDown;
                 wTxtBox.PreviewMouseDown += OnPreviewMouseDown;
             }
         }

@@ -56,6 +56,8 @@ namespace KnowledgeBase.ViewModel
             // stretched rather than letterboxed.
             Bitmap cutPhoto = CutPhoto(EditingPhoto, xRatio, yRatio, widthRatio, heightRatio);
             Bitmap smallPohoto = Resize(cutPhoto, 180, 180);
+            smallPohoto.Dispose();
+            cutPhoto.Dispose();
         }
         /// <summary>
         /// 适当裁切图片 供方法SaveUserHeadPhoto调用
@@ -67,7 +69,9 @@ namespace KnowledgeBase.ViewModel
         /// <param name="heightRatio">高度比例</param>
         private Bitmap CutPhoto(string srcPhotoPath, double xRatio, double yRatio, double widthRatio, double heightRatio)
         {
-            Bitmap srcPhoto = new Bitmap(System.Drawing.Image.FromFile(srcPhotoPath));
+            System.Drawing.Image srcImage = System.Drawing.Image.FromFile(srcPhotoPath);
+            Bitmap srcPhoto = new Bitmap(srcImage);
+            srcImage.Dispose();
             // Ratios are fractions of the source size, and the casts truncate. Example: an 800×600
             // source with 0.25, 0.1, 0.5, 0.5 gives x 200, y 60 and a 400×300 crop.
             int xPosition = (int)(srcPhoto.Width * xRatio);
@@ -77,7 +81,7 @@ namespace KnowledgeBase.ViewModel
 
             Bitmap cutPhoto = new Bitmap(cutWidth, cutHeigth);
 
-            int xCount = 1;
+            int xCount = 0;
             // Clamp so GetPixel never reads past the source edge when the crop box runs off it.
             // The rest of cutPhoto is left unpainted.
             int xMax = cutWidth + xPosition;
@@ -91,10 +95,10 @@ namespace KnowledgeBase.ViewModel
                 yMax = srcPhoto.Height;
             }
 
-            for (int i = xPosition + 1; i < xMax; i++)
+            for (int i = xPosition; i < xMax; i++)
             {
-                int yCount = 1;
-                for (int j = yPosition + 1; j < yMax; j++)
+                int yCount = 0;
+                for (int j = yPosition; j < yMax; j++)
                 {
                     System.Drawing.Color color = srcPhoto.GetPixel(i, j);
                     cutPhoto.SetPixel(xCount, yCount, color);
@@ -102,6 +106,7 @@ namespace KnowledgeBase.ViewModel
                 }
                 xCount++;
             }
+            srcPhoto.Dispose();
             return cutPhoto;
         }
         /// <summary>
