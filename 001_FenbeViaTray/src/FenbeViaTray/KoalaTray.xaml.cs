@@ -189,6 +189,7 @@ namespace FenbeViaTray {
             Microsoft.Win32.RegistryKey myKey2 = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(jsonPath, true);
             // The value is "file:///" + the .vsto path (forward or back slashes) + "|vstolocal".
             string installPath = myKey2.GetValue("Manifest").ToString().Replace(@"file:\\\", "").Replace("file:///", "").Replace('/', '\\'); //获取插件的安装路径
+            myKey2.Close();
             // Drops everything after the last backslash, e.g. "C:\Koala\Addin.vsto" becomes
             // "C:\Koala\".
             installPath = System.Text.RegularExpressions.Regex.Replace(installPath, @"[^\\]*$", "");

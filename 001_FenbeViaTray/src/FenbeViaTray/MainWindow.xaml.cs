@@ -6,16 +6,18 @@ namespace FenbeViaTray {
     /// MainWindow.xaml 的交互逻辑
     /// </summary>
     public partial class MainWindow : Window {
+        // Held while the tray runs, so that a later copy finds the name taken.
+        private Mutex mutex;
+
         public MainWindow() {
             InitializeComponent();
 
             bool createnew;
             // createnew is false when a mutex named "KoalaTray" already exists, and then this copy
             // shuts down.
-            using (System.Threading.Mutex mutex = new Mutex(false, "KoalaTray", out createnew)) {
-                if (mutex == null) {
-                    return;
-                }
+            mutex = new Mutex(false, "KoalaTray", out createnew);
+            if (mutex == null) {
+                return;
             }
             if (!createnew) {
                 App.Current.Shutdown();
