@@ -123,7 +123,7 @@ namespace FenbeViaTray {
             // Loaded can fire again each time the popup opens, so a fresh list replaces the old
             // one.
             Action action = delegate {
-                lstFunction.ItemsSource = (List<FuncClass>)null;
+                lstFunction.ItemsSource = null;
                 lstFunction.ItemsSource = listItem;
             };
             // Invoke blocks the worker until the dispatcher has applied the list.
@@ -199,7 +199,7 @@ namespace FenbeViaTray {
 
         //窗体置顶
         private static void ShowTop(IntPtr _ptrFindWindow) {
-            if ((IntPtr)_ptrFindWindow != IntPtr.Zero) {
+            if (_ptrFindWindow != IntPtr.Zero) {
                 // 1 restores a minimized window before it takes focus.
                 ShowWindow(_ptrFindWindow, 1);
                 SetForegroundWindow(_ptrFindWindow);
