@@ -184,12 +184,12 @@ namespace FenbeViaTray {
 
         //获取插件的安装路径
         private static string GetPathData() {
-            string jsonPath = "Software\\Microsoft\\Office\\Word\\Addins\\FenbeVia"; //HKEY_CURRENT_USER下完整的注册表项
+            string keyPath = "Software\\Microsoft\\Office\\Word\\Addins\\FenbeVia"; //HKEY_CURRENT_USER下完整的注册表项
             // Throws if the key or its Manifest value is absent.
-            Microsoft.Win32.RegistryKey myKey2 = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(jsonPath, true);
+            Microsoft.Win32.RegistryKey addinKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(keyPath, true);
             // The value is "file:///" + the .vsto path (forward or back slashes) + "|vstolocal".
-            string installPath = myKey2.GetValue("Manifest").ToString().Replace(@"file:\\\", "").Replace("file:///", "").Replace('/', '\\'); //获取插件的安装路径
-            myKey2.Close();
+            string installPath = addinKey.GetValue("Manifest").ToString().Replace(@"file:\\\", "").Replace("file:///", "").Replace('/', '\\'); //获取插件的安装路径
+            addinKey.Close();
             // Drops everything after the last backslash, e.g. "C:\Koala\Addin.vsto" becomes
             // "C:\Koala\".
             installPath = System.Text.RegularExpressions.Regex.Replace(installPath, @"[^\\]*$", "");
