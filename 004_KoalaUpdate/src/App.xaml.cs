@@ -16,8 +16,7 @@ namespace KoalaUpdate
             {
                 if (pro.Id != currentprocess.Id)
                 {
-                    TimeSpan dif = pro.StartTime - currentprocess.StartTime;
-                    if (dif.TotalMilliseconds <= 0)
+                    if ((pro.StartTime - currentprocess.StartTime).TotalMilliseconds <= 0)
                     {
                         Environment.Exit(0);
                         break;

@@ -160,8 +160,7 @@ namespace KoalaUpdate
 
         private void Install_Click(object sender, RoutedEventArgs e)
         {
-            String MD5 = GetFileMD5(DlfilePath);
-            if (FileMD5 != MD5)
+            if (FileMD5 != GetFileMD5(DlfilePath))
             {
                 KMessageBox.Show("文件下载错误！请重试！", "提示！");
 
@@ -218,8 +217,7 @@ namespace KoalaUpdate
         private void CloseWord()
         {
             //获取所有正在启动的进程 
-            Process[] P_list = Process.GetProcesses();
-            foreach (Process instance in P_list)
+            foreach (Process instance in Process.GetProcesses())
             {
                 //进程名称. 
                 if ("WINWORD" == instance.ProcessName)
