@@ -55,21 +55,21 @@ namespace KoalaUpdate
         //set button
         public void SetMessageBoxButton(MessageBoxButton button)
         {
-            GridLengthConverter param = new GridLengthConverter();
-            this.gRow.Height = (GridLength)param.ConvertFromString("0");
+            GridLengthConverter gridConverter = new GridLengthConverter();
+            this.gRow.Height = (GridLength)gridConverter.ConvertFromString("0");
             switch (button)
             {
                 case MessageBoxButton.OK:
-                    this.gRow.Height = (GridLength)param.ConvertFromString("*");
+                    this.gRow.Height = (GridLength)gridConverter.ConvertFromString("*");
                     break;
                 case MessageBoxButton.OKCancel:
-                    this.gRowOC.Height = (GridLength)param.ConvertFromString("*");
+                    this.gRowOC.Height = (GridLength)gridConverter.ConvertFromString("*");
                     break;
                 case MessageBoxButton.YesNo:
-                    this.gRowYN.Height = (GridLength)param.ConvertFromString("*");
+                    this.gRowYN.Height = (GridLength)gridConverter.ConvertFromString("*");
                     break;
                 case MessageBoxButton.YesNoCancel:
-                    this.gRowYNC.Height = (GridLength)param.ConvertFromString("*");
+                    this.gRowYNC.Height = (GridLength)gridConverter.ConvertFromString("*");
                     break;
             }
 
