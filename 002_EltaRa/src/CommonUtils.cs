@@ -10,7 +10,7 @@ namespace EltaRa
 {
     /// <summary>
     /// Static holder for session state and persisted settings. Each settable property writes
-    /// through to the config file via IxneTra only when the value actually changes, so assigning the
+    /// through to the config file via ConfigManage only when the value actually changes, so assigning the
     /// same value costs no disk write.
     /// </summary>
     public class CommonUtils
@@ -66,7 +66,7 @@ namespace EltaRa
                 {
                     CommonUtils._Account = value;
                     if (!string.IsNullOrEmpty(CommonUtils._Account))
-                        IxneTra.SetValue("Account", CommonUtils._Account, true);
+                        ConfigManage.SetValue("Account", CommonUtils._Account, true);
                 }
             }
         }
@@ -78,7 +78,7 @@ namespace EltaRa
                 if (!CommonUtils._UserName.Equals(value))
                 {
                     CommonUtils._UserName = value;
-                    IxneTra.SetValue("UserName", CommonUtils._UserName, true);
+                    ConfigManage.SetValue("UserName", CommonUtils._UserName, true);
                 }
             }
         }
@@ -90,7 +90,7 @@ namespace EltaRa
                 if (!CommonUtils._ProxyIP.Equals(value))
                 {
                     CommonUtils._ProxyIP = value;
-                    IxneTra.SetValue("Proxy/IP", CommonUtils._ProxyIP, true);
+                    ConfigManage.SetValue("Proxy/IP", CommonUtils._ProxyIP, true);
                 }
             }
         }
@@ -102,7 +102,7 @@ namespace EltaRa
                 if (!CommonUtils._ProxyPort.Equals(value))
                 {
                     CommonUtils._ProxyPort = value;
-                    IxneTra.SetValue("Proxy/Port", CommonUtils._ProxyPort.ToString(), true);
+                    ConfigManage.SetValue("Proxy/Port", CommonUtils._ProxyPort.ToString(), true);
                 }
             }
         }
@@ -114,7 +114,7 @@ namespace EltaRa
                 if (!CommonUtils._IsProxyed.Equals(value))
                 {
                     CommonUtils._IsProxyed = value;
-                    IxneTra.SetValue("Proxy/Start", CommonUtils._IsProxyed.ToString().ToUpper(), true);
+                    ConfigManage.SetValue("Proxy/Start", CommonUtils._IsProxyed.ToString().ToUpper(), true);
                 }
             }
         }
@@ -126,7 +126,7 @@ namespace EltaRa
                 if (!CommonUtils._KoalaVer.Equals(value))
                 {
                     CommonUtils._KoalaVer = value;
-                    IxneTra.SetValue("Ver", CommonUtils._KoalaVer, true);
+                    ConfigManage.SetValue("Ver", CommonUtils._KoalaVer, true);
                 }
             }
         }
@@ -139,9 +139,9 @@ namespace EltaRa
                 {
                     CommonUtils._SrcLan = value;
                     // The "D" format stores the enum's numeric value, for example 1033 for the
-                    // default source. IxneTra.Init only accepts all-digit text when it reads the
+                    // default source. ConfigManage.Init only accepts all-digit text when it reads the
                     // value back.
-                    IxneTra.SetValue("Trans/SrcLan", string.Format("{0:D}", CommonUtils._SrcLan), true);
+                    ConfigManage.SetValue("Trans/SrcLan", string.Format("{0:D}", CommonUtils._SrcLan), true);
                 }
             }
         }
@@ -153,7 +153,7 @@ namespace EltaRa
                 if (!CommonUtils._TarLan.Equals(value))
                 {
                     CommonUtils._TarLan = value;
-                    IxneTra.SetValue("Trans/TarLan", string.Format("{0:D}", CommonUtils._TarLan), true);
+                    ConfigManage.SetValue("Trans/TarLan", string.Format("{0:D}", CommonUtils._TarLan), true);
                 }
             }
         }
@@ -165,7 +165,7 @@ namespace EltaRa
                 if (!CommonUtils._DefSenLibID.Equals(value))
                 {
                     CommonUtils._DefSenLibID = value;
-                    IxneTra.SetValue("Trans/DefSenLib", CommonUtils._DefSenLibID.ToString(), true);
+                    ConfigManage.SetValue("Trans/DefSenLib", CommonUtils._DefSenLibID.ToString(), true);
                 }
             }
         }
@@ -177,7 +177,7 @@ namespace EltaRa
                 if (!CommonUtils._DefTermLibID.Equals(value))
                 {
                     CommonUtils._DefTermLibID = value;
-                    IxneTra.SetValue("Trans/DefTermLib", CommonUtils._DefTermLibID.ToString(), true);
+                    ConfigManage.SetValue("Trans/DefTermLib", CommonUtils._DefTermLibID.ToString(), true);
                 }
             }
         }
@@ -190,8 +190,8 @@ namespace EltaRa
                 {
                     CommonUtils._FilterMatch = value;
                     // This stores the bare integer, for example "75". The default file holds
-                    // "80%"; IxneTra.Init reads either form back at start.
-                    IxneTra.SetValue("Trans/MatchingDegree", CommonUtils._FilterMatch.ToString(), true);
+                    // "80%"; ConfigManage.Init reads either form back at start.
+                    ConfigManage.SetValue("Trans/MatchingDegree", CommonUtils._FilterMatch.ToString(), true);
                 }
             }
         }
@@ -203,7 +203,7 @@ namespace EltaRa
                 if (!CommonUtils._FilterCount.Equals(value))
                 {
                     CommonUtils._FilterCount = value;
-                    IxneTra.SetValue("Trans/SenCount", CommonUtils._FilterCount.ToString(), true);
+                    ConfigManage.SetValue("Trans/SenCount", CommonUtils._FilterCount.ToString(), true);
                 }
             }
         }
@@ -215,7 +215,7 @@ namespace EltaRa
                 if (!CommonUtils._SelSenLibIDS.Equals(value))
                 {
                     CommonUtils._SelSenLibIDS = value;
-                    IxneTra.SetValue("Trans/SelSenLib", CommonUtils._SelSenLibIDS.ToString(), true);
+                    ConfigManage.SetValue("Trans/SelSenLib", CommonUtils._SelSenLibIDS.ToString(), true);
                 }
             }
         }
@@ -227,7 +227,7 @@ namespace EltaRa
                 if (!CommonUtils._SelTermLibIDS.Equals(value))
                 {
                     CommonUtils._SelTermLibIDS = value;
-                    IxneTra.SetValue("Trans/SelTermLib", CommonUtils._SelTermLibIDS.ToString(), true);
+                    ConfigManage.SetValue("Trans/SelTermLib", CommonUtils._SelTermLibIDS.ToString(), true);
                 }
             }
         }
@@ -374,7 +374,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
             }
             return codeList.Count;
         }

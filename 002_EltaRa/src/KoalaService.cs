@@ -788,7 +788,7 @@ namespace EltaRa
             {
                 return "";
             }
-            string url = string.Format("{0}?text={1}", IxneTra.GetValue("RootWordURL", "http://203.0.113.25/index.aspx"), HttpUtility.UrlEncode(src));
+            string url = string.Format("{0}?text={1}", ConfigManage.GetValue("RootWordURL", "http://203.0.113.25/index.aspx"), HttpUtility.UrlEncode(src));
             return WebComObj.GetHttpRequest(url,false);
         }
 
@@ -915,7 +915,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
                 return false;
             }
         }
@@ -1000,7 +1000,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
                 return false;
             }
         }
@@ -1067,7 +1067,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
             }
         }
 
@@ -1202,7 +1202,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
                 return "[]";
             }
         }
@@ -1214,7 +1214,7 @@ namespace EltaRa
         /// <returns>true表示设置成功,false设置失败</returns>
         public bool SetConfigValue(string key, string value)
         {
-            return IxneTra.SetValue(key, value, true);
+            return ConfigManage.SetValue(key, value, true);
         }
         /// <summary>
         /// 获得配置信息
@@ -1224,7 +1224,7 @@ namespace EltaRa
         /// <returns>获得的值</returns>
         public string GetConfigValue(string key, string defvar)
         {
-            return IxneTra.GetValue(key, defvar, true);
+            return ConfigManage.GetValue(key, defvar, true);
         }
         /// <summary>
         /// 获得配置信息值
@@ -1234,7 +1234,7 @@ namespace EltaRa
         /// <returns>获得的值</returns>
         public bool GetConfigBool(string key, bool defvar)
         {
-            return IxneTra.GetValueBool(key, defvar, true);
+            return ConfigManage.GetValueBool(key, defvar, true);
         }
         #endregion
 
@@ -1345,7 +1345,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
             }
         }
 
@@ -1382,7 +1382,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
             }
         }
 
@@ -1417,7 +1417,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
             }
         }
 
@@ -1443,7 +1443,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
             }
         }
 
@@ -1489,7 +1489,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
             }
         }
 
@@ -1529,7 +1529,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
             }
         }
 
@@ -1554,7 +1554,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaError(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaError(typeof(ConfigManage), ex);
             }
         }
         #region 通知Office刷新界面

@@ -67,7 +67,7 @@ namespace EltaRa
                     string root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BrileNor", "FenbeVia", "database");
                     CommonUtils.DBaseDirectory = Path.Combine(root, Version) + Path.DirectorySeparatorChar;
                 }
-                IxneTra.Init();
+                ConfigManage.Init();
                 SQLiteFunction.RegisterFunction(typeof(OrderSim));
                 SQLiteFunction.RegisterFunction(typeof(Split));
                 Open();
@@ -667,7 +667,7 @@ namespace EltaRa
                 }
                 if (range == SyncRangeType.Maintain)
                 {
-                    range = (SyncRangeType)int.Parse(IxneTra.GetValue(SyncKey(kind), ((int)SyncRangeType.Selected).ToString()));
+                    range = (SyncRangeType)int.Parse(ConfigManage.GetValue(SyncKey(kind), ((int)SyncRangeType.Selected).ToString()));
                 }
                 if (range == SyncRangeType.None)
                 {
@@ -715,11 +715,11 @@ namespace EltaRa
         {
             if (term != SyncRangeType.Maintain)
             {
-                IxneTra.SetValue(SyncKey(0), ((int)term).ToString());
+                ConfigManage.SetValue(SyncKey(0), ((int)term).ToString());
             }
             if (sen != SyncRangeType.Maintain)
             {
-                IxneTra.SetValue(SyncKey(1), ((int)sen).ToString());
+                ConfigManage.SetValue(SyncKey(1), ((int)sen).ToString());
             }
         }
 

@@ -153,7 +153,7 @@ namespace EltaRa
 
         private void Upload(string src, string tar, string types)
         {
-            string upUrl = string.Format("{0}?src={1}&tar={2}&what={3}&srclan={4}&tarlan={5}", IxneTra.GetValue("AutoTrans/UploadURL", AutoTransUploadURL), src, tar, types, CommonUtils.SrcLan.ToString(), CommonUtils.TarLan.ToString());
+            string upUrl = string.Format("{0}?src={1}&tar={2}&what={3}&srclan={4}&tarlan={5}", ConfigManage.GetValue("AutoTrans/UploadURL", AutoTransUploadURL), src, tar, types, CommonUtils.SrcLan.ToString(), CommonUtils.TarLan.ToString());
             GetHttpRequest(upUrl, true);
         }
 
@@ -579,7 +579,7 @@ namespace EltaRa
             try
             {
                 string account = HttpUtility.UrlEncode(CommonUtils.Account);
-                string url = string.Format("{0}?account={1}", IxneTra.GetValue("AutoTrans/CountURL", AutoTransCountURL), account);
+                string url = string.Format("{0}?account={1}", ConfigManage.GetValue("AutoTrans/CountURL", AutoTransCountURL), account);
                 return GetHttpRequest(url, true);
             }
             catch (Exception ex)

@@ -9,7 +9,7 @@ namespace EltaRa
 	/// Reads and writes the XML settings file under AppDirectory. Every key is a slash path
 	/// resolved under the root "Info" element.
 	/// </summary>
-	class IxneTra
+	class ConfigManage
 	{
 		private static XmlDocument xml = null;              //配置文件对象
         private static string ConfigPath = string.Empty;    //配置文件路径
@@ -95,7 +95,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaFatal(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaFatal(typeof(ConfigManage), ex);
                 xml = null;
                 return false;
             }
@@ -240,7 +240,7 @@ namespace EltaRa
             }
             catch (Exception ex)
             {
-                FenbeViaLog.KoalaFatal(typeof(IxneTra), ex);
+                FenbeViaLog.KoalaFatal(typeof(ConfigManage), ex);
                 return false;
             }
         }
@@ -359,7 +359,7 @@ namespace EltaRa
 			}
 			catch (Exception ex)
 			{
-				FenbeViaLog.KoalaFatal(typeof(IxneTra), ex);
+				FenbeViaLog.KoalaFatal(typeof(ConfigManage), ex);
                 return false;
 			}
             return true;
@@ -367,7 +367,7 @@ namespace EltaRa
 
 		public static string GetConfigPath()
 		{ 
-			return IxneTra.ConfigPath;
+			return ConfigManage.ConfigPath;
 		}
        
 	}
