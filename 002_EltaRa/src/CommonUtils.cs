@@ -282,78 +282,77 @@ namespace EltaRa
             {
                 // This first splits at ASCII and full-width clause punctuation, so no phrase ever
                 // spans a comma or a sentence end.
-                string[] array = Regex.Split(text, "[;,!?:]|，|。|；|！|？|、|／");
-                string[] array2 = array;
-                for (int i = 0; i < array2.Length; i++)
+                string[] clauses = Regex.Split(text, "[;,!?:]|，|。|；|！|？|、|／");
+                for (int i = 0; i < clauses.Length; i++)
                 {
-                    string text2 = array2[i];
-                    if ("" != text2)
+                    string clause = clauses[i];
+                    if ("" != clause)
                     {
                         // The capture group keeps delimiters in the result. Whitespace runs,
                         // numbers, and each single CJK, Hangul or kana-range character become
                         // separate tokens, and the text between them (for example a Latin word)
                         // becomes one token. For "ab 12" the tokens are "ab", " ", "12".
-                        List<string> list = Regex.Split(text2.Trim(), "(\\s+|[0-9][0-9.,]*|[\\u4e00-\\u9fa5]|[\\uac00-\\ud7ff]|[\\u0800-\\u4e00])").ToList<string>();
+                        List<string> list = Regex.Split(clause.Trim(), "(\\s+|[0-9][0-9.,]*|[\\u4e00-\\u9fa5]|[\\uac00-\\ud7ff]|[\\u0800-\\u4e00])").ToList<string>();
                         // Regex.Split yields empty strings between adjacent delimiters. They are
                         // removed so that each index is a real token.
                         list.RemoveAll((string x) => { return x.Equals(""); });
                         int count = list.Count;
                         for (int j = 0; j < count; j++)
                         {
-                            string text3 = string.Empty;
+                            string phrase = string.Empty;
                             if (!Regex.IsMatch(list[j], "\\s"))
                             {
-                                int num = j;
-                                int num2 = 1;
-                                // This finds the far end of the window starting at j. num2 counts
-                                // the non-whitespace tokens, so num ends where the window holds
+                                int end = j;
+                                int words = 1;
+                                // This finds the far end of the window starting at j. words counts
+                                // the non-whitespace tokens, so end stops where the window holds
                                 // maxLength of them, or is clamped to the last token.
-                                while (num2 != maxLength)
+                                while (words != maxLength)
                                 {
-                                    num++;
-                                    if (num < count && !Regex.IsMatch(list[num], "\\s"))
+                                    end++;
+                                    if (end < count && !Regex.IsMatch(list[end], "\\s"))
                                     {
-                                        num2++;
+                                        words++;
                                     }
-                                    if (num2 == maxLength)
+                                    if (words == maxLength)
                                     {
                                         break;
                                     }
-                                    if (num > count - 1)
+                                    if (end > count - 1)
                                     {
-                                        num = count - 1;
+                                        end = count - 1;
                                         break;
                                     }
                                 }
                                 // Windows are walked from longest to shortest. A window that ends
                                 // on whitespace, or that is shorter than minLength tokens, is
                                 // skipped.
-                                while (num >= j)
+                                while (end >= j)
                                 {
-                                    if (num != list.Count && !Regex.IsMatch(list[num], "\\s") && num - j + 1 >= minLength)
+                                    if (end != list.Count && !Regex.IsMatch(list[end], "\\s") && end - j + 1 >= minLength)
                                     {
-                                        text3 = string.Join("", list.GetRange(j, num - j + 1));
-                                        if (text3.Length >= 1)
+                                        phrase = string.Join("", list.GetRange(j, end - j + 1));
+                                        if (phrase.Length >= 1)
                                         {
                                             // Lower-casing makes matching case-insensitive. The
                                             // contains check keeps each code only once.
-                                            int hashcode = text3.ToLower().GetHashCode();
+                                            int hashcode = phrase.ToLower().GetHashCode();
                                             if (!codeList.Contains(hashcode))
                                             {
                                                 codeList.Add(hashcode);
                                             }
                                             // A trailing period is trimmed and also hashed, so
                                             // "end." adds codes for both "end." and "end".
-                                            if (!text3.TrimEnd(new char[]
+                                            if (!phrase.TrimEnd(new char[]
                                                 {
                                                     '.'
-                                                }).Equals(text3))
+                                                }).Equals(phrase))
                                             {
-                                                text3 = text3.TrimEnd(new char[]
+                                                phrase = phrase.TrimEnd(new char[]
                                                     {
                                                         '.'
                                                     });
-                                                hashcode = text3.ToLower().GetHashCode();
+                                                hashcode = phrase.ToLower().GetHashCode();
                                                 if (!codeList.Contains(hashcode))
                                                 {
                                                     codeList.Add(hashcode);
@@ -361,7 +360,7 @@ namespace EltaRa
                                             }
                                         }
                                     }
-                                    num--;
+                                    end--;
                                 }
                             }
                         }
