@@ -822,12 +822,12 @@ namespace EltaRa
 
             if (TermList != null && TermList.Count != 0)
             {
-                BsonValue transIDBv, infoIDBv, temp, temp0;
+                BsonValue transIDBv, infoIDBv, srcBv, tarBv;
                 string ids = string.Empty, infoIDs = string.Empty;
                 foreach (BsonDocument bt in TermList)
                 {
-                    if (bt.TryGetValue("Src", out temp) && bt.TryGetValue("Tar", out temp0) && bt.TryGetValue("TransID", out transIDBv) && bt.TryGetValue("InfoID", out infoIDBv) &&
-                        src == temp.ToString() && tar == temp0.ToString())
+                    if (bt.TryGetValue("Src", out srcBv) && bt.TryGetValue("Tar", out tarBv) && bt.TryGetValue("TransID", out transIDBv) && bt.TryGetValue("InfoID", out infoIDBv) &&
+                        src == srcBv.ToString() && tar == tarBv.ToString())
                     {
                         ids = ids + transIDBv + ",";
                         infoIDs = infoIDs + infoIDBv + ",";
@@ -1102,15 +1102,15 @@ namespace EltaRa
                 {
                     sqlText = string.Format("SELECT DataID,OrderSim(src,'{0}') sim  FROM ViRData WHERE src MATCH Split('{0}',-1) AND sim>0.1 ORDER BY sim DESC LIMIT 0, {1}", src.Replace("'", "''"), 50);
                 }
-                BsonArray count = KoalaDBObj.Search(sqlText);
-                if (count == null)
+                BsonArray arrSen = KoalaDBObj.Search(sqlText);
+                if (arrSen == null)
                 {
                     return "[]";
                 }
                 BsonValue dataIDBv;
                 string dataIDs = string.Empty;
                 Hashtable hashsim = new Hashtable();//存储每一句的相似度
-                foreach (BsonDocument bt in count)
+                foreach (BsonDocument bt in arrSen)
                 {
                     string dataID = bt.TryGetValue("DataID", out dataIDBv) ? dataIDBv.ToString() : "";
                     if (!string.IsNullOrEmpty(dataID))
@@ -1146,15 +1146,15 @@ namespace EltaRa
 										ON TransObj.DataID=dataObj.ID AND TransObj.InfoID=infoObj.ID WHERE TransObj.Status <>1 ", 1, EscapeSql(CommonUtils.Account), dataIDs);
                 }
 
-                count = KoalaDBObj.Search(sqlCur);
+                arrSen = KoalaDBObj.Search(sqlCur);
                 if (appid == "K001")
                 {
-                    if (null != count)
+                    if (null != arrSen)
                     {
-                        if (isFilter) //根据filter结果对count结果进行过滤（KoalaDB中句子过滤・２００１/１０/３）
+                        if (isFilter) //根据filter结果对arrSen结果进行过滤（KoalaDB中句子过滤・２００１/１０/３）
                         {
-                            count = WebComObj.TransFilter(ref count, src, CommonUtils.FilterMatch, CommonUtils.FilterCount);
-                            return count.ToString();
+                            arrSen = WebComObj.TransFilter(ref arrSen, src, CommonUtils.FilterMatch, CommonUtils.FilterCount);
+                            return arrSen.ToString();
                         }
                     }
                     else
@@ -1167,17 +1167,17 @@ namespace EltaRa
                 BsonArray arrNeibu = KoalaDBObj.Search(sqlNeibu);
                 BsonArray mergeResult = new BsonArray();
                 List<BsonValue> list = new List<BsonValue>();
-                if (count == null && arrNeibu == null)
+                if (arrSen == null && arrNeibu == null)
                 {
                     return "[]";
                 }
-                if (count != null && arrNeibu != null)
+                if (arrSen != null && arrNeibu != null)
                 {
-                    if (isFilter) //根据filter结果对count结果进行过滤（KoalaDB中句子过滤・２００１/１０/３）
+                    if (isFilter) //根据filter结果对arrSen结果进行过滤（KoalaDB中句子过滤・２００１/１０/３）
                     {
-                        count = WebComObj.TransFilter(ref count, src, CommonUtils.FilterMatch, CommonUtils.FilterCount);
+                        arrSen = WebComObj.TransFilter(ref arrSen, src, CommonUtils.FilterMatch, CommonUtils.FilterCount);
                     }
-                    foreach (BsonValue bv in count)
+                    foreach (BsonValue bv in arrSen)
                     {
                         if (bv.AsBsonDocument.TryGetValue("TransID", out dataIDBv))
                         {
@@ -1192,13 +1192,13 @@ namespace EltaRa
                             mergeResult.Add(bd);
                         }
                     }
-                    count.AddRange(mergeResult);//将网络查找的结果与内网查找结果进行合并
+                    arrSen.AddRange(mergeResult);//将网络查找的结果与内网查找结果进行合并
                 }
                 else
                 {
-                    count = count == null ? arrNeibu : count;
+                    arrSen = arrSen == null ? arrNeibu : arrSen;
                 }
-                return count.ToString();
+                return arrSen.ToString();
             }
             catch (Exception ex)
             {
