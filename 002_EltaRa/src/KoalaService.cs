@@ -179,8 +179,7 @@ namespace EltaRa
                 }
                 else
                 {
-                    strResult = SearchVRData(src, isFilter, appid);
-                    return strResult;
+                    return SearchVRData(src, isFilter, appid);
                 }
                 strResult = string.Format("{{ \"\" :{0}}}", strResult);
                 BsonValue resultType;

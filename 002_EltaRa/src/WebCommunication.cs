@@ -304,11 +304,11 @@ namespace EltaRa
                 }
                 else if (CommonUtils.TarLan == LangType.JPN)
                 {
-                    url = string.Format("{0}{1}&_prjid=0&_wordsplit=true", CommonUtils.CjMaxMatchURL, srcData);;
+                    url = string.Format("{0}{1}&_prjid=0&_wordsplit=true", CommonUtils.CjMaxMatchURL, srcData);
                 }
                 else if (CommonUtils.TarLan == LangType.KOR)
                 {
-                    url = string.Format("{0}{1}&_prjid=0&_wordsplit=true", CommonUtils.CkMaxMatchURL, srcData);;
+                    url = string.Format("{0}{1}&_prjid=0&_wordsplit=true", CommonUtils.CkMaxMatchURL, srcData);
                 }
                 result = GetHttpRequest(url);
             }
@@ -675,8 +675,7 @@ namespace EltaRa
                 SetWebRequest(request);
                 byte[] data = EncodeParsToSoap(bson, Sync_FunName);
                 WriteRequestData(request, data);
-                XmlDocument doc = new XmlDocument();
-                XmlDocument xmldoc = new XmlDocument();
+                XmlDocument xmldoc;
                 using (WebResponse response = request.GetResponse())
                     xmldoc = ReadXmlResponse(response);
                 XmlNamespaceManager manager = new XmlNamespaceManager(xmldoc.NameTable);
@@ -686,8 +685,7 @@ namespace EltaRa
                 string soapResult = node.InnerXml;
 
                 soapResult = Encoding.UTF8.GetString(Convert.FromBase64String(soapResult));
-                BsonDocument resultBson = BsonDocument.Parse(soapResult);
-                return resultBson;
+                return BsonDocument.Parse(soapResult);
             }
             catch (Exception ex)
             {
