@@ -24,7 +24,7 @@ namespace KnowledgeBase
         /// a modified clone, and its status field ("add", "edit", "delete", "restore",
         /// "realdelete") tells observers what was requested.
         /// </summary>
-        public static readonly DependencyProperty cProperty = DependencyProperty.Register("Termbase", typeof(LibData), typeof(BaseUserControl),
+        public static readonly DependencyProperty TermbaseProperty = DependencyProperty.Register("Termbase", typeof(LibData), typeof(BaseUserControl),
                                               new FrameworkPropertyMetadata(new PropertyChangedCallback(OnProChanged)));
 
         private enum defaultDictID : int
@@ -37,11 +37,11 @@ namespace KnowledgeBase
         {
             get
             {
-                return (LibData)GetValue(cProperty);
+                return (LibData)GetValue(TermbaseProperty);
             }
             set
             {
-                SetValue(cProperty, value);
+                SetValue(TermbaseProperty, value);
             }
         }
 
@@ -256,7 +256,7 @@ namespace KnowledgeBase
                 temp.status = status;
             }
 
-            SetValue(cProperty, temp);
+            SetValue(TermbaseProperty, temp);
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace KnowledgeBase
                 temp = (LibData)Termbase.Clone();
                 temp.status = "delete";
 
-                SetValue(cProperty, temp);
+                SetValue(TermbaseProperty, temp);
             }
         }
 
@@ -375,7 +375,7 @@ namespace KnowledgeBase
             temp = (LibData)Termbase.Clone();
             temp.status = "restore";
 
-            SetValue(cProperty, temp);
+            SetValue(TermbaseProperty, temp);
         }
 
         private void CleanDelbtn_Click(object sender, RoutedEventArgs e)
@@ -388,7 +388,7 @@ namespace KnowledgeBase
                 temp = (LibData)Termbase.Clone();
                 temp.status = "realdelete";
 
-                SetValue(cProperty, temp);
+                SetValue(TermbaseProperty, temp);
             }
         }
 

@@ -15,10 +15,10 @@ using System.Windows.Media;
         /// </summary>
         public FieldData Termclass
         {
-            get { return (FieldData)GetValue(cProperty); }
-            set { SetValue(cProperty, value); }
+            get { return (FieldData)GetValue(TermclassProperty); }
+            set { SetValue(TermclassProperty, value); }
         }
-        public static readonly DependencyProperty cProperty =
+        public static readonly DependencyProperty TermclassProperty =
                     DependencyProperty.Register("Termclass", typeof(FieldData),typeof( ClassUserControl),new FrameworkPropertyMetadata(new PropertyChangedCallback(OnProChanged)));
         /// <summary>
         /// 类属性改变
@@ -132,7 +132,7 @@ using System.Windows.Media;
                 a.num = int.Parse(this.txbNum.Text);
                 // Setting the property runs OnProChanged, which shows the typed name in tbkName
                 // and sets tboxNew.Tag to "True".
-                this.SetValue(cProperty, a);
+                this.SetValue(TermclassProperty, a);
             }
         }
         #endregion

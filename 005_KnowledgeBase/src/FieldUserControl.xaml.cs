@@ -29,10 +29,10 @@ namespace KnowledgeBase
         #region 自定义属性
         public FieldData Termclass
         { 
-            get { return (FieldData)this.GetValue(cProperty); }
-            set { this.SetValue(cProperty, value); }
+            get { return (FieldData)this.GetValue(TermclassProperty); }
+            set { this.SetValue(TermclassProperty, value); }
         }        
-        public static readonly DependencyProperty cProperty =
+        public static readonly DependencyProperty TermclassProperty =
             DependencyProperty.Register("Termclass",typeof(FieldData),typeof(FieldUserControl), 
             new FrameworkPropertyMetadata(new PropertyChangedCallback(OnProChanged)));
         private static void OnProChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
@@ -85,7 +85,7 @@ namespace KnowledgeBase
                 te.num = int.Parse(tblFieldNum.Text.ToString());
                 // A new instance always counts as a change, so OnProChanged runs and shows the new
                 // name; the old name is kept in prename.
-                this.SetValue(cProperty, te);
+                this.SetValue(TermclassProperty, te);
             }
         }
         private void TxtLostFocus(object sender, RoutedEventArgs e)

@@ -26,15 +26,15 @@ namespace KnowledgeBase
 
         public LibData Termbase
         {
-            get { return (LibData)GetValue(cProperty); }
-            set { SetValue(cProperty, value); }
+            get { return (LibData)GetValue(TermbaseProperty); }
+            set { SetValue(TermbaseProperty, value); }
         }
 
         /// <summary>
         /// Termbase doubles as the control's output. The handlers build a modified clone with
         /// status set and assign it, and that assignment runs OnProChanged.
         /// </summary>
-        public static readonly DependencyProperty cProperty = DependencyProperty.Register(
+        public static readonly DependencyProperty TermbaseProperty = DependencyProperty.Register(
                 "Termbase", typeof(LibData), typeof(LibUserControl)
                 , new FrameworkPropertyMetadata(new PropertyChangedCallback(OnProChanged)));
 
@@ -287,7 +287,7 @@ namespace KnowledgeBase
             }
             else
             {
-                SetValue(cProperty, wL);
+                SetValue(TermbaseProperty, wL);
             }
         }
         #endregion
@@ -359,7 +359,7 @@ namespace KnowledgeBase
                 // Nothing is removed here. The status on the new Termbase value carries the
                 // request.
                 wL.status = "delete";
-                SetValue(cProperty, wL);
+                SetValue(TermbaseProperty, wL);
 			} 
         }
         #endregion
@@ -404,7 +404,7 @@ namespace KnowledgeBase
             LibData wL = new LibData();
             wL = (LibData)Termbase.Clone();
             wL.status = "restore";
-            SetValue(cProperty, wL);
+            SetValue(TermbaseProperty, wL);
         }
         #endregion
 
@@ -418,7 +418,7 @@ namespace KnowledgeBase
                 LibData wL = new LibData();
                 wL = (LibData)Termbase.Clone();
                 wL.status = "realdelete";
-                SetValue(cProperty, wL);
+                SetValue(TermbaseProperty, wL);
             }  
         }
         #endregion

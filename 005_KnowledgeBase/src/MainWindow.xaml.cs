@@ -32,9 +32,9 @@ namespace KnowledgeBase
         private Dictionary<string, string> lanNames = new Dictionary<string, string>();  //No → NameCH
         private Dictionary<string, int> lanNos = new Dictionary<string, int>();          //NameCH → No
         private static readonly DependencyPropertyDescriptor LibDescriptor =
-            DependencyPropertyDescriptor.FromProperty(LibUserControl.cProperty, typeof(LibUserControl));
+            DependencyPropertyDescriptor.FromProperty(LibUserControl.TermbaseProperty, typeof(LibUserControl));
         private static readonly DependencyPropertyDescriptor FieldDescriptor =
-            DependencyPropertyDescriptor.FromProperty(FieldUserControl.cProperty, typeof(FieldUserControl));
+            DependencyPropertyDescriptor.FromProperty(FieldUserControl.TermclassProperty, typeof(FieldUserControl));
 
         public MainWindow()
         {
