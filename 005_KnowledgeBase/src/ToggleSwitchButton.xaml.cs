@@ -42,15 +42,15 @@ namespace KnowledgeBase
         private void OnIsCheckedChanged(DependencyPropertyChangedEventArgs args)
         {
             // When checked, the fill shows and the knob moves to the right.
-            fillRectangle.Visibility = (bool)IsChecked ? Visibility.Visible : Visibility.Collapsed;
-            slideBorder.HorizontalAlignment = (bool)IsChecked ? HorizontalAlignment.Right
-                                                          : HorizontalAlignment.Left;
+            fillRectangle.Visibility = IsChecked ? Visibility.Visible : Visibility.Collapsed;
+            slideBorder.HorizontalAlignment = IsChecked ? HorizontalAlignment.Right
+                                                    : HorizontalAlignment.Left;
 
-            if ((bool)IsChecked && Checked != null)
+            if (IsChecked && Checked != null)
             {
                 Checked(this, new RoutedEventArgs());
             }
-            if (!(bool)IsChecked && UnChecked != null)
+            if (!IsChecked && UnChecked != null)
             {
                 UnChecked(this, new RoutedEventArgs());
             }
