@@ -225,8 +225,7 @@ namespace KnowledgeBase
             string lanS = (string)cmboxSrcLang.SelectionBoxItem;
             string lanT = (string)cmboxTarLang.SelectionBoxItem;
 
-            LibData temp = new LibData();
-            temp = (LibData)Termbase.Clone();
+            LibData temp = (LibData)Termbase.Clone();
             temp.name = tName;
             // The pair is stored as source + "—" + target, e.g. "X" and "Y" give "X—Y".
             // Editbtn_Click splits on this same connector.
@@ -324,8 +323,7 @@ namespace KnowledgeBase
             var str = KMessageBox.Show("是否删除该库？", "警告", bt);
             if ((str == MessageBoxResult.OK))
             {
-                LibData temp = new LibData();
-                temp = (LibData)Termbase.Clone();
+                LibData temp = (LibData)Termbase.Clone();
                 temp.status = "delete";
 
                 SetValue(TermbaseProperty, temp);
@@ -345,11 +343,9 @@ namespace KnowledgeBase
             rect.Tag = "base";
             status = "edit"; //编辑状态设为修改
 
-            LibData temp = new LibData();
-
             // Set before cloning, so the clone also carries WinAdd.
             Termbase.winIndex = (int)WinIndex.WinAdd;
-            temp = (LibData)Termbase.Clone();
+            LibData temp = (LibData)Termbase.Clone();
             // type is used directly as the item index, so it must match the item order: 0 is 句子库,
             // 1 is 术语库.
             cmbBaseChoose.SelectedIndex = temp.type;
@@ -371,8 +367,7 @@ namespace KnowledgeBase
         /// </summary>
         private void CleanReturnbtn_Click(object sender, RoutedEventArgs e)
         {
-            LibData temp = new LibData();
-            temp = (LibData)Termbase.Clone();
+            LibData temp = (LibData)Termbase.Clone();
             temp.status = "restore";
 
             SetValue(TermbaseProperty, temp);
@@ -384,8 +379,7 @@ namespace KnowledgeBase
             var str = KMessageBox.Show("彻底删除后将不可恢复，确定要彻底删除该术语库吗？", "警告", bt);
             if ((str == MessageBoxResult.OK))
             {
-                LibData temp = new LibData();
-                temp = (LibData)Termbase.Clone();
+                LibData temp = (LibData)Termbase.Clone();
                 temp.status = "realdelete";
 
                 SetValue(TermbaseProperty, temp);
@@ -402,8 +396,7 @@ namespace KnowledgeBase
             buc.gc3.Width = (GridLength)myGridLengthConverter.ConvertFrom(0);
             buc.gc4.Width = (GridLength)myGridLengthConverter.ConvertFrom(0);
 
-            int tmp = index;
-            switch (tmp)
+            switch (index)
             {
                 case (int)WinIndex.WinManager:
                     buc.gc1.Width = (GridLength)myGridLengthConverter.ConvertFromString("*");

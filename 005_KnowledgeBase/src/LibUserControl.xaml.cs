@@ -236,9 +236,8 @@ namespace KnowledgeBase
             string libType = (string)cboLibType.SelectionBoxItem;
             string srcLan = (string)cboSrcLan.SelectionBoxItem;
             string tarLan = (string)cboTarLan.SelectionBoxItem;
-            LibData wL = new LibData();
             // Changes are made on a clone, and SetValue below replaces Termbase with it.
-            wL = (LibData)Termbase.Clone();
+            LibData wL = (LibData)Termbase.Clone();
             wL.name = libName;
             wL.lan = srcLan + lanconnect + tarLan;
             wL.note = txtLibNote.Text.Trim();
@@ -354,8 +353,7 @@ namespace KnowledgeBase
 			MessageBoxResult result = KMessageBox.Show("是否删除该库？","警告",buttons);
 			if (result == MessageBoxResult.OK)
 			{
-				LibData wL = new LibData();
-                wL = (LibData)Termbase.Clone();
+                LibData wL = (LibData)Termbase.Clone();
                 // Nothing is removed here. The status on the new Termbase value carries the
                 // request.
                 wL.status = "delete";
@@ -379,11 +377,10 @@ namespace KnowledgeBase
             bucEdit = this;
             rect.Tag = "base";
             status = "edit";
-            LibData wL = new LibData();
             // Termbase is changed in place, without a property change. Clones taken afterwards,
             // including OKBtnClick's, carry winIndex 3. CancelBtnClick sets it back to 1.
             Termbase.winIndex = 3;
-            wL = (LibData)Termbase.Clone();
+            LibData wL = (LibData)Termbase.Clone();
             cboLibType.SelectedIndex = wL.type;
             // preblanguage must hold source—target, e.g. "A—B" gives "A" and "B". Without the
             // separator, the [1] below throws.
@@ -401,8 +398,7 @@ namespace KnowledgeBase
         #region 恢复术语库数据
         private void RestoreBtnClick(object sender, RoutedEventArgs e)
         {
-            LibData wL = new LibData();
-            wL = (LibData)Termbase.Clone();
+            LibData wL = (LibData)Termbase.Clone();
             wL.status = "restore";
             SetValue(TermbaseProperty, wL);
         }
@@ -415,8 +411,7 @@ namespace KnowledgeBase
             MessageBoxResult result = KMessageBox.Show("彻底删除后将不可恢复，确定要彻底删除该术语库吗？", "警告", buttons);
             if (result == MessageBoxResult.OK)
             {
-                LibData wL = new LibData();
-                wL = (LibData)Termbase.Clone();
+                LibData wL = (LibData)Termbase.Clone();
                 wL.status = "realdelete";
                 SetValue(TermbaseProperty, wL);
             }  
