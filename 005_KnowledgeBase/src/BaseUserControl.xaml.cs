@@ -51,7 +51,7 @@ namespace KnowledgeBase
         /// </summary>
         private static void OnProChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
         {
-            BaseUserControl tud = o as BaseUserControl;
+            BaseUserControl card = o as BaseUserControl;
             LibData termB = (LibData)e.NewValue;
             if (termB.name != null)
             {
@@ -59,69 +59,69 @@ namespace KnowledgeBase
                 {
                     if (termB.winIndex == (int)WinIndex.WinManager || termB.winIndex==(int)WinIndex.WinClean)
                     {
-                        tud.rect.Tag = "blueBase";
+                        card.rect.Tag = "blueBase";
                     }
                 }
                 else if(termB.type == (int)Constant_CommonTermBase.typeS)
                 {
                     if (termB.winIndex == (int)WinIndex.WinManager)
                     {
-                        tud.rect.Tag = "orangeBase";
-                        BaseUserControl but = new BaseUserControl();
-                        tud.editBtn.Style = (Style)but.FindResource("SenbaseEditbtnStyle");
-                        tud.delBtn.Style = (Style)but.FindResource("SenbaseDelbtnStyle");
+                        card.rect.Tag = "orangeBase";
+                        BaseUserControl reference = new BaseUserControl();
+                        card.editBtn.Style = (Style)reference.FindResource("SenbaseEditbtnStyle");
+                        card.delBtn.Style = (Style)reference.FindResource("SenbaseDelbtnStyle");
                     }
                     else if (termB.winIndex == (int)WinIndex.WinClean)
                     {
-                        tud.rect.Tag = "orangeBase";
-                        BaseUserControl but = new BaseUserControl();
-                        tud.cleanGoback.Style = (Style)but.FindResource("SenbaseRebackbtnStyle");
-                        tud.cleandelBtn.Style = (Style)but.FindResource("SenbaseClearbtnStyle");
+                        card.rect.Tag = "orangeBase";
+                        BaseUserControl reference = new BaseUserControl();
+                        card.cleanGoback.Style = (Style)reference.FindResource("SenbaseRebackbtnStyle");
+                        card.cleandelBtn.Style = (Style)reference.FindResource("SenbaseClearbtnStyle");
                     }
                 }
             }
-            tud.labName.Text = termB.name;
-            tud.labName.ToolTip = termB.name;
-            tud.labNote.Content = termB.note;
-            tud.labCount.Content = termB.count + " 条";
-            tud.cleansourceName.Content = termB.source;
-            tud.cleanlabName.Text = termB.name;
-            tud.labLanguage.Content = termB.lan;
-            tud.cleanlabLanguage.Content = termB.lan;
+            card.labName.Text = termB.name;
+            card.labName.ToolTip = termB.name;
+            card.labNote.Content = termB.note;
+            card.labCount.Content = termB.count + " 条";
+            card.cleansourceName.Content = termB.source;
+            card.cleanlabName.Text = termB.name;
+            card.labLanguage.Content = termB.lan;
+            card.cleanlabLanguage.Content = termB.lan;
 
             // Ids 1 and 2 are the built-in sentence and term libraries. Hidden rather than
             // Collapsed, so the buttons keep their space.
             if (termB.id == (int)defaultDictID.TermDictID||termB.id==(int)defaultDictID.SenDictID)
             {
                 //系统库不能编辑和删除
-                tud.delBtn.Visibility = Visibility.Hidden;
-                tud.editBtn.Visibility = Visibility.Hidden;
+                card.delBtn.Visibility = Visibility.Hidden;
+                card.editBtn.Visibility = Visibility.Hidden;
             }
 
             // All four columns are zeroed first so that only the one chosen below is shown.
             GridLengthConverter myGridLengthConverter = new GridLengthConverter();
-            tud.gc1.Width = (GridLength)myGridLengthConverter.ConvertFrom(0);
-            tud.gc2.Width = (GridLength)myGridLengthConverter.ConvertFrom(0);
-            tud.gc3.Width = (GridLength)myGridLengthConverter.ConvertFrom(0);
-            tud.gc4.Width = (GridLength)myGridLengthConverter.ConvertFrom(0);
+            card.gc1.Width = (GridLength)myGridLengthConverter.ConvertFrom(0);
+            card.gc2.Width = (GridLength)myGridLengthConverter.ConvertFrom(0);
+            card.gc3.Width = (GridLength)myGridLengthConverter.ConvertFrom(0);
+            card.gc4.Width = (GridLength)myGridLengthConverter.ConvertFrom(0);
 
             switch (termB.winIndex)
             {
                 case (int)WinIndex.WinManager:
-                    tud.gc1.Width = (GridLength)myGridLengthConverter.ConvertFromString("*");
+                    card.gc1.Width = (GridLength)myGridLengthConverter.ConvertFromString("*");
                     // Manager and edit views shrink back to 148. The add and clean views keep
                     // whatever height the control already has.
-                    tud.Height = 148;
+                    card.Height = 148;
                     break;
                 case (int)WinIndex.WinEdit:
-                    tud.gc2.Width = (GridLength)myGridLengthConverter.ConvertFromString("*");
-                    tud.Height = 148;
+                    card.gc2.Width = (GridLength)myGridLengthConverter.ConvertFromString("*");
+                    card.Height = 148;
                     break;
                 case (int)WinIndex.WinAdd:
-                    tud.gc3.Width = (GridLength)myGridLengthConverter.ConvertFromString("*");
+                    card.gc3.Width = (GridLength)myGridLengthConverter.ConvertFromString("*");
                     break;
                 case (int)WinIndex.WinClean:
-                    tud.gc4.Width = (GridLength)myGridLengthConverter.ConvertFromString("*");
+                    card.gc4.Width = (GridLength)myGridLengthConverter.ConvertFromString("*");
                     break;
                 default:
                     break;
@@ -221,7 +221,7 @@ namespace KnowledgeBase
                 return;
             }
 
-            string str = (string)cmbBaseChoose.SelectionBoxItem;
+            string libType = (string)cmbBaseChoose.SelectionBoxItem;
             string lanS = (string)cmboxSrcLang.SelectionBoxItem;
             string lanT = (string)cmboxTarLang.SelectionBoxItem;
 
@@ -232,14 +232,14 @@ namespace KnowledgeBase
             temp.lan = lanS + lanconnect + lanT;
             temp.note = rtboxNote.Text.Trim();
 
-            if (str == "术语库")
+            if (libType == "术语库")
             {
                 temp.type = (int)Constant_CommonTermBase.typeT;
                 rect.Tag = "blueBase";
                 editBtn.Style = (Style)this.FindResource("baseEditbtnStyle");
                 delBtn.Style = (Style)this.FindResource("baseDelbtnStyle");
             }
-            else if (str == "句子库")
+            else if (libType == "句子库")
             {
                 temp.type = (int)Constant_CommonTermBase.typeS;
                 rect.Tag = "orangeBase";
@@ -319,9 +319,9 @@ namespace KnowledgeBase
         /// </summary>
         private void Delbtn_Click(object sender, RoutedEventArgs e)
         {
-            MessageBoxButton bt = MessageBoxButton.OKCancel;
-            var str = KMessageBox.Show("是否删除该库？", "警告", bt);
-            if ((str == MessageBoxResult.OK))
+            MessageBoxButton buttons = MessageBoxButton.OKCancel;
+            var result = KMessageBox.Show("是否删除该库？", "警告", buttons);
+            if ((result == MessageBoxResult.OK))
             {
                 LibData temp = (LibData)Termbase.Clone();
                 temp.status = "delete";
@@ -375,9 +375,9 @@ namespace KnowledgeBase
 
         private void CleanDelbtn_Click(object sender, RoutedEventArgs e)
         {
-            MessageBoxButton bt = MessageBoxButton.OKCancel;
-            var str = KMessageBox.Show("彻底删除后将不可恢复，确定要彻底删除该术语库吗？", "警告", bt);
-            if ((str == MessageBoxResult.OK))
+            MessageBoxButton buttons = MessageBoxButton.OKCancel;
+            var result = KMessageBox.Show("彻底删除后将不可恢复，确定要彻底删除该术语库吗？", "警告", buttons);
+            if ((result == MessageBoxResult.OK))
             {
                 LibData temp = (LibData)Termbase.Clone();
                 temp.status = "realdelete";

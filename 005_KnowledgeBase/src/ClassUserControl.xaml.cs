@@ -28,14 +28,14 @@ using System.Windows.Media;
         private static void OnProChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
         {  
            ClassUserControl userC= o as ClassUserControl;
-           FieldData ckp = (FieldData)e.NewValue;
-           userC.tbkName.Text = ckp.name;
-           userC.tbkName.ToolTip = ckp.name;
-           userC.tbkName.Tag = ckp.id;
-           userC.txbNum.Text = ckp.num.ToString();
+           FieldData field = (FieldData)e.NewValue;
+           userC.tbkName.Text = field.name;
+           userC.tbkName.ToolTip = field.name;
+           userC.tbkName.Tag = field.id;
+           userC.txbNum.Text = field.num.ToString();
            // Only "U" counts as a user category; any other value, including null, gets the file
            // style.
-           if (ckp.no== "U")
+           if (field.no== "U")
            {
                userC.imgNo.Tag = "user";
            }
@@ -44,7 +44,7 @@ using System.Windows.Media;
                userC.imgNo.Tag = "file";
            }
            // Stored as "True" or "False", the text form of the bool.
-           userC.tboxNew.Tag = ckp.isCreateNewClass.ToString();
+           userC.tboxNew.Tag = field.isCreateNewClass.ToString();
         }
 
         public ClassUserControl()
@@ -68,9 +68,9 @@ using System.Windows.Media;
             {
                 return;
             }
-            SolidColorBrush bla= new SolidColorBrush();
-            bla.Color = Color.FromArgb(0,0,0, 0);
-            this.rect.Fill=bla;
+            SolidColorBrush brush= new SolidColorBrush();
+            brush.Color = Color.FromArgb(0,0,0, 0);
+            this.rect.Fill=brush;
         }
         /// <summary>
         /// 离控件
@@ -83,9 +83,9 @@ using System.Windows.Media;
             {
                 return;
             }
-            SolidColorBrush bla = new SolidColorBrush();
-            bla.Color = Color.FromArgb(0, 0, 0, 0);
-            this.rect.Fill = bla;
+            SolidColorBrush brush = new SolidColorBrush();
+            brush.Color = Color.FromArgb(0, 0, 0, 0);
+            this.rect.Fill = brush;
         }
         #endregion
 
@@ -117,22 +117,22 @@ using System.Windows.Media;
             // Only acts while the box is visible, so LostFocus on a hidden box creates nothing.
             if (this.tboxNew.Visibility == Visibility.Visible)
             {
-                SolidColorBrush bla = new SolidColorBrush();
-                bla.Color = Color.FromArgb(0, 0, 0, 0);
-                this.rect.Fill = bla;
+                SolidColorBrush brush = new SolidColorBrush();
+                brush.Color = Color.FromArgb(0, 0, 0, 0);
+                this.rect.Fill = brush;
                 this.isMouseEvent = true;
-                FieldData a = new FieldData();
-                a.name = this.tboxNew.Text.ToString();
-                a.prename = this.tbkName.Text.ToString();
+                FieldData field = new FieldData();
+                field.name = this.tboxNew.Text.ToString();
+                field.prename = this.tbkName.Text.ToString();
                 // These parses read back what OnProChanged wrote, so Termclass must have been set
                 // before the box commits.
-                a.id =long.Parse(this.tbkName.Tag.ToString());
-                a.no = "U";
-                a.isCreateNewClass = true;
-                a.num = int.Parse(this.txbNum.Text);
+                field.id =long.Parse(this.tbkName.Tag.ToString());
+                field.no = "U";
+                field.isCreateNewClass = true;
+                field.num = int.Parse(this.txbNum.Text);
                 // Setting the property runs OnProChanged, which shows the typed name in tbkName
                 // and sets tboxNew.Tag to "True".
-                this.SetValue(TermclassProperty, a);
+                this.SetValue(TermclassProperty, field);
             }
         }
         #endregion

@@ -40,13 +40,13 @@ namespace KnowledgeBase
             // Copies the FieldData into the visuals. The id and num are kept in tblFieldName.Tag
             // and tblFieldNum.Text because tboxInputFinished parses them back from there.
             FieldUserControl control = o as FieldUserControl;
-            FieldData te = (FieldData)e.NewValue;
-            control.tblFieldName.Text = te.name;
-            control.tblFieldName.ToolTip = te.name; ;
-            control.tblFieldName.Tag = te.id;
-            control.tblFieldNum.Text = te.num.ToString();
+            FieldData field = (FieldData)e.NewValue;
+            control.tblFieldName.Text = field.name;
+            control.tblFieldName.ToolTip = field.name; ;
+            control.tblFieldName.Tag = field.id;
+            control.tblFieldNum.Text = field.num.ToString();
             // A no of "U" marks a user entry; any other value, null included, shows as "file".
-            if (te.no == "U")
+            if (field.no == "U")
             {
                 control.rectImgNo.Tag = "user";
             }
@@ -54,7 +54,7 @@ namespace KnowledgeBase
             {
                 control.rectImgNo.Tag = "file";
             }
-            control.txtFieldName.Tag = te.isCreateNewClass.ToString();
+            control.txtFieldName.Tag = field.isCreateNewClass.ToString();
             
         }
         #endregion
@@ -75,17 +75,17 @@ namespace KnowledgeBase
                 IsMouseEvent = true;
 
                 //数据交互
-                FieldData te = new FieldData();
-                te.name = txtFieldName.Text.ToString();
-                te.prename = tblFieldName.Text.ToString();
+                FieldData field = new FieldData();
+                field.name = txtFieldName.Text.ToString();
+                field.prename = tblFieldName.Text.ToString();
                 // long.Parse and int.Parse throw if the stored id or count isn't numeric text.
-                te.id = long.Parse(tblFieldName.Tag.ToString());
-                te.no = "U";
-                te.isCreateNewClass = true;
-                te.num = int.Parse(tblFieldNum.Text.ToString());
+                field.id = long.Parse(tblFieldName.Tag.ToString());
+                field.no = "U";
+                field.isCreateNewClass = true;
+                field.num = int.Parse(tblFieldNum.Text.ToString());
                 // A new instance always counts as a change, so OnProChanged runs and shows the new
                 // name; the old name is kept in prename.
-                this.SetValue(TermclassProperty, te);
+                this.SetValue(TermclassProperty, field);
             }
         }
         private void TxtLostFocus(object sender, RoutedEventArgs e)
