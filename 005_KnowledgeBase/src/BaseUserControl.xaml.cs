@@ -321,7 +321,7 @@ namespace KnowledgeBase
         {
             MessageBoxButton buttons = MessageBoxButton.OKCancel;
             var result = KMessageBox.Show("是否删除该库？", "警告", buttons);
-            if ((result == MessageBoxResult.OK))
+            if (result == MessageBoxResult.OK)
             {
                 LibData temp = (LibData)Termbase.Clone();
                 temp.status = "delete";
@@ -377,7 +377,7 @@ namespace KnowledgeBase
         {
             MessageBoxButton buttons = MessageBoxButton.OKCancel;
             var result = KMessageBox.Show("彻底删除后将不可恢复，确定要彻底删除该术语库吗？", "警告", buttons);
-            if ((result == MessageBoxResult.OK))
+            if (result == MessageBoxResult.OK)
             {
                 LibData temp = (LibData)Termbase.Clone();
                 temp.status = "realdelete";

@@ -42,7 +42,7 @@ namespace KnowledgeBase
             FieldUserControl control = o as FieldUserControl;
             FieldData field = (FieldData)e.NewValue;
             control.tblFieldName.Text = field.name;
-            control.tblFieldName.ToolTip = field.name; ;
+            control.tblFieldName.ToolTip = field.name;
             control.tblFieldName.Tag = field.id;
             control.tblFieldNum.Text = field.num.ToString();
             // A no of "U" marks a user entry; any other value, null included, shows as "file".
