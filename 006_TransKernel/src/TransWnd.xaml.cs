@@ -129,7 +129,7 @@ namespace TransKernel
 
             Rectangle rect = sender as Rectangle;
 
-            if (lboxTrans.Items.Count >= 0 && (Visibility)rect.Visibility == Visibility.Visible)
+            if (lboxTrans.Items.Count >= 0 && rect.Visibility == Visibility.Visible)
             {
                 popusTrans.IsOpen = false;
                 popusTrans.PlacementTarget = rect;
