@@ -236,11 +236,11 @@ namespace TransKernel
         private List<string> DataParse(string json)
         {
 
-            BsonDocument bsonDoc2 = BsonDocument.Parse(json);
+            BsonDocument bsonDoc = BsonDocument.Parse(json);
 
             List<string> listWords = new List<string>();
 
-            BsonArray words = bsonDoc2["words"].AsBsonArray;
+            BsonArray words = bsonDoc["words"].AsBsonArray;
 
             //格式化目标语种数据，将目标语种数据结构化
             foreach (BsonArray item in words)
@@ -306,13 +306,13 @@ namespace TransKernel
 
                                     out_str = String.Format("{0}{1}{2}{3}", src, (char)1, lev, (char)2);
 
-                                    List<string> resultsget = new List<string>();
+                                    List<string> results = new List<string>();
                                     foreach (string x in tarSplits)
                                     {
                                         if (!string.IsNullOrEmpty(x))
                                         {
-                                            string[] vvs = x.Split((char)0x6);
-                                            foreach (var v in vvs)
+                                            string[] parts = x.Split((char)0x6);
+                                            foreach (var v in parts)
                                             {
                                                 var result = Regex.Replace(v, "^nil|nil" + (char)8 + "$|" + (char)8, "");
                                                 if (result.Contains((char)0x0d))
@@ -320,10 +320,10 @@ namespace TransKernel
 
                                                 result = Regex.Replace(result, ".*?" + (char)0x4 + ".*?" + (char)0x5, "");
 
-                                                if (!string.IsNullOrEmpty(result) && resultsget.IndexOf(result) == -1)
+                                                if (!string.IsNullOrEmpty(result) && results.IndexOf(result) == -1)
                                                 {
 
-                                                    resultsget.Add(result);
+                                                    results.Add(result);
                                                     out_str = out_str + result + (char)0x6;
                                                 }
                                             }
