@@ -11,7 +11,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Windows.Media.Animation;
 using System.Collections.ObjectModel;
 using System.Windows.Documents;
 

@@ -1,6 +1,3 @@
-using System.Security;
-using System.Security.Cryptography;
-
 namespace TransKernel
 {
     /// <summary>
