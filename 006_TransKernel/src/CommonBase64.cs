@@ -53,9 +53,7 @@ namespace TransKernel
         {
             char[] charBuffer = base64.ToCharArray();
 
-            byte[] bytes = Convert.FromBase64CharArray(charBuffer, 0, charBuffer.Length);
-
-            return bytes;
+            return Convert.FromBase64CharArray(charBuffer, 0, charBuffer.Length);
         }
 
         #endregion
@@ -89,9 +87,7 @@ namespace TransKernel
         {
             char[] charBuffer = base64.ToCharArray();
 
-            byte[] bytes = Convert.FromBase64CharArray(charBuffer, 0, charBuffer.Length);
-
-            return bytes;
+            return Convert.FromBase64CharArray(charBuffer, 0, charBuffer.Length);
         }
 
         #endregion
