@@ -781,9 +781,9 @@ namespace TransKernel
         /// ends up on the last marked term. Returns the position just after the range so the scan
         /// can continue.
         /// </summary>
-        private TextPointer SetRichEditerColor(RichTextBox richTextBox1, TextPointer tpStart, TextPointer tpEnd)
+        private TextPointer SetRichEditerColor(RichTextBox richTextBox, TextPointer tpStart, TextPointer tpEnd)
         {
-            TextRange range = richTextBox1.Selection;
+            TextRange range = richTextBox.Selection;
             TextPointer tp = tpEnd;
             this.Dispatcher.Invoke(new Action(() =>
            {
