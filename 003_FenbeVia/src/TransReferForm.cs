@@ -91,14 +91,14 @@ namespace FenbeVia
 		/// </summary>
 		public void SetHtmlLayout(string value)
 		{
-			string[] array = value.Split(new char[]
+			string[] parts = value.Split(new char[]
 			{
 				'|'
 			});
-			if (array.Length == 2)
+			if (parts.Length == 2)
 			{
-				this.autoTransFrom = array[0];
-				this.strModules = array[1];
+				this.autoTransFrom = parts[0];
+				this.strModules = parts[1];
 			}
 			this.SetModuleVisible();
 		}
@@ -114,7 +114,7 @@ namespace FenbeVia
 		/// whose "from" equals that label. Returns "" when no entry matches or there is no kernel
 		/// form.
 		/// </summary>
-		public string GetWebTrans(object[] obje)
+		public string GetWebTrans(object[] objs)
 		{
 			string text = string.Empty;
 			if (CommonUtils.isCheck == "youdao")
@@ -159,16 +159,16 @@ namespace FenbeVia
 			if (Globals.ThisAddIn.TransKernelFormObj != null)
 			{
 				string value = Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.SrcText;
-				foreach (BsonValue current in BsonDocument.Parse(string.Format("{{\"json\":{0}}}", obje))["json"].AsBsonArray)
+				foreach (BsonValue current in BsonDocument.Parse(string.Format("{{\"json\":{0}}}", objs))["json"].AsBsonArray)
 				{
 					BsonDocument bsonDocument = (BsonDocument)current;
-					BsonValue bsonValue;
-					bsonDocument.TryGetValue("from", out bsonValue);
-					BsonValue bsonValue2;
-					bsonDocument.TryGetValue("tar", out bsonValue2);
-					if (text == bsonValue)
+					BsonValue engine;
+					bsonDocument.TryGetValue("from", out engine);
+					BsonValue tar;
+					bsonDocument.TryGetValue("tar", out tar);
+					if (text == engine)
 					{
-						return bsonValue2.ToString();
+						return tar.ToString();
 					}
 				}
 			}
@@ -214,10 +214,10 @@ namespace FenbeVia
 			// on the nesting in transrefer.html and must change with it.
 			if (MouseButtons.Left == e.MouseButtonsPressed && string.IsNullOrEmpty(text))
 			{
-				HtmlElement elementFromPoint2 = this.webBrowser.Document.GetElementFromPoint(e.ClientMousePosition);
-				if (elementFromPoint2.GetAttribute("name") == "imgDel")
+				HtmlElement clicked = this.webBrowser.Document.GetElementFromPoint(e.ClientMousePosition);
+				if (clicked.GetAttribute("name") == "imgDel")
 				{
-					HtmlElement parent = elementFromPoint2.Parent.Parent.Parent.Parent.Parent.Parent;
+					HtmlElement parent = clicked.Parent.Parent.Parent.Parent.Parent.Parent;
 					// Entries in the bilingual-sentence section have no delete action.
 					if (parent.GetAttribute("id") == "divWeb")
 					{
@@ -227,18 +227,18 @@ namespace FenbeVia
 					{
 						// The first cell must parse as an int, or int.Parse throws. Single quotes
 						// are doubled in all three values.
-						string text2 = elementFromPoint2.Parent.Parent.Parent.Parent.Children[3].Children[0].Children[0].InnerText.Replace("'", "''");
-						string text3 = elementFromPoint2.Parent.Parent.Parent.Parent.Children[3].Children[0].Children[1].InnerText.Replace("'", "''");
-						string text4 = elementFromPoint2.Parent.Parent.Parent.Parent.Children[3].Children[0].Children[2].InnerText.Replace("'", "''");
-						string innerText = elementFromPoint2.Parent.Parent.Children[0].InnerText;
+						string libType = clicked.Parent.Parent.Parent.Parent.Children[3].Children[0].Children[0].InnerText.Replace("'", "''");
+						string ids = clicked.Parent.Parent.Parent.Parent.Children[3].Children[0].Children[1].InnerText.Replace("'", "''");
+						string libID = clicked.Parent.Parent.Parent.Parent.Children[3].Children[0].Children[2].InnerText.Replace("'", "''");
+						string key = clicked.Parent.Parent.Children[0].InnerText;
 						// The row is removed from the page only when the service reports success.
 						// The reference region is refreshed either way.
-						if (Globals.ThisAddIn.client.DeleteTrans(text3, text4, int.Parse(text2)))
+						if (Globals.ThisAddIn.client.DeleteTrans(ids, libID, int.Parse(libType)))
 						{
 							this.TRFInvokeScript("imgDel", new object[]
 							{
 								parent.GetAttribute("id"),
-								innerText
+								key
 							});
 						}
 						Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.RefreshReferenceRegion();
@@ -368,9 +368,9 @@ namespace FenbeVia
 			{
 				return;
 			}
-			string data2 = string.Format("{0}\u0001{1}", data, !this.IsAutoSearch);
-			this.SearchTerm(data2, true);
-			this.SearchTM(data2, true);
+			string query = string.Format("{0}\u0001{1}", data, !this.IsAutoSearch);
+			this.SearchTerm(query, true);
+			this.SearchTM(query, true);
 			this.SearchText(data);
 		}
 		public void InsterCbBoxValues(string value)
@@ -384,23 +384,23 @@ namespace FenbeVia
 		/// </summary>
 		private void SerchData(bool isChangeTermTM = true)
 		{
-			string @string = string.Empty;
+			string text = string.Empty;
 			if (string.IsNullOrEmpty(this.cbBoxValues.Text))
 			{
 				return;
 			}
-			@string = this.cbBoxValues.Text;
+			text = this.cbBoxValues.Text;
 			this.cbBoxValues.Items.Remove(this.cbBoxValues.Text);
-			this.cbBoxValues.Items.Insert(0, @string);
+			this.cbBoxValues.Items.Insert(0, text);
 			this.cbBoxValues.SelectedIndex = 0;
 			if (this.cbBoxValues.Items.Count > 5)
 			{
 				this.cbBoxValues.Items.RemoveAt(5);
 			}
-			string data = string.Format("{0}\u0001{1}", @string, !this.IsAutoSearch);
+			string data = string.Format("{0}\u0001{1}", text, !this.IsAutoSearch);
 			this.SearchTerm(data, isChangeTermTM);
 			this.SearchTM(data, isChangeTermTM);
-			this.SearchText(@string);
+			this.SearchText(text);
 		}
 		/// <summary>
 		/// SearchTerm and SearchTM must run before this, because threads '2' and '3' only push the
@@ -417,10 +417,10 @@ namespace FenbeVia
 			// snapshot, because the reset would discard it.
 			if (!string.IsNullOrEmpty(this.BodyHtml))
 			{
-				HtmlElement elementById = this.webBrowser.Document.GetElementById("divShowdivWeb");
-				if (elementById != null)
+				HtmlElement showWeb = this.webBrowser.Document.GetElementById("divShowdivWeb");
+				if (showWeb != null)
 				{
-					if (elementById.Children[1].InnerText.Trim() == "true")
+					if (showWeb.Children[1].InnerText.Trim() == "true")
 					{
 						this.IsMoreWeb = true;
 					}
@@ -429,10 +429,10 @@ namespace FenbeVia
 						this.IsMoreWeb = false;
 					}
 				}
-				HtmlElement elementById2 = this.webBrowser.Document.GetElementById("divShowdivTM");
-				if (elementById2 != null)
+				HtmlElement showTM = this.webBrowser.Document.GetElementById("divShowdivTM");
+				if (showTM != null)
 				{
-					if (elementById2.Children[1].InnerText.Trim() == "true")
+					if (showTM.Children[1].InnerText.Trim() == "true")
 					{
 						this.IsMoreTM = true;
 					}
@@ -441,10 +441,10 @@ namespace FenbeVia
 						this.IsMoreTM = false;
 					}
 				}
-				HtmlElement elementById3 = this.webBrowser.Document.GetElementById("divShowdivTerm");
-				if (elementById3 != null)
+				HtmlElement showTerm = this.webBrowser.Document.GetElementById("divShowdivTerm");
+				if (showTerm != null)
 				{
-					if (elementById3.Children[1].InnerText.Trim() == "true")
+					if (showTerm.Children[1].InnerText.Trim() == "true")
 					{
 						this.IsMoreTerm = true;
 					}
@@ -478,11 +478,11 @@ namespace FenbeVia
 			thread.Start();
 			// Each character of strModules starts one module: '1' machine translation, '2' terms,
 			// '3' TM, '4' bilingual sentences. Other characters are ignored.
-			char[] array = this.strModules.ToCharArray();
-			for (int i = 0; i < array.Length; i++)
+			char[] modules = this.strModules.ToCharArray();
+			for (int i = 0; i < modules.Length; i++)
 			{
-				char c = array[i];
-				string obj = string.Format("{0}\u0001{1}", text, !this.IsAutoSearch);
+				char c = modules[i];
+				string query = string.Format("{0}\u0001{1}", text, !this.IsAutoSearch);
 				if (c == '1')
 				{
 					this.AutoThread = new Thread(new ParameterizedThreadStart(this.SearchAutoTrans))
@@ -490,7 +490,7 @@ namespace FenbeVia
 						IsBackground = true
 					};
 					this.AutoThread.SetApartmentState(ApartmentState.STA);
-					this.AutoThread.Start(obj);
+					this.AutoThread.Start(query);
 				}
 				if (c == '2')
 				{
@@ -577,13 +577,13 @@ namespace FenbeVia
 				});
 				return;
 			}
-			string[] array = obj.ToString().Split(new char[]
+			string[] parts = obj.ToString().Split(new char[]
 			{
 				'\u0001'
 			});
-			if (array.Length == 2)
+			if (parts.Length == 2)
 			{
-				string text = array[0];
+				string text = parts[0];
 				object[] objs = new object[1];
 				// Cache key joins text, both languages and engine, for example
 				// "apple<##>ENG<##>CHN<##>e". A change to any one of them triggers a new lookup.
@@ -632,20 +632,20 @@ namespace FenbeVia
 			{
 				return;
 			}
-			string[] array = obj.ToString().Split(new char[]
+			string[] parts = obj.ToString().Split(new char[]
 			{
 				'\u0001'
 			});
-			if (array.Length == 2)
+			if (parts.Length == 2)
 			{
-				string text = array[0];
+				string text = parts[0];
 				this.ObjsTerm[0] = Globals.ThisAddIn.client.AnalyseTerm(text);
 				this.ObjsTerm[1] = this.IsMoreTerm;
 				// TermParse expects the list wrapped as {"list": ...}.
-				string term_json = "{ \"list\": " + this.ObjsTerm[0].ToString() + "}";
+				string termJson = "{ \"list\": " + this.ObjsTerm[0].ToString() + "}";
 				if (isChangeTermTM)
 				{
-					Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.TransKernelObj.TermParse(term_json);
+					Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.TransKernelObj.TermParse(termJson);
 				}
 			}
 		}
@@ -659,13 +659,13 @@ namespace FenbeVia
 			{
 				return;
 			}
-			string[] array = obj.ToString().Split(new char[]
+			string[] parts = obj.ToString().Split(new char[]
 			{
 				'\u0001'
 			});
-			if (array.Length == 2)
+			if (parts.Length == 2)
 			{
-				string text = array[0];
+				string text = parts[0];
 				this.ObjsTM[0] = Globals.ThisAddIn.client.SearchEx(text, 2, true, "K001");
 				this.ObjsTM[1] = this.IsMoreTM;
 				if (isChangeTermTM)
@@ -692,20 +692,20 @@ namespace FenbeVia
 			foreach (BsonValue current in BsonDocument.Parse(string.Format("{{\"json\":{0}}}", tmArray))["json"].AsBsonArray)
 			{
 				BsonDocument bsonDocument = (BsonDocument)current;
-				string[] array = new string[4];
-				BsonValue bsonValue;
-				bsonDocument.TryGetValue("Tar", out bsonValue);
-				BsonValue bsonValue2;
-				bsonDocument.TryGetValue("Degree", out bsonValue2);
-				BsonValue bsonValue3;
-				bsonDocument.TryGetValue("Name", out bsonValue3);
-				BsonValue bsonValue4;
-				bsonDocument.TryGetValue("Src", out bsonValue4);
-				array[0] = bsonValue.ToString();
-				array[1] = bsonValue2.ToString();
-				array[2] = bsonValue3.ToString();
-				array[3] = bsonValue4.ToString();
-				Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.TmGroup.Add(array);
+				string[] group = new string[4];
+				BsonValue tar;
+				bsonDocument.TryGetValue("Tar", out tar);
+				BsonValue degree;
+				bsonDocument.TryGetValue("Degree", out degree);
+				BsonValue name;
+				bsonDocument.TryGetValue("Name", out name);
+				BsonValue src;
+				bsonDocument.TryGetValue("Src", out src);
+				group[0] = tar.ToString();
+				group[1] = degree.ToString();
+				group[2] = name.ToString();
+				group[3] = src.ToString();
+				Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.TmGroup.Add(group);
 			}
 			Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.TMInsertEdit();
 		}
@@ -795,10 +795,9 @@ namespace FenbeVia
 		}
 		private void SearchFromWeb(string strURL)
 		{
-			string empty = string.Empty;
-			empty = this.cbBoxValues.Text;
+			string text = this.cbBoxValues.Text;
 			// The query is escaped, so spaces and '&' stay part of the search term.
-			Process.Start(strURL + Uri.EscapeDataString(empty));
+			Process.Start(strURL + Uri.EscapeDataString(text));
 		}
 		/// <summary>
 		/// Choosing a history entry moves it to the front without starting a search.
