@@ -505,7 +505,7 @@ namespace FenbeVia
                                     WindowState = WindowState.Minimized;
                                 }));
                 }
-                else if (Globals.ThisAddIn.Application.WindowState == Microsoft.Office.Interop.Word.WdWindowState.wdWindowStateMaximize || (int)Globals.ThisAddIn.Application.WindowState == 0)
+                else if (Globals.ThisAddIn.Application.WindowState == Microsoft.Office.Interop.Word.WdWindowState.wdWindowStateMaximize || Globals.ThisAddIn.Application.WindowState == Microsoft.Office.Interop.Word.WdWindowState.wdWindowStateNormal)
                 {
                     Dispatcher.Invoke(
                         new Action(

@@ -296,9 +296,8 @@ namespace FenbeVia
 		}
 		private void CbBoxValuesKeyDown(object sender, KeyEventArgs e)
 		{
-			// Key value 13 is Enter. IsAutoSearch is cleared first so the search is tagged as
-			// manual.
-			if (e.KeyValue == 13)
+			// IsAutoSearch is cleared first so the search is tagged as manual.
+			if (e.KeyValue == (int)Keys.Enter)
 			{
 				this.IsAutoSearch = false;
 				this.SerchData(false);

@@ -11,6 +11,7 @@ namespace Microsoft.Office.Interop.Word
 
     public enum WdWindowState
     {
+        wdWindowStateNormal = 0,
         wdWindowStateMaximize = 1,
         wdWindowStateMinimize = 2
     }
