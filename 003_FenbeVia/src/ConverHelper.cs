@@ -5,10 +5,10 @@ namespace FenbeVia
 {
     public static class ConverHelper
     {
-        public static ObservableCollection<ErrorData> ConverToObservableCollection<ErrorData>(IEnumerable<ErrorData> fromList)
+        public static ObservableCollection<T> ConverToObservableCollection<T>(IEnumerable<T> fromList)
         {
-            ObservableCollection<ErrorData> toList = new ObservableCollection<ErrorData>();
-            foreach (ErrorData item in fromList)
+            ObservableCollection<T> toList = new ObservableCollection<T>();
+            foreach (T item in fromList)
             {
                 toList.Add(item);
             }
