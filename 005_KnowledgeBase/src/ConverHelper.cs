@@ -9,9 +9,9 @@ namespace KnowledgeBase
         /// Copies items in enumeration order into a new collection; an empty source gives an empty
         /// collection.
         /// </summary>
-        public static ObservableCollection<TransData> ConverToObservableCollection<TransData>(IEnumerable<TransData> fromList)
+        public static ObservableCollection<T> ConverToObservableCollection<T>(IEnumerable<T> fromList)
         {
-            var to = new ObservableCollection<TransData>();
+            var to = new ObservableCollection<T>();
             foreach (var item in fromList)
             {
                 to.Add(item);
