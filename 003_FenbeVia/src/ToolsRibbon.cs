@@ -115,8 +115,8 @@ namespace FenbeVia
                     {
                         // 连接超时时间
                         var timeSpan = Globals.ThisAddIn.client.Endpoint.Binding.ReceiveTimeout;
-                        long timer = (long)timeSpan.TotalMilliseconds;
-                        TimerObj = new Timer(CallTimerObj, "", timer, timer);
+                        long interval = (long)timeSpan.TotalMilliseconds;
+                        TimerObj = new Timer(CallTimerObj, "", interval, interval);
                     }
 #endregion
                     // 检测翻译窗口是否已启动
@@ -419,7 +419,7 @@ namespace FenbeVia
         }
         public void StartTermDB()
         {
-            if (GetSystemProcess("KnowledgeBase.exe")
+            if (IsProcessNotRunning("KnowledgeBase.exe")
                 && System.IO.File.Exists(CommonUtils.AppDirectory + "KnowledgeBase.exe"))
             {
                 this.ProcessStart("KnowledgeBase.exe", "");
@@ -438,7 +438,7 @@ namespace FenbeVia
         /// </summary>
         /// <param name="name">process`s name</param>
         /// <returns>true if the process is not start</returns>
-        private bool GetSystemProcess(string name)
+        private bool IsProcessNotRunning(string name)
         {
             if (name == null || name.Length <= 0)
                 return false;
@@ -795,12 +795,12 @@ namespace FenbeVia
         /// </summary>
         private void ExchangeLan_Click(object sender, RibbonControlEventArgs e)
         {
-            int temp = SrcLan.SelectedItemIndex;
-            int temp2 = TarLan.SelectedItemIndex;
-            SrcLan.SelectedItemIndex = temp2;
-            TarLan.SelectedItemIndex = temp;
-            PreSrcSelIndex = temp2;
-            PreTarSelIndex = temp;
+            int srcIndex = SrcLan.SelectedItemIndex;
+            int tarIndex = TarLan.SelectedItemIndex;
+            SrcLan.SelectedItemIndex = tarIndex;
+            TarLan.SelectedItemIndex = srcIndex;
+            PreSrcSelIndex = tarIndex;
+            PreTarSelIndex = srcIndex;
             SetLan();
             // 设置字体
             Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.rtxSrc.FontFamily = Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.SetFontFamily(CommonUtils.SrcLan);
@@ -843,12 +843,12 @@ namespace FenbeVia
         // 统一执行.exe操作
         public void ProcessStart(string name, string info)
         {
-            Process proce = new Process();
-            proce.StartInfo.FileName = CommonUtils.AppDirectory + name;
-            proce.StartInfo.WorkingDirectory = CommonUtils.AppDirectory;
-            proce.StartInfo.CreateNoWindow = true;
-            proce.StartInfo.Arguments = info;
-            proce.Start();
+            Process process = new Process();
+            process.StartInfo.FileName = CommonUtils.AppDirectory + name;
+            process.StartInfo.WorkingDirectory = CommonUtils.AppDirectory;
+            process.StartInfo.CreateNoWindow = true;
+            process.StartInfo.Arguments = info;
+            process.Start();
         }
         // 获取实例对象
         public ToolsRibbon GetInstance()
