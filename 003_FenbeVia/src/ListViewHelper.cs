@@ -117,14 +117,14 @@ namespace FenbeVia
         private static void UpdateSortDescription(ICollectionView view, SortData sortData)
         {
             ListCollectionView lcv = view as ListCollectionView;
-            Type arg0 = view.SourceCollection.GetType();
-            if (lcv != null && (arg0.IsGenericType || arg0.IsArray))
+            Type sourceType = view.SourceCollection.GetType();
+            if (lcv != null && (sourceType.IsGenericType || sourceType.IsArray))
             {
                 Type itemsType;
-                if (arg0.IsArray)
-                    itemsType = arg0.GetElementType();
+                if (sourceType.IsArray)
+                    itemsType = sourceType.GetElementType();
                 else
-                    itemsType = arg0.GetGenericArguments()[0];
+                    itemsType = sourceType.GetGenericArguments()[0];
 
                 lcv.CustomSort = (new ListItemComparer(sortData, itemsType));
             }
