@@ -39,7 +39,7 @@ namespace FenbeVia
         private ObservableCollection<ErrorData> backList = new ObservableCollection<ErrorData>();        //为了跳转而备份
         private int Num = 20;
 
-        private Thread webser;
+        private Thread checkThread;
         //异步线程
         private BackgroundWorker worker2;
 
@@ -228,10 +228,10 @@ namespace FenbeVia
             if (btnCheck.Content.ToString() == "停止检查")
             {
                 //防止窗口卡死
-                webser.Abort();
+                checkThread.Abort();
                 // Join waits for the aborted thread to actually exit before ResetAll clears the
                 // shared hash tables it may still be writing.
-                webser.Join();
+                checkThread.Join();
 
                 //停止线程
                 if (worker2 != null)
@@ -266,7 +266,7 @@ namespace FenbeVia
                     btnCheck.Content = "停止检查";
                     btnCheck.Style = (Style)this.FindResource("StopCheckbtnStyle");
                     // The button has already been switched to 停止检查 here. Returning early leaves it
-                    // that way with webser unstarted, and the stop branch then calls Abort on that
+                    // that way with checkThread unstarted, and the stop branch then calls Abort on that
                     // thread.
                     if (Globals.ThisAddIn.TransEditerObj == null)
                     {
@@ -275,15 +275,15 @@ namespace FenbeVia
                     // The checks run on a separate STA thread so the window stays responsive while
                     // Word is queried. IsBackground is false, so an unfinished check keeps the
                     // process alive until Abort or completion.
-                    webser = new Thread(() => 
+                    checkThread = new Thread(() => 
                     { 
                         ScoreCheck(); 
                     })
                     {
                         IsBackground = false
                     };
-                    webser.SetApartmentState(ApartmentState.STA);
-                    webser.Start();
+                    checkThread.SetApartmentState(ApartmentState.STA);
+                    checkThread.Start();
                 }
             }
         }
@@ -848,34 +848,34 @@ namespace FenbeVia
         /// <summary>
         /// 数据绑定
         /// </summary>
-        /// <param name="number"></param>
-        /// <param name="currentSize"></param>
-        private void Binding(int number, int currentSize)
+        /// <param name="pageSize"></param>
+        /// <param name="page"></param>
+        private void Binding(int pageSize, int page)
         {
             // infoList is pointed at backList itself, not a copy, and is then replaced by a new
             // page collection. The full result set lives only in backList.
             infoList = backList;
             int count = infoList.Count;     //记录总数
-            int result = 1;
+            int totalPage = 1;
             //总页数计算
-            if (count < number)  //当数据总数小于每页数时，总页数就为1
+            if (count < pageSize)  //当数据总数小于每页数时，总页数就为1
             {
-                result = 1;
-                tbkTotal.Text = result.ToString();
+                totalPage = 1;
+                tbkTotal.Text = totalPage.ToString();
             }
             else
             {
                 // Ceiling division: 45 rows at 20 per page gives (45 + 19) / 20 = 3 pages. An
                 // empty list falls into the branch above and still reports 1 page.
-                result = (count + number - 1) / number;    //向上取整
-                tbkTotal.Text = result.ToString();
+                totalPage = (count + pageSize - 1) / pageSize;    //向上取整
+                tbkTotal.Text = totalPage.ToString();
             }
             
-            tbxPageNum.Text = currentSize.ToString();
+            tbxPageNum.Text = page.ToString();
 
-            // Take(number * page) then Skip((page - 1) * number) selects one page. Page 3 of 20
+            // Take(pageSize * page) then Skip((page - 1) * pageSize) selects one page. Page 3 of 20
             // takes 60 rows and skips 40, leaving rows 41–60, or fewer on the last page.
-            infoList = ConverHelper.ConverToObservableCollection<ErrorData>(infoList.Take(number * currentSize).Skip((currentSize - 1) * number));
+            infoList = ConverHelper.ConverToObservableCollection<ErrorData>(infoList.Take(pageSize * page).Skip((page - 1) * pageSize));
             ErrorDataGrid.ItemsSource = infoList;
         }
         #endregion
