@@ -221,8 +221,7 @@ namespace FenbeVia
                 string passwordCrypted = Globals.ThisAddIn.client.GetConfigValue("PW", "");
                 // The false argument reverses the encryption done at sign-in, giving back the
                 // plain password.
-                string pw = Globals.ThisAddIn.client.StringToEncrypt(passwordCrypted, false);
-                PasswordBox.Password = pw;
+                PasswordBox.Password = Globals.ThisAddIn.client.StringToEncrypt(passwordCrypted, false);
                 // A restored non-empty password implies "remember" was on when it was saved.
                 if (string.Empty != PasswordBox.Password)
                 {

@@ -522,8 +522,7 @@ namespace FenbeVia
             // An empty selection box means no item is selected, and curr would be null.
             if (string.Empty == cboMainLib.SelectionBoxItem)
                 return;
-            BaseLib curr = null;
-            curr = (BaseLib)cboMainLib.SelectedItem;
+            BaseLib curr = (BaseLib)cboMainLib.SelectedItem;
             cboMainLib.ToolTip = $"[{curr.Lan}]{curr.InfoName}";
         }
 

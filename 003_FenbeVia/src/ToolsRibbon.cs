@@ -114,8 +114,7 @@ namespace FenbeVia
                     if (TimerObj == null && !Globals.ThisAddIn.IsInitError)
                     {
                         // 连接超时时间
-                        var timeSpan = Globals.ThisAddIn.client.Endpoint.Binding.ReceiveTimeout;
-                        long interval = (long)timeSpan.TotalMilliseconds;
+                        long interval = (long)Globals.ThisAddIn.client.Endpoint.Binding.ReceiveTimeout.TotalMilliseconds;
                         TimerObj = new Timer(CallTimerObj, "", interval, interval);
                     }
 #endregion
@@ -497,28 +496,24 @@ namespace FenbeVia
         {
             System.Windows.Forms.SaveFileDialog fileDialog = new System.Windows.Forms.SaveFileDialog();
             fileDialog.FileName = SetExportFileName(ViewType.Tar);
-            var app = Globals.ThisAddIn.Application;
-            fileDialog.InitialDirectory = app.ActiveDocument.Path;
+            fileDialog.InitialDirectory = Globals.ThisAddIn.Application.ActiveDocument.Path;
             fileDialog.Title = "另存为";
             fileDialog.Filter = "文档文件(*.docx)|*.docx|文档文件(*.doc)|*.doc|所有文件(*.*)|*.*";
             if (fileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                string fileName = fileDialog.FileName;
-                Globals.ThisAddIn.TransEditerObj.TarExport(fileName, ViewType.Tar);
+                Globals.ThisAddIn.TransEditerObj.TarExport(fileDialog.FileName, ViewType.Tar);
             }
         }
         private void ExportBil_Click(object sender, RibbonControlEventArgs e)
         {
             System.Windows.Forms.SaveFileDialog fileDialog = new System.Windows.Forms.SaveFileDialog();
             fileDialog.FileName = SetExportFileName(ViewType.Bilingual);
-            var app = Globals.ThisAddIn.Application;
-            fileDialog.InitialDirectory = app.ActiveDocument.Path;
+            fileDialog.InitialDirectory = Globals.ThisAddIn.Application.ActiveDocument.Path;
             fileDialog.Title = "另存为";
             fileDialog.Filter = "文档文件(*.docx)|*.docx|文档文件(*.doc)|*.doc|CSV文件(*.csv)|*.csv|所有文件(*.*)|*.*";
             if (fileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                string fileName = fileDialog.FileName;
-                Globals.ThisAddIn.TransEditerObj.TarExport(fileName, ViewType.Bilingual);
+                Globals.ThisAddIn.TransEditerObj.TarExport(fileDialog.FileName, ViewType.Bilingual);
             }
         }
         #endregion

@@ -473,8 +473,7 @@ namespace FenbeVia
 			{
 				this.WebThread.Abort();
 			}
-			Thread thread = new Thread(new ThreadStart(this.ModuleVisible));
-			thread.Start();
+			new Thread(new ThreadStart(this.ModuleVisible)).Start();
 			// Each character of strModules starts one module: '1' machine translation, '2' terms,
 			// '3' TM, '4' bilingual sentences. Other characters are ignored.
 			char[] modules = this.strModules.ToCharArray();
@@ -522,8 +521,7 @@ namespace FenbeVia
 		}
 		public void SetModuleVisible()
 		{
-			Thread thread = new Thread(new ThreadStart(this.ModuleVisible));
-			thread.Start();
+			new Thread(new ThreadStart(this.ModuleVisible)).Start();
 		}
 		/// <summary>
 		/// Worker threads call this, so the script call is marshalled to the browser's UI thread.
