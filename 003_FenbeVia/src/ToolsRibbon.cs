@@ -767,7 +767,7 @@ namespace FenbeVia
             PreTarSelIndex = TarLan.SelectedItemIndex;
             SetLan();
             // 设置字体
-            Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.rtxSrc.FontFamily = Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.SetFontFamily(CommonUtils.SrcLan);
+            Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.rtxSrc.FontFamily = Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.GetFontFamily(CommonUtils.SrcLan);
         }
 
         /// <summary>
@@ -783,7 +783,7 @@ namespace FenbeVia
             PreTarSelIndex = TarLan.SelectedItemIndex;
             SetLan();
             // 设置字体
-            Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.rtxTar.FontFamily = Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.SetFontFamily(CommonUtils.TarLan);
+            Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.rtxTar.FontFamily = Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.GetFontFamily(CommonUtils.TarLan);
         }
         /// <summary>
         /// 两种语言交换
@@ -798,8 +798,8 @@ namespace FenbeVia
             PreTarSelIndex = srcIndex;
             SetLan();
             // 设置字体
-            Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.rtxSrc.FontFamily = Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.SetFontFamily(CommonUtils.SrcLan);
-            Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.rtxTar.FontFamily = Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.SetFontFamily(CommonUtils.TarLan);
+            Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.rtxSrc.FontFamily = Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.GetFontFamily(CommonUtils.SrcLan);
+            Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.rtxTar.FontFamily = Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.GetFontFamily(CommonUtils.TarLan);
         }
 
         /// <summary>

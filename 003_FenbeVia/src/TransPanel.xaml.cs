@@ -83,7 +83,7 @@ namespace FenbeVia
         public void SetTarText(string text)
         {
             rtxTar.Document = new FlowDocument(new Paragraph(new Run(text)));
-            rtxTar.FontFamily = SetFontFamily(CommonUtils.TarLan);
+            rtxTar.FontFamily = GetFontFamily(CommonUtils.TarLan);
         }
 
         // Inserts a chosen word or translation into the target at the caret.
@@ -134,7 +134,7 @@ namespace FenbeVia
         }
 
         /// <summary>The font for text in the language, as TransWnd picks it.</summary>
-        public FontFamily SetFontFamily(LangType lan)
+        public FontFamily GetFontFamily(LangType lan)
         {
             switch (lan)
             {
@@ -150,14 +150,14 @@ namespace FenbeVia
         public void SetTransPanelLan(LangType srcLan, LangType tarLan)
         {
             TransKernelObj.SetLan((Participles.LangType)(int)srcLan, (Participles.LangType)(int)tarLan);
-            rtxSrc.FontFamily = SetFontFamily(srcLan);
+            rtxSrc.FontFamily = GetFontFamily(srcLan);
             TransKernelObj.SetFontFamily();
         }
 
         /// <summary>The target box takes the target language's font and input language.</summary>
         public void SetTarLan()
         {
-            rtxTar.FontFamily = SetFontFamily(CommonUtils.TarLan);
+            rtxTar.FontFamily = GetFontFamily(CommonUtils.TarLan);
             rtxTar.Language = XmlLanguage.GetLanguage(CultureInfo.GetCultureInfo((int)CommonUtils.TarLan).IetfLanguageTag);
         }
 

@@ -335,7 +335,7 @@ namespace FenbeVia
 			this.IsAutoSearch = false;
 			this.SerchData(false);
 		}
-		public System.Drawing.Font SetFontFamily()
+		public System.Drawing.Font GetFont()
 		{
 			byte charSet = 134;
 			FontFamily fontFamily = new FontFamily("Simsun");
