@@ -41,7 +41,7 @@ namespace FenbeVia
 
         private Thread checkThread;
         //异步线程
-        private BackgroundWorker worker2;
+        private BackgroundWorker progressWorker;
 
         public int sumErrorNum = 0;
 
@@ -224,7 +224,7 @@ namespace FenbeVia
         {
             // The button's text doubles as the state machine: 检查 / 重新检查 start a run, 停止检查 stops
             // it, 返回 leaves the detail grid. Any change to these strings must match every
-            // comparison here and in worker_RunWorkerCompleted.
+            // comparison here and in progressWorker_RunWorkerCompleted.
             if (btnCheck.Content.ToString() == "停止检查")
             {
                 //防止窗口卡死
@@ -234,11 +234,11 @@ namespace FenbeVia
                 checkThread.Join();
 
                 //停止线程
-                if (worker2 != null)
+                if (progressWorker != null)
                 {
-                    // Cancellation only takes effect at the next loop step in worker2_DoWork, so
+                    // Cancellation only takes effect at the next loop step in progressWorker_DoWork, so
                     // the bar can advance one more tick after a stop.
-                    worker2.CancelAsync();
+                    progressWorker.CancelAsync();
                 }
 
                 btnCheck.Content = "检查";
@@ -297,18 +297,18 @@ namespace FenbeVia
         {
             #region work2 后台进度条监测
             //创建后台线程
-            worker2 = new BackgroundWorker();
+            progressWorker = new BackgroundWorker();
 
             //指定一个线程是否可以被取消
-            worker2.WorkerSupportsCancellation = true;
+            progressWorker.WorkerSupportsCancellation = true;
             //指显后任务或操作是否报告进度更新
-            worker2.WorkerReportsProgress = true;
+            progressWorker.WorkerReportsProgress = true;
             //绑定事件
-            worker2.DoWork += new DoWorkEventHandler(worker2_DoWork);
-            worker2.ProgressChanged += new ProgressChangedEventHandler(worker2_ProgressChanged);
+            progressWorker.DoWork += new DoWorkEventHandler(progressWorker_DoWork);
+            progressWorker.ProgressChanged += new ProgressChangedEventHandler(progressWorker_ProgressChanged);
 
             //由系统提供的事件，当线程返回值时调用
-            worker2.RunWorkerCompleted += new RunWorkerCompletedEventHandler(worker_RunWorkerCompleted);
+            progressWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(progressWorker_RunWorkerCompleted);
             #endregion
 
             // CheckMissingTrans returns BksList.Count, but its label shows MissingTransHash.Count.
@@ -373,9 +373,9 @@ namespace FenbeVia
 
             // Guards against starting the same BackgroundWorker twice, which throws
             // InvalidOperationException.
-            if (!worker2.IsBusy)
+            if (!progressWorker.IsBusy)
             {
-                worker2.RunWorkerAsync();
+                progressWorker.RunWorkerAsync();
             }
         }
 
@@ -383,16 +383,16 @@ namespace FenbeVia
         /// <summary>
         /// 开启线程
         /// </summary>
-        private void worker2_DoWork(object sender, DoWorkEventArgs args)
+        private void progressWorker_DoWork(object sender, DoWorkEventArgs args)
         {
             // The loop only animates progress after all checks have finished, about 50 ms per
             // source bookmark. Each stage's status shows up when i reaches that stage's threshold
-            // in worker2_ProgressChanged. Because the loop runs to SrcTotalNum inclusive, every
+            // in progressWorker_ProgressChanged. Because the loop runs to SrcTotalNum inclusive, every
             // threshold is reached.
             for (int i = 0; i <= SrcTotalNum; i++)
             {
                 //这里也要加入判断
-                if (worker2.CancellationPending)
+                if (progressWorker.CancellationPending)
                 {
                     args.Cancel = true;
                     break;
@@ -400,7 +400,7 @@ namespace FenbeVia
                 else
                 {
                     //ReportProgress可以触发ProgressChanged事件
-                    worker2.ReportProgress(i);
+                    progressWorker.ReportProgress(i);
                     Thread.Sleep(50);
                 }
             }
@@ -409,7 +409,7 @@ namespace FenbeVia
         /// <summary>
         /// 线程结束后
         /// </summary>
-        private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void progressWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Runs on the thread that called RunWorkerAsync, a non-UI thread, so each control
             // update is marshalled through its Dispatcher.
@@ -437,7 +437,7 @@ namespace FenbeVia
         /// <summary>
         /// 处理线程的进度报告
         /// </summary>
-        private void worker2_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        private void progressWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             // ReportProgress passes the loop index, not a percent. This only lines up because
             // CheckProBar.Maximum was set to SrcTotalNum before the worker started.
@@ -896,7 +896,7 @@ namespace FenbeVia
             SymbolCheckRec.Tag = "start";
             LengthCheckRec.Tag = "start";
 
-            // Restores the Symbol and Length status squares, which worker2_ProgressChanged sets
+            // Restores the Symbol and Length status squares, which progressWorker_ProgressChanged sets
             // visible during a run.
             MissingCheckRec.Visibility = Visibility.Visible;
             SenCheckRec.Visibility = Visibility.Visible;
