@@ -32,7 +32,7 @@ namespace FenbeVia
         public TransHelp AboutWinObj { get { return (TransHelp)aboutWin; } set { aboutWin = value; } }
         // 原文分析窗口跟随Word窗口状态
         public System.Timers.Timer timer = new System.Timers.Timer(500);
-        private Thread StartTray;
+        private Thread TrayThread;
         public bool IsEnable = false;
         public string StartPath = "";
         public System.Collections.Generic.List<NationLan> NationRList = new System.Collections.Generic.List<NationLan>();
@@ -105,10 +105,10 @@ namespace FenbeVia
                             return;
                         }
 
-                        StartTray = new Thread(new ThreadStart(StartKoalaTray));
-                        StartTray.IsBackground = true;
-                        StartTray.SetApartmentState(ApartmentState.STA);
-                        StartTray.Start();
+                        TrayThread = new Thread(new ThreadStart(StartKoalaTray));
+                        TrayThread.IsBackground = true;
+                        TrayThread.SetApartmentState(ApartmentState.STA);
+                        TrayThread.Start();
                     }
                     // 定时器是否已经完成工作
                     if (TimerObj == null && !Globals.ThisAddIn.IsInitError)
