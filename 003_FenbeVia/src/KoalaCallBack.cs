@@ -6,16 +6,6 @@ using System.Windows;
 
 namespace FenbeVia
 {
-    /// <summary>
-    /// Pairs a display name with its LangType.
-    /// </summary>
-    public class NationLan
-    {
-        public String Name { get; set; }
-
-        public LangType Lan { get; set; }
-    }
-
     public partial class KoalaCallBack : ISyncServiceCallback
     {
         private ToolsRibbon ToolsRibbonObj;

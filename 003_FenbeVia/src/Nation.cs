@@ -1,3 +1,6 @@
+using System;
+using FenbeVia.ServiceReference;
+
 namespace FenbeVia
 {
     /// <summary>
@@ -8,5 +11,15 @@ namespace FenbeVia
     {
         public string Name { get; set; }
         public FenbeVia.ServiceReference.LangType Lan { get; set; }
+    }
+
+    /// <summary>
+    /// Pairs a display name with its LangType.
+    /// </summary>
+    public class NationLan
+    {
+        public String Name { get; set; }
+
+        public LangType Lan { get; set; }
     }
 }
