@@ -712,29 +712,29 @@ namespace FenbeVia
             if (string.IsNullOrEmpty(answer)) return;
             answer = string.Format("{{ \"\" :{0}}}", answer);
             var doc = BsonDocument.Parse(answer);
-            BsonValue bsonRes; doc.TryGetValue("", out bsonRes);
-            var arr = bsonRes.AsBsonArray;
+            BsonValue rows; doc.TryGetValue("", out rows);
+            var arr = rows.AsBsonArray;
             NationRList.Clear();
             foreach (var value in arr)
             {
-                var doc2 = value.AsBsonDocument;
+                var row = value.AsBsonDocument;
                 BsonValue No, NameCH;
-                doc2.TryGetValue("No", out No);
-                doc2.TryGetValue("NameCH", out NameCH);
+                row.TryGetValue("No", out No);
+                row.TryGetValue("NameCH", out NameCH);
                 var node = new NationLan
                 {
                     Name = NameCH.ToString(),
                     Lan = (LangType)No.ToInt32()
                 };
                 NationRList.Add(node);
-                var item = ribbonFactory.CreateRibbonDropDownItem();
-                item.Label = NameCH.ToString();
-                item.Tag = (LangType)No.ToInt32();
-                SrcLan.Items.Add(item);
-                var item2 = ribbonFactory.CreateRibbonDropDownItem();
-                item2.Label = NameCH.ToString();
-                item2.Tag = (LangType)No.ToInt32();
-                TarLan.Items.Add(item2);
+                var srcItem = ribbonFactory.CreateRibbonDropDownItem();
+                srcItem.Label = NameCH.ToString();
+                srcItem.Tag = (LangType)No.ToInt32();
+                SrcLan.Items.Add(srcItem);
+                var tarItem = ribbonFactory.CreateRibbonDropDownItem();
+                tarItem.Label = NameCH.ToString();
+                tarItem.Tag = (LangType)No.ToInt32();
+                TarLan.Items.Add(tarItem);
             }
 
             CommonUtils.SrcLan = Globals.ThisAddIn.client.GetSrcLan();
