@@ -37,8 +37,8 @@ namespace FenbeVia
             tblPage.SetBinding(TextBlock.TextProperty, new Binding("Pages") {Source =Globals.ThisAddIn.TransEditerObj.DocStatic,StringFormat = "{0:N0}"});
             tblWord.SetBinding(TextBlock.TextProperty, new Binding("Words") { Source =Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
             tblChinese.SetBinding(TextBlock.TextProperty, new Binding("FarEastWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
-            tblIsChinese.SetBinding(TextBlock.TextProperty, new Binding("UnFarEastWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
-            tblTotalWoed.SetBinding(TextBlock.TextProperty, new Binding("TotalTransWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
+            tblNotChinese.SetBinding(TextBlock.TextProperty, new Binding("UnFarEastWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
+            tblTotalWords.SetBinding(TextBlock.TextProperty, new Binding("TotalTransWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
             tblUnTrans.SetBinding(TextBlock.TextProperty, new Binding("UnTransWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
             tblTransWords.SetBinding(TextBlock.TextProperty, new Binding("TransWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
             tblTransPlan.SetBinding(TextBlock.TextProperty, new Binding("TransProgress") { Source =Globals.ThisAddIn.TransEditerObj.DocStatic});
@@ -116,7 +116,7 @@ namespace FenbeVia
             {
                 CleanSpace();
                 lblPrg.Tag = "6";
-                pwdBar.Maximum = 0;
+                prgBar.Maximum = 0;
             }
             else
             {
@@ -165,15 +165,15 @@ namespace FenbeVia
         #region 线程相关事件
         public void SetProgressBarMaxValue(double max)
         {
-            if (pwdBar == null)
-                pwdBar = new ProgressBar();
+            if (prgBar == null)
+                prgBar = new ProgressBar();
             Dispatcher.Invoke(
                 new Action(
                     () =>
                         {
                             try
                             {
-                                pwdBar.Maximum = max;
+                                prgBar.Maximum = max;
                             }
                             catch (Exception ex)
                             {
@@ -196,12 +196,12 @@ namespace FenbeVia
                         {
                             try
                             {
-                                pwdBar.Value = value;
+                                prgBar.Value = value;
                                 // Each pass that reaches its maximum resets the bar and moves the
                                 // Tag stage on: "2" scanning, then "3" pre-translation, then "4"
                                 // finished analysis, then "5" adding, then "6" done. A stage only
                                 // advances when the reported value equals Maximum exactly.
-                                if (value == pwdBar.Maximum)
+                                if (value == prgBar.Maximum)
                                 {
                                     //判断如果为扫描工作
                                     if (lblPrg.Tag.ToString() == "2")
@@ -291,7 +291,7 @@ namespace FenbeVia
             Globals.ThisAddIn.TransEditerObj.IsIgnoreEvent = false;
             CleanSpace();
             lblPrg.Tag = "1";
-            pwdBar.Value = 0;
+            prgBar.Value = 0;
             SetControlEnable(true);
             btnAdd.IsEnabled = false;
             if (AnalyseDocTransUnit != null && AnalyseDocTransUnit.IsAlive)
@@ -449,7 +449,7 @@ namespace FenbeVia
                 {
                     btnAnalyse.Content = "分析";
                     lblPrg.Tag = "1";
-                    pwdBar.Value = 0;
+                    prgBar.Value = 0;
                 }
         }
 
