@@ -703,9 +703,9 @@ namespace FenbeVia
         {
             if (isShow == false)
             {
-                tbk1.Visibility = Visibility.Visible;
+                tbkPerPage.Visibility = Visibility.Visible;
                 tbxShowNum.Visibility = Visibility.Visible;
-                tbk2.Visibility = Visibility.Visible;
+                tbkRows.Visibility = Visibility.Visible;
                 //加载跳转显页按钮
                 btnFir.Visibility = Visibility.Hidden;
                 btnUp.Visibility = Visibility.Hidden;
@@ -718,9 +718,9 @@ namespace FenbeVia
             }
             else
             {
-                tbk1.Visibility = Visibility.Hidden;
+                tbkPerPage.Visibility = Visibility.Hidden;
                 tbxShowNum.Visibility = Visibility.Hidden;
-                tbk2.Visibility = Visibility.Hidden;
+                tbkRows.Visibility = Visibility.Hidden;
                 //加载跳转显页按钮
                 btnFir.Visibility = Visibility.Visible;
                 btnUp.Visibility = Visibility.Visible;
@@ -760,7 +760,7 @@ namespace FenbeVia
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void textBox1_Pasting(object sender, DataObjectPastingEventArgs e)
+        private void pageBox_Pasting(object sender, DataObjectPastingEventArgs e)
         {
             // Pastes that are not text, or text that is not all digits, are rejected. This keeps
             // the page boxes parseable by int.Parse.
@@ -779,7 +779,7 @@ namespace FenbeVia
         }
 
         //处理空格键，避免空格检验不能通过isNumberic方法
-        private void textBox1_PreviewKeyDown(object sender, KeyEventArgs e)
+        private void pageBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // Space is blocked here because it does not reach PreviewTextInput, which would
             // otherwise reject it.
@@ -792,7 +792,7 @@ namespace FenbeVia
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void textBox1_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        private void pageBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             if (!isNumberic(e.Text))
                 e.Handled = true;
