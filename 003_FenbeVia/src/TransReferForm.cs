@@ -116,40 +116,40 @@ namespace FenbeVia
 		/// </summary>
 		public string GetWebTrans(object[] objs)
 		{
-			string text = string.Empty;
+			string label = string.Empty;
 			if (CommonUtils.isCheck == "youdao")
 			{
-				text = "有道";
+				label = "有道";
 			}
 			else
 			{
 				if (CommonUtils.isCheck == "baidu")
 				{
-					text = "百度";
+					label = "百度";
 				}
 				else
 				{
 					if (CommonUtils.isCheck == "google")
 					{
-						text = "谷歌";
+						label = "谷歌";
 					}
 					else
 					{
 						if (CommonUtils.isCheck == "xiaoniu")
 						{
-							text = "小牛";
+							label = "小牛";
 						}
 						else
 						{
 							if (CommonUtils.isCheck == "sougou")
 							{
-								text = "搜狗";
+								label = "搜狗";
 							}
 							else
 							{
 								if (CommonUtils.isCheck == "bing")
 								{
-									text = "必应";
+									label = "必应";
 								}
 							}
 						}
@@ -166,7 +166,7 @@ namespace FenbeVia
 					bsonDocument.TryGetValue("from", out engine);
 					BsonValue tar;
 					bsonDocument.TryGetValue("tar", out tar);
-					if (text == engine)
+					if (label == engine)
 					{
 						return tar.ToString();
 					}
