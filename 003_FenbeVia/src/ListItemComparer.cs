@@ -10,7 +10,7 @@ namespace FenbeVia
 {
     public class ListItemComparer : Comparer<object>
     {
-        Func<object, object> del;
+        Func<object, object> getProperty;
 
         public ListSortDirection Direction { get; set; }
 
@@ -18,7 +18,7 @@ namespace FenbeVia
         /// <param name="targetType"></param>
         public ListItemComparer(SortData sortdata, Type targetType)
         {
-            del = CompileInstanceProperty(targetType, sortdata.PropertyName);
+            getProperty = CompileInstanceProperty(targetType, sortdata.PropertyName);
             this.Direction = sortdata.Direction;
         }
 
@@ -26,7 +26,7 @@ namespace FenbeVia
         {
             // Comparer<object>.Default puts null before any value and otherwise needs the property
             // values to implement IComparable; other values throw.
-            int compare = Comparer<object>.Default.Compare(del(x), del(y));
+            int compare = Comparer<object>.Default.Compare(getProperty(x), getProperty(y));
 
             if (this.Direction == ListSortDirection.Ascending)
             {
