@@ -767,7 +767,7 @@ namespace FenbeVia
             if (e.DataObject.GetDataPresent(typeof(String)))
             {
                 String text = (String)e.DataObject.GetData(typeof(String));
-                if (!isNumberic(text))
+                if (!isNumeric(text))
                 {
                     e.CancelCommand();
                 }
@@ -778,7 +778,7 @@ namespace FenbeVia
             }
         }
 
-        //处理空格键，避免空格检验不能通过isNumberic方法
+        //处理空格键，避免空格检验不能通过isNumeric方法
         private void pageBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // Space is blocked here because it does not reach PreviewTextInput, which would
@@ -794,7 +794,7 @@ namespace FenbeVia
         /// <param name="e"></param>
         private void pageBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            if (!isNumberic(e.Text))
+            if (!isNumeric(e.Text))
                 e.Handled = true;
             else
                 e.Handled = false;
@@ -806,7 +806,7 @@ namespace FenbeVia
         /// </summary>
         /// <param name="_string"></param>
         /// <returns></returns>
-        static public bool isNumberic(string _string)
+        static public bool isNumeric(string _string)
         {
             // Empty or null counts as non-numeric. char.IsDigit also accepts Unicode digits from
             // other scripts, which int.Parse may reject.

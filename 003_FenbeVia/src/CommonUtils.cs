@@ -22,7 +22,7 @@ namespace FenbeVia
         public static int MainInfoID = 0;
         public static String ServerAddress = string.Empty;
         public static String SelSenLibIDs = string.Empty;
-        public static String SelTremLibIDs = string.Empty;
+        public static String SelTermLibIDs = string.Empty;
         public static String KoalaURL = "http://www.vendor.example";
         public static Boolean IsLogined = false;
         public static string UpdateInfo = string.Empty;

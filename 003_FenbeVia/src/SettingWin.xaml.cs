@@ -114,15 +114,15 @@ namespace FenbeVia
         /// Hands the ticked libraries and the two defaults to the service, which keeps them for the
         /// open document, and mirrors them in CommonUtils.
         /// </summary>
-        public void SaveSeting()
+        public void SaveSetting()
         {
             KoalaServiceClient client = Globals.ThisAddIn.client;
             CommonUtils.SelSenLibIDs = string.Join(",", SenLibs.Where(lib => lib.IsCheck).Select(lib => lib.InfoID));
-            CommonUtils.SelTremLibIDs = string.Join(",", TermLibs.Where(lib => lib.IsCheck).Select(lib => lib.InfoID));
+            CommonUtils.SelTermLibIDs = string.Join(",", TermLibs.Where(lib => lib.IsCheck).Select(lib => lib.InfoID));
             CommonUtils.DefSenInfoID = cboDefSenLib.SelectedItem == null ? -1 : int.Parse(((BaseLib)cboDefSenLib.SelectedItem).InfoID);
             CommonUtils.DefTermInfoID = cboDefTermLib.SelectedItem == null ? -1 : int.Parse(((BaseLib)cboDefTermLib.SelectedItem).InfoID);
             client.SetSelLib(1, CommonUtils.SelSenLibIDs);
-            client.SetSelLib(0, CommonUtils.SelTremLibIDs);
+            client.SetSelLib(0, CommonUtils.SelTermLibIDs);
             client.SetSelDefLib(1, CommonUtils.DefSenInfoID);
             client.SetSelDefLib(0, CommonUtils.DefTermInfoID);
         }
@@ -168,7 +168,7 @@ namespace FenbeVia
             Dispatcher.Invoke(new Action(() =>
             {
                 InitKnowledgeBase();
-                SaveSeting();
+                SaveSetting();
             }));
         }
 
@@ -215,7 +215,7 @@ namespace FenbeVia
         private void BtnOK_Click(object sender, RoutedEventArgs e)
         {
             KoalaServiceClient client = Globals.ThisAddIn.client;
-            SaveSeting();
+            SaveSetting();
             int match, count;
             if (int.TryParse(txtMatch.Text, out match) && int.TryParse(txtCount.Text, out count))
             {

@@ -559,7 +559,7 @@ namespace FenbeVia
                 if (IsEnable)
                 {
                     Globals.Ribbons.ToolsRibbon.SettingWinObj.InitKnowledgeBase();
-                    Globals.Ribbons.ToolsRibbon.SettingWinObj.SaveSeting();
+                    Globals.Ribbons.ToolsRibbon.SettingWinObj.SaveSetting();
                     //清空进度查询窗口
                     Globals.Ribbons.ToolsRibbon.PreTransWinObj.UpdateMainLib();
                 }
@@ -584,7 +584,7 @@ namespace FenbeVia
                 if (IsEnable)
                 {
                     Globals.Ribbons.ToolsRibbon.SettingWinObj.InitKnowledgeBase();
-                    Globals.Ribbons.ToolsRibbon.SettingWinObj.SaveSeting();
+                    Globals.Ribbons.ToolsRibbon.SettingWinObj.SaveSetting();
                     //清空进度查询窗口
                     Globals.Ribbons.ToolsRibbon.PreTransWinObj.UpdateMainLib();
                 }
@@ -611,7 +611,7 @@ namespace FenbeVia
             Globals.Ribbons.ToolsRibbon.SettingWinObj.Dispatcher.Invoke(new Action(() =>
             {
                 Globals.Ribbons.ToolsRibbon.SettingWinObj.InitKnowledgeBase();
-                Globals.Ribbons.ToolsRibbon.SettingWinObj.SaveSeting();
+                Globals.Ribbons.ToolsRibbon.SettingWinObj.SaveSetting();
                 //清空进度查询窗口
                 Globals.Ribbons.ToolsRibbon.PreTransWinObj.UpdateMainLib();
             }));
@@ -822,7 +822,7 @@ namespace FenbeVia
             {
                 //读取语种对应知识库
                 Globals.Ribbons.ToolsRibbon.SettingWinObj.InitKnowledgeBase();
-                Globals.Ribbons.ToolsRibbon.SettingWinObj.SaveSeting();
+                Globals.Ribbons.ToolsRibbon.SettingWinObj.SaveSetting();
                 //进度查询窗口
                 Globals.Ribbons.ToolsRibbon.PreTransWinObj.UpdateMainLib();
             }

@@ -834,7 +834,7 @@ namespace FenbeVia
         {
             TransReferForm refer = CommonUtils.tarReferMode == WindowLayout.SingleMode
                 ? Globals.ThisAddIn.TransReferFormObj : Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.TransReferFormObj;
-            refer.AutoSerch(src);
+            refer.AutoSearch(src);
         }
 
         private static string WebTrans(string src)

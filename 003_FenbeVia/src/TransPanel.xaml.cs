@@ -42,7 +42,7 @@ namespace FenbeVia
             TransKernelObj.CallTransParticiple = src => string.Join("\n", Globals.ThisAddIn.client.GetTransParticiple(src));
             // TransWnd calls these two on worker threads.
             TransKernelObj.CallInsertText = (text, lan) => Dispatcher.BeginInvoke(new Action(() => InsertTarText(text)));
-            TransKernelObj.CallSearchText = text => Dispatcher.BeginInvoke(new Action(() => ActiveRefer().InsterCbBoxValues(text)));
+            TransKernelObj.CallSearchText = text => Dispatcher.BeginInvoke(new Action(() => ActiveRefer().InsertCbBoxValues(text)));
             TransKernelObj.CallFontSizeChange = size => Globals.ThisAddIn.client.SetConfigValue("TransKernel/FontSize", size.ToString());
             TransKernelObj.CallSliderShowValue = () => TransKernelObj.ChangeWinFontSize(double.Parse(Globals.ThisAddIn.client.GetConfigValue("TransKernel/FontSize", "13")));
             TransKernelObj.FloatTermObj.DropTermInsertText = InsertTarText;
@@ -187,7 +187,7 @@ namespace FenbeVia
         /// </summary>
         public void RefreshReferenceRegion()
         {
-            ActiveRefer().AutoSerch(srcText);
+            ActiveRefer().AutoSearch(srcText);
         }
 
         private bool RefreshAfter(bool done)

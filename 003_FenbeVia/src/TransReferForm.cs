@@ -300,7 +300,7 @@ namespace FenbeVia
 			if (e.KeyValue == (int)Keys.Enter)
 			{
 				this.IsAutoSearch = false;
-				this.SerchData(false);
+				this.SearchData(false);
 				this.cbBoxValues.SelectionStart = this.cbBoxValues.Text.Length;
 			}
 		}
@@ -333,7 +333,7 @@ namespace FenbeVia
 		private void BtnFindClick(object sender, EventArgs e)
 		{
 			this.IsAutoSearch = false;
-			this.SerchData(false);
+			this.SearchData(false);
 		}
 		public System.Drawing.Font GetFont()
 		{
@@ -356,7 +356,7 @@ namespace FenbeVia
 		/// synchronously with isChangeTermTM true before SearchText starts the page threads, so the
 		/// kernel's term and TM state follows automatic searches only.
 		/// </summary>
-		public void AutoSerch(string data = "SECURITY CONCERNS")
+		public void AutoSearch(string data = "SECURITY CONCERNS")
 		{
 			this.IsAutoSearch = true;
 			if (Globals.ThisAddIn.TransKernelFormObj.TransPanelObj != null)
@@ -372,16 +372,16 @@ namespace FenbeVia
 			this.SearchTM(query, true);
 			this.SearchText(data);
 		}
-		public void InsterCbBoxValues(string value)
+		public void InsertCbBoxValues(string value)
 		{
 			this.cbBoxValues.Text = value;
-			this.SerchData(false);
+			this.SearchData(false);
 		}
 		/// <summary>
 		/// Manual search that keeps up to five unique history entries, newest first. Removing
 		/// before inserting avoids a duplicate. A sixth entry drops the oldest, at index 5.
 		/// </summary>
-		private void SerchData(bool isChangeTermTM = true)
+		private void SearchData(bool isChangeTermTM = true)
 		{
 			string text = string.Empty;
 			if (string.IsNullOrEmpty(this.cbBoxValues.Text))
