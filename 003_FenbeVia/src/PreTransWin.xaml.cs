@@ -26,12 +26,12 @@ namespace FenbeVia
             CommonUtils.PreEndPages = Globals.ThisAddIn.TransEditerObj.Doc.ComputeStatistics(Microsoft.Office.Interop.Word.WdStatistic.wdStatisticPages);
             tblEndPage.Text = CommonUtils.PreEndPages.ToString();
 
-            BingDing();
+            BindStatistics();
             UpdateMainLib();
         }
 
         //绑定数据
-        private void BingDing()
+        private void BindStatistics()
         {
             //绑定页数、字数等数据
             tblPage.SetBinding(TextBlock.TextProperty, new Binding("Pages") {Source =Globals.ThisAddIn.TransEditerObj.DocStatic,StringFormat = "{0:N0}"});
@@ -222,7 +222,7 @@ namespace FenbeVia
                                         // on.
                                         SetProgressBarCurrValue(0);
                                         lblPrg.Tag = "4";
-                                        MateCount();
+                                        ShowMatchCounts();
                                         SetControlEnable(true);
                                         //设置分析出来句子的CheckBox可用性，以及是否选中
                                         SelectCheckBox();
@@ -268,7 +268,7 @@ namespace FenbeVia
         }
 
         //分析出来句子与单词个数
-        private void MateCount()
+        private void ShowMatchCounts()
         {
             tblSenA.Text = $"{Globals.ThisAddIn.TransEditerObj.SenCount[0]:N0}";
             tblSenB.Text = $"{Globals.ThisAddIn.TransEditerObj.SenCount[1]:N0}";
