@@ -20,7 +20,7 @@ namespace FenbeVia
         public TransKernelForm TransKernelFormObj;
         public TransReferForm TransReferFormObj;
         public CustomTaskPane TransTaskPaneObj;
-        public CustomTaskPane CustomTaskPaneObj;
+        public CustomTaskPane ReferTaskPaneObj;
 
         private void ThisAddIn_Shutdown(object sender, EventArgs e)
         {
@@ -86,7 +86,7 @@ namespace FenbeVia
             TransTaskPaneObj = CustomTaskPanes.Add(TransKernelFormObj, "考拉翻译");
             TransTaskPaneObj.VisibleChanged += new EventHandler(TransTaskPane_VisibleChanged);
             TransReferFormObj = new TransReferForm();
-            CustomTaskPaneObj = CustomTaskPanes.Add(TransReferFormObj, "翻译参考");
+            ReferTaskPaneObj = CustomTaskPanes.Add(TransReferFormObj, "翻译参考");
         }
 
         // The narrowest width that TransKernelForm accepts.
@@ -118,7 +118,7 @@ namespace FenbeVia
             {
                 Globals.Ribbons.ToolsRibbon.UserStart_Up();
                 if (TransTaskPaneObj != null) TransTaskPaneObj.Visible = false;
-                if (CustomTaskPaneObj != null) CustomTaskPaneObj.Visible = false;
+                if (ReferTaskPaneObj != null) ReferTaskPaneObj.Visible = false;
             }
             if (TransEditerObj != null && (!isEnable || TransTaskPaneObj.Visible))
             {

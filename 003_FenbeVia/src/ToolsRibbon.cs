@@ -152,7 +152,7 @@ namespace FenbeVia
                         string outStr = string.Empty;
                         if (CommonUtils.tarReferMode == WindowLayout.SingleMode)
                         {
-                            Globals.ThisAddIn.CustomTaskPaneObj.Visible = true;
+                            Globals.ThisAddIn.ReferTaskPaneObj.Visible = true;
                             Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.Comb(true, null);
                             Globals.ThisAddIn.TransReferEvent(true);
                         }
@@ -194,7 +194,7 @@ namespace FenbeVia
                     }
                     else if (CommonUtils.tarReferMode == WindowLayout.SingleMode)
                     {
-                        Globals.ThisAddIn.CustomTaskPaneObj.Visible = true;
+                        Globals.ThisAddIn.ReferTaskPaneObj.Visible = true;
                     }
 
                     btnTransEditerBtn.Checked = SettingWinObj.cboTransWnd.IsChecked.Value;
@@ -633,7 +633,7 @@ namespace FenbeVia
                 Globals.ThisAddIn.client.SetConfigValue("Trans/SingleOrCombine", "TRUE");
                 Globals.ThisAddIn.TransKernelFormObj.TransPanelObj.Comb(false,
                     Globals.ThisAddIn.TransReferFormObj.GetWebHtml());
-                Globals.ThisAddIn.CustomTaskPaneObj.Visible = false;
+                Globals.ThisAddIn.ReferTaskPaneObj.Visible = false;
                 Globals.ThisAddIn.TransReferEvent(false);
                 CommonUtils.tarReferMode = WindowLayout.CombineMode;
             }
@@ -641,7 +641,7 @@ namespace FenbeVia
 
         private void SingleWnd_Click(object sender, RibbonControlEventArgs e)
         {
-            Globals.ThisAddIn.CustomTaskPaneObj.Visible = true;
+            Globals.ThisAddIn.ReferTaskPaneObj.Visible = true;
             if (CommonUtils.tarReferMode != WindowLayout.SingleMode)
             {
                 Globals.ThisAddIn.client.SetConfigValue("Trans/SingleOrCombine", "FALSE");
