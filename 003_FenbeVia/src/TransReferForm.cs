@@ -53,10 +53,10 @@ namespace FenbeVia
 		private Button btnNext;
 		private Button btnLast;
 		private ContextMenuStrip contextMenuStrip;
-		private ToolStripMenuItem toolStripMenuItem1;
+		private ToolStripMenuItem useMenuItem;
 		private WebBrowser baikeWebBrowser;
-		private Panel tabPanel1;
-		private Panel tabPanel2;
+		private Panel webPanel;
+		private Panel baikePanel;
 		public TransReferForm()
 		{
 			this.InitializeComponent();
@@ -810,7 +810,7 @@ namespace FenbeVia
 		/// Raises the insert event with the remembered text and the current target language, as an
 		/// int.
 		/// </summary>
-		private void ToolStripMenuItem1_Click(object sender, EventArgs e)
+		private void UseMenuItem_Click(object sender, EventArgs e)
 		{
 			if (!string.IsNullOrEmpty(this.StrTar) && this.insertTarFromHTML != null)
 			{
@@ -868,12 +868,12 @@ namespace FenbeVia
 		{
 			this.components = new Container();
 			this.ElementHostObj = new ElementHost();
-			this.tabPanel1 = new Panel();
-			this.tabPanel2 = new Panel();
+			this.webPanel = new Panel();
+			this.baikePanel = new Panel();
 			this.baikeWebBrowser = new WebBrowser();
 			this.webBrowser = new WebBrowser();
 			this.contextMenuStrip = new ContextMenuStrip(this.components);
-			this.toolStripMenuItem1 = new ToolStripMenuItem();
+			this.useMenuItem = new ToolStripMenuItem();
 			this.cbBoxValues = new ComboBox();
 			this.btnFind = new Button();
 			this.btnNext = new Button();
@@ -886,22 +886,22 @@ namespace FenbeVia
 			this.ElementHostObj.TabIndex = 0;
 			this.ElementHostObj.Text = "翻译参考";
 			this.ElementHostObj.Child = null;
-			this.tabPanel1.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-			this.tabPanel1.ContextMenuStrip = this.contextMenuStrip;
-			this.tabPanel1.Location = new System.Drawing.Point(0, 27);
-			this.tabPanel1.MinimumSize = new System.Drawing.Size(20, 20);
-			this.tabPanel1.Name = "tabPanel1";
-			this.tabPanel1.Size = new System.Drawing.Size(170, 120);
-			this.tabPanel1.Controls.Add(this.webBrowser);
-			this.tabPanel1.Visible = true;
-			this.tabPanel2.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-			this.tabPanel2.ContextMenuStrip = this.contextMenuStrip;
-			this.tabPanel2.Location = new System.Drawing.Point(0, 27);
-			this.tabPanel2.MinimumSize = new System.Drawing.Size(20, 20);
-			this.tabPanel2.Name = "tabPanel2";
-			this.tabPanel2.Size = new System.Drawing.Size(170, 120);
-			this.tabPanel2.Controls.Add(this.baikeWebBrowser);
-			this.tabPanel2.Visible = false;
+			this.webPanel.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+			this.webPanel.ContextMenuStrip = this.contextMenuStrip;
+			this.webPanel.Location = new System.Drawing.Point(0, 27);
+			this.webPanel.MinimumSize = new System.Drawing.Size(20, 20);
+			this.webPanel.Name = "webPanel";
+			this.webPanel.Size = new System.Drawing.Size(170, 120);
+			this.webPanel.Controls.Add(this.webBrowser);
+			this.webPanel.Visible = true;
+			this.baikePanel.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+			this.baikePanel.ContextMenuStrip = this.contextMenuStrip;
+			this.baikePanel.Location = new System.Drawing.Point(0, 27);
+			this.baikePanel.MinimumSize = new System.Drawing.Size(20, 20);
+			this.baikePanel.Name = "baikePanel";
+			this.baikePanel.Size = new System.Drawing.Size(170, 120);
+			this.baikePanel.Controls.Add(this.baikeWebBrowser);
+			this.baikePanel.Visible = false;
 			this.baikeWebBrowser.Dock = DockStyle.Fill;
 			this.baikeWebBrowser.ContextMenuStrip = this.contextMenuStrip;
 			this.baikeWebBrowser.Location = new System.Drawing.Point(0, 0);
@@ -919,14 +919,14 @@ namespace FenbeVia
 			this.webBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(this.WebBrowser_DocumentCompleted);
 			this.contextMenuStrip.Items.AddRange(new ToolStripItem[]
 			{
-				this.toolStripMenuItem1
+				this.useMenuItem
 			});
 			this.contextMenuStrip.Name = "contextMenuStrip";
 			this.contextMenuStrip.Size = new System.Drawing.Size(101, 26);
-			this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-			this.toolStripMenuItem1.Size = new System.Drawing.Size(100, 22);
-			this.toolStripMenuItem1.Text = "使用";
-			this.toolStripMenuItem1.Click += new EventHandler(this.ToolStripMenuItem1_Click);
+			this.useMenuItem.Name = "useMenuItem";
+			this.useMenuItem.Size = new System.Drawing.Size(100, 22);
+			this.useMenuItem.Text = "使用";
+			this.useMenuItem.Click += new EventHandler(this.UseMenuItem_Click);
 			this.cbBoxValues.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
 			this.cbBoxValues.FlatStyle = FlatStyle.System;
 			this.cbBoxValues.Font = new System.Drawing.Font("宋体", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
@@ -988,8 +988,8 @@ namespace FenbeVia
 			base.Controls.Add(this.btnNext);
 			base.Controls.Add(this.btnFind);
 			base.Controls.Add(this.cbBoxValues);
-			base.Controls.Add(this.tabPanel1);
-			base.Controls.Add(this.tabPanel2);
+			base.Controls.Add(this.webPanel);
+			base.Controls.Add(this.baikePanel);
 			base.MinimumSize = new System.Drawing.Size(170, 0);
 			base.Name = "TransReferForm";
 			base.Size = new System.Drawing.Size(170, 150);
