@@ -556,7 +556,7 @@ namespace FenbeVia
             // rebuilt by its own handler.
             backList = MissingList;
             ErrorDataGrid.ItemsSource = MissingList;
-            Binding(Num, 1);    //初始加载20条数据
+            BindPage(Num, 1);    //初始加载20条数据
         }
 
         //句子翻译检查列表
@@ -579,7 +579,7 @@ namespace FenbeVia
 
             backList = SenTransList;
             ErrorDataGrid.ItemsSource = SenTransList;
-            Binding(Num, 1);    //初始加载20条数据
+            BindPage(Num, 1);    //初始加载20条数据
         }
 
         //术语检查结果
@@ -601,7 +601,7 @@ namespace FenbeVia
 
             backList = TermList;
             ErrorDataGrid.ItemsSource = TermList;
-            Binding(Num, 1);    //初始加载20条数据
+            BindPage(Num, 1);    //初始加载20条数据
         }
 
         //符号检查结果
@@ -623,7 +623,7 @@ namespace FenbeVia
 
             backList = SymbolList;
             ErrorDataGrid.ItemsSource = SymbolList;
-            Binding(Num, 1);    //初始加载20条数据
+            BindPage(Num, 1);    //初始加载20条数据
         }
 
         //长度检查结果
@@ -645,7 +645,7 @@ namespace FenbeVia
 
             backList = LengthList;
             ErrorDataGrid.ItemsSource = LengthList;
-            Binding(Num, 1);    //初始加载20条数据
+            BindPage(Num, 1);    //初始加载20条数据
 
         }
 
@@ -661,7 +661,7 @@ namespace FenbeVia
                 // Out-of-range page numbers are ignored, and the box keeps the typed value.
                 if (curPage >= 1 && curPage <= totalPage)   //判断是否要跳转
                 {
-                    Binding(Num, curPage);
+                    BindPage(Num, curPage);
                 }
 
             }
@@ -669,7 +669,7 @@ namespace FenbeVia
 
         private void btnTop_Click(object sender, RoutedEventArgs e)
         {
-            Binding(Num, 1);
+            BindPage(Num, 1);
         }
 
         private void btnUp_Click(object sender, RoutedEventArgs e)
@@ -679,7 +679,7 @@ namespace FenbeVia
             int curPage;   //成为要跳转的页数
             if (int.TryParse(tbxPageNum.Text, out curPage) && curPage > 1)
             {
-                Binding(Num, curPage - 1);
+                BindPage(Num, curPage - 1);
             }
         }
 
@@ -689,14 +689,14 @@ namespace FenbeVia
             int curPage;
             if (int.TryParse(tbxPageNum.Text, out curPage) && curPage < totalPage)
             {
-                Binding(Num, curPage + 1);
+                BindPage(Num, curPage + 1);
             }
         }
 
         private void btnBottom_Click(object sender, RoutedEventArgs e)
         {
             int totalPage = int.Parse(tbkTotal.Text);   //总页数
-            Binding(Num, totalPage);
+            BindPage(Num, totalPage);
         }
 
         private void btnSet_Click(object sender, RoutedEventArgs e)
@@ -831,13 +831,13 @@ namespace FenbeVia
         private void pageChange_LostFocus(object sender, RoutedEventArgs e)
         {
             // This pattern accepts only digits. The empty string and zero (in any number of digits)
-            // are excluded because Num is a divisor in Binding. On bad input the box is reset to
+            // are excluded because Num is a divisor in BindPage. On bad input the box is reset to
             // the current page size.
             int size;
             if (tbxShowNum.Text != "" && new Regex(@"^\d*$").IsMatch(tbxShowNum.Text) && int.TryParse(tbxShowNum.Text, out size) && size != 0)  //文本框不为空且只输入数字
             {
                 Num = size;   //将显示条数赋值
-                Binding(Num, 1);
+                BindPage(Num, 1);
             }
             else
             {
@@ -850,7 +850,7 @@ namespace FenbeVia
         /// </summary>
         /// <param name="pageSize"></param>
         /// <param name="page"></param>
-        private void Binding(int pageSize, int page)
+        private void BindPage(int pageSize, int page)
         {
             // infoList is pointed at backList itself, not a copy, and is then replaced by a new
             // page collection. The full result set lives only in backList.
