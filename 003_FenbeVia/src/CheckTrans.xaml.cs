@@ -80,7 +80,7 @@ namespace FenbeVia
             Globals.ThisAddIn.TransEditerObj.CheckMissingTrans();
             if (Globals.ThisAddIn.TransEditerObj.BksList.Count > 0)
             {
-                MissingTransNum.Dispatcher.Invoke(new System.Action(() => { MissingTransNum.Content = string.Format("({0})", TransEditer.MissingTransHash.Count); }));
+                MissingTransNum.Dispatcher.Invoke(new System.Action(() => { MissingTransNum.Content = string.Format("({0})", TransEditer.MissingTransErrors.Count); }));
                 MissingTransNum.Dispatcher.Invoke(new System.Action(() => { MissingTransNum.Tag = "error"; }));
             }
             else
@@ -105,42 +105,42 @@ namespace FenbeVia
 
             Globals.ThisAddIn.TransEditerObj.GetTarText(Globals.ThisAddIn.TransEditerObj.ExistTarBKsList);
 
-            if (TransEditer.SenTransHash.Count > 0)
+            if (TransEditer.SenTransErrors.Count > 0)
             {
                 SenTransNum.Dispatcher.Invoke(new System.Action(() => { SenTransNum.Tag = "error"; }));
-                SenTransNum.Dispatcher.Invoke(new System.Action(() => { SenTransNum.Content = string.Format("({0})", TransEditer.SenTransHash.Count); }));
+                SenTransNum.Dispatcher.Invoke(new System.Action(() => { SenTransNum.Content = string.Format("({0})", TransEditer.SenTransErrors.Count); }));
             }
             else
             {
                 SenTransNum.Dispatcher.Invoke(new System.Action(() => { SenTransNum.Content = ""; }));
                 SenTransNum.Dispatcher.Invoke(new System.Action(() => { SenTransNum.Tag = "allRight"; }));
             }
-            return TransEditer.SenTransHash.Count;
+            return TransEditer.SenTransErrors.Count;
         }
 
         private int CheckTermTrans()
         {
             Globals.ThisAddIn.TransEditerObj.TermChecking();
-            if (TransEditer.TermHash.Count > 0)
+            if (TransEditer.TermErrors.Count > 0)
             {
                 TermCheckNum.Dispatcher.Invoke(new System.Action(() => { TermCheckNum.Tag = "error"; }));
-                TermCheckNum.Dispatcher.Invoke(new System.Action(() => { TermCheckNum.Content = string.Format("({0})", TransEditer.TermHash.Count); }));
+                TermCheckNum.Dispatcher.Invoke(new System.Action(() => { TermCheckNum.Content = string.Format("({0})", TransEditer.TermErrors.Count); }));
             }
             else
             {
                 TermCheckNum.Dispatcher.Invoke(new System.Action(() => { TermCheckNum.Content = ""; }));
                 TermCheckNum.Dispatcher.Invoke(new System.Action(() => { TermCheckNum.Tag = "allRight"; }));
             }
-            return TransEditer.TermHash.Count;
+            return TransEditer.TermErrors.Count;
         }
 
         private int CheckSymbolTrans()
         {
             Globals.ThisAddIn.TransEditerObj.SymbolChecking();
-            if (TransEditer.SymbolHash.Count > 0)
+            if (TransEditer.SymbolErrors.Count > 0)
             {
                 SymbolCheckNum.Dispatcher.Invoke(new System.Action(() => { SymbolCheckNum.Tag = "error"; }));
-                SymbolCheckNum.Dispatcher.Invoke(new System.Action(() => { SymbolCheckNum.Content = string.Format("({0})", TransEditer.SymbolHash.Count); }));
+                SymbolCheckNum.Dispatcher.Invoke(new System.Action(() => { SymbolCheckNum.Content = string.Format("({0})", TransEditer.SymbolErrors.Count); }));
             }
             else
             {
@@ -148,16 +148,16 @@ namespace FenbeVia
                 SymbolCheckNum.Dispatcher.Invoke(new System.Action(() => { SymbolCheckNum.Tag = "allRight"; }));
             }
 
-            return TransEditer.SymbolHash.Count;
+            return TransEditer.SymbolErrors.Count;
         }
 
         private int CheckLenTrans()
         {
             Globals.ThisAddIn.TransEditerObj.LengthChecking();
-            if (TransEditer.LengthHash.Count > 0)
+            if (TransEditer.LengthErrors.Count > 0)
             {
                 LengthCheckNum.Dispatcher.Invoke(new System.Action(() => { LengthCheckNum.Tag = "error"; }));
-                LengthCheckNum.Dispatcher.Invoke(new System.Action(() => { LengthCheckNum.Content = string.Format("({0})", TransEditer.LengthHash.Count); }));
+                LengthCheckNum.Dispatcher.Invoke(new System.Action(() => { LengthCheckNum.Content = string.Format("({0})", TransEditer.LengthErrors.Count); }));
             }
             else
             {
@@ -165,7 +165,7 @@ namespace FenbeVia
                 LengthCheckNum.Dispatcher.Invoke(new System.Action(() => { LengthCheckNum.Tag = "allRight"; }));
             }
 
-            return TransEditer.LengthHash.Count;
+            return TransEditer.LengthErrors.Count;
         }
 
         /// <summary>
@@ -187,11 +187,11 @@ namespace FenbeVia
             SenCheckResultList.Clear();
             infoList.Clear();
             backList.Clear();
-            TransEditer.MissingTransHash.Clear();
-            TransEditer.SenTransHash.Clear();
-            TransEditer.TermHash.Clear();
-            TransEditer.SymbolHash.Clear();
-            TransEditer.LengthHash.Clear();
+            TransEditer.MissingTransErrors.Clear();
+            TransEditer.SenTransErrors.Clear();
+            TransEditer.TermErrors.Clear();
+            TransEditer.SymbolErrors.Clear();
+            TransEditer.LengthErrors.Clear();
             TransEditer.MissingTransSrcBKNameList.Clear();
             TransEditer.SenSrcBKNameList.Clear();
             TransEditer.SymbolSrcBKNameList.Clear();
@@ -230,7 +230,7 @@ namespace FenbeVia
                 //防止窗口卡死
                 checkThread.Abort();
                 // Join waits for the aborted thread to actually exit before ResetAll clears the
-                // shared hash tables it may still be writing.
+                // shared lists it may still be writing.
                 checkThread.Join();
 
                 //停止线程
@@ -291,7 +291,7 @@ namespace FenbeVia
         /// <summary>
         /// Runs on the check thread. Every UI change inside the Check*Trans helpers therefore goes
         /// through Dispatcher.Invoke. The five checks run in a fixed order and fill the static
-        /// TransEditer hash tables, which the detail handlers read later.
+        /// TransEditer lists, which the detail handlers read later.
         /// </summary>
         public void ScoreCheck()
         {
@@ -311,7 +311,7 @@ namespace FenbeVia
             progressWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(progressWorker_RunWorkerCompleted);
             #endregion
 
-            // CheckMissingTrans returns BksList.Count, but its label shows MissingTransHash.Count.
+            // CheckMissingTrans returns BksList.Count, but its label shows MissingTransErrors.Count.
             // The score uses the first, the grid lists the second.
             CheckMissingRes = CheckMissingTrans();
             CheckTMRes = CheckTMTrans();
@@ -470,7 +470,7 @@ namespace FenbeVia
                 {
                     SenDetailBtn.Dispatcher.Invoke(new System.Action(() => { SenDetailBtn.Visibility = Visibility.Visible; }));
                 }
-                if (TransEditer.SenTransHash.Count > 0)
+                if (TransEditer.SenTransErrors.Count > 0)
                 {
                     SenCheckRec.Dispatcher.Invoke(new System.Action(() => { SenCheckRec.Tag = "warn"; }));
                 }
@@ -486,7 +486,7 @@ namespace FenbeVia
                 {
                     TermDetailBtn.Dispatcher.Invoke(new System.Action(() => { TermDetailBtn.Visibility = Visibility.Visible; }));
                 }
-                if (TransEditer.TermHash.Count > 0)
+                if (TransEditer.TermErrors.Count > 0)
                 {
                     TermCheckRec.Dispatcher.Invoke(new System.Action(() => { TermCheckRec.Tag = "warn"; }));
                 }
@@ -503,7 +503,7 @@ namespace FenbeVia
                 {
                     SymbolDetailBtn.Dispatcher.Invoke(new System.Action(() => { SymbolDetailBtn.Visibility = Visibility.Visible; }));
                 }
-                if (TransEditer.SymbolHash.Count > 0)
+                if (TransEditer.SymbolErrors.Count > 0)
                 {
                     SymbolCheckRec.Dispatcher.Invoke(new System.Action(() => { SymbolCheckRec.Tag = "warn"; }));
                 }
@@ -520,7 +520,7 @@ namespace FenbeVia
                 {
                     LengthDetailBtn.Dispatcher.Invoke(new System.Action(() => { LengthDetailBtn.Visibility = Visibility.Visible; }));
                 }
-                if (TransEditer.LengthHash.Count > 0)
+                if (TransEditer.LengthErrors.Count > 0)
                 {
                     LengthCheckRec.Dispatcher.Invoke(new System.Action(() => { LengthCheckRec.Tag = "warn"; }));
                 }
@@ -543,11 +543,11 @@ namespace FenbeVia
             btnCheck.Style = (Style)this.FindResource("BackbtnStyle");
             ErrorDataGrid.ItemsSource = null;
             MissingList.Clear();
-            for (int i = 0; i < TransEditer.MissingTransHash.Count; i++)
+            for (int i = 0; i < TransEditer.MissingTransErrors.Count; i++)
             {
                 // LineNum is 1-based for display. Tar is blank because these entries are
                 // untranslated passages.
-                ErrorData da = new ErrorData() { LineNum = i + 1, Src = TransEditer.MissingTransHash[i].Src, Tar = "", Bk = TransEditer.MissingTransHash[i].Bk };
+                ErrorData da = new ErrorData() { LineNum = i + 1, Src = TransEditer.MissingTransErrors[i].Src, Tar = "", Bk = TransEditer.MissingTransErrors[i].Bk };
                 MissingList.Add(da);
             }
 
@@ -571,9 +571,9 @@ namespace FenbeVia
 
             //需要把数据库里的数据转移到datagrid的数据源中
             SenTransList.Clear();
-            for (int i = 0; i < TransEditer.SenTransHash.Count; i++)
+            for (int i = 0; i < TransEditer.SenTransErrors.Count; i++)
             {
-                ErrorData da = new ErrorData() { LineNum = i + 1, Src = TransEditer.SenTransHash[i].Src, Tar = TransEditer.SenTransHash[i].Tar, Bk = TransEditer.SenTransHash[i].Bk };
+                ErrorData da = new ErrorData() { LineNum = i + 1, Src = TransEditer.SenTransErrors[i].Src, Tar = TransEditer.SenTransErrors[i].Tar, Bk = TransEditer.SenTransErrors[i].Bk };
                 SenTransList.Add(da);
             }
 
@@ -593,9 +593,9 @@ namespace FenbeVia
             ErrorDataGrid.ItemsSource = null;
             
             TermList.Clear();
-            for (int i = 0; i < TransEditer.TermHash.Count; i++)
+            for (int i = 0; i < TransEditer.TermErrors.Count; i++)
             {
-                ErrorData da = new ErrorData() { LineNum = i + 1, Src = TransEditer.TermHash[i].Src, Tar = TransEditer.TermHash[i].Tar, Bk = TransEditer.TermHash[i].Bk };
+                ErrorData da = new ErrorData() { LineNum = i + 1, Src = TransEditer.TermErrors[i].Src, Tar = TransEditer.TermErrors[i].Tar, Bk = TransEditer.TermErrors[i].Bk };
                 TermList.Add(da);
             }
 
@@ -615,9 +615,9 @@ namespace FenbeVia
             ErrorDataGrid.ItemsSource = null;
 
             SymbolList.Clear();
-            for (int i = 0; i < TransEditer.SymbolHash.Count; i++)
+            for (int i = 0; i < TransEditer.SymbolErrors.Count; i++)
             {
-                ErrorData da = new ErrorData() { LineNum = i + 1, Src = TransEditer.SymbolHash[i].Src, Tar = TransEditer.SymbolHash[i].Tar, Bk = TransEditer.SymbolHash[i].Bk };
+                ErrorData da = new ErrorData() { LineNum = i + 1, Src = TransEditer.SymbolErrors[i].Src, Tar = TransEditer.SymbolErrors[i].Tar, Bk = TransEditer.SymbolErrors[i].Bk };
                 SymbolList.Add(da);
             }
 
@@ -637,9 +637,9 @@ namespace FenbeVia
             ErrorDataGrid.ItemsSource = null;
 
             LengthList.Clear();
-            for (int i = 0; i < TransEditer.LengthHash.Count; i++)
+            for (int i = 0; i < TransEditer.LengthErrors.Count; i++)
             {
-                ErrorData da = new ErrorData() { LineNum = i + 1, Src = TransEditer.LengthHash[i].Src, Tar = TransEditer.LengthHash[i].Tar, Bk = TransEditer.LengthHash[i].Bk};
+                ErrorData da = new ErrorData() { LineNum = i + 1, Src = TransEditer.LengthErrors[i].Src, Tar = TransEditer.LengthErrors[i].Tar, Bk = TransEditer.LengthErrors[i].Bk};
                 LengthList.Add(da);
             }
 

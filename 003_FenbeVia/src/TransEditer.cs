@@ -30,12 +30,12 @@ namespace FenbeVia
 
         #region 译文检查结果
         // Filled by the checks, read and cleared by CheckTrans. Bk is the bookmark of the unit's
-        // target, or of its source for a unit without one (MissingTransHash).
-        public static List<ErrorData> MissingTransHash = new List<ErrorData>();
-        public static List<ErrorData> SenTransHash = new List<ErrorData>();
-        public static List<ErrorData> TermHash = new List<ErrorData>();
-        public static List<ErrorData> SymbolHash = new List<ErrorData>();
-        public static List<ErrorData> LengthHash = new List<ErrorData>();
+        // target, or of its source for a unit without one (MissingTransErrors).
+        public static List<ErrorData> MissingTransErrors = new List<ErrorData>();
+        public static List<ErrorData> SenTransErrors = new List<ErrorData>();
+        public static List<ErrorData> TermErrors = new List<ErrorData>();
+        public static List<ErrorData> SymbolErrors = new List<ErrorData>();
+        public static List<ErrorData> LengthErrors = new List<ErrorData>();
         public static List<string> MissingTransSrcBKNameList = new List<string>();
         public static List<string> SenSrcBKNameList = new List<string>();
         public static List<string> SymbolSrcBKNameList = new List<string>();
@@ -608,12 +608,12 @@ namespace FenbeVia
         #endregion
 
         #region 译文检查
-        /// <summary>The units without target go to BksList and MissingTransHash; the targets there are, to ExistTarBKsList.</summary>
+        /// <summary>The units without target go to BksList and MissingTransErrors; the targets there are, to ExistTarBKsList.</summary>
         public void CheckMissingTrans()
         {
             BksList.Clear();
             ExistTarBKsList.Clear();
-            MissingTransHash.Clear();
+            MissingTransErrors.Clear();
             MissingTransSrcBKNameList.Clear();
             foreach (Word.Bookmark bk in SrcBKs())
             {
@@ -623,18 +623,18 @@ namespace FenbeVia
                     continue;
                 }
                 BksList.Add(bk);
-                MissingTransHash.Add(new ErrorData { Src = bk.Range.Text, Tar = "", Bk = bk.Name });
+                MissingTransErrors.Add(new ErrorData { Src = bk.Range.Text, Tar = "", Bk = bk.Name });
                 MissingTransSrcBKNameList.Add(bk.Name);
             }
         }
 
         /// <summary>
         /// The sentence check: a source that comes again is to have the target it had the first
-        /// time; the targets that differ go to SenTransHash.
+        /// time; the targets that differ go to SenTransErrors.
         /// </summary>
         public void GetTarText(List<Word.Bookmark> tarBKs)
         {
-            SenTransHash.Clear();
+            SenTransErrors.Clear();
             SenSrcBKNameList.Clear();
             Dictionary<string, string> firstTars = new Dictionary<string, string>();
             foreach (Word.Bookmark tarBK in tarBKs)
@@ -647,7 +647,7 @@ namespace FenbeVia
                 }
                 else if (firstTars[key] != tar.Trim())
                 {
-                    AddFault(SenTransHash, SenSrcBKNameList, tarBK.Name, src, tar);
+                    AddFault(SenTransErrors, SenSrcBKNameList, tarBK.Name, src, tar);
                 }
             }
         }
@@ -655,7 +655,7 @@ namespace FenbeVia
         /// <summary>The term check: a term of the libraries (AnalyseTerm) in the source is to have one of its translations in the target.</summary>
         public void TermChecking()
         {
-            TermHash.Clear();
+            TermErrors.Clear();
             TermBKNameList.Clear();
             foreach (Word.Bookmark tarBK in ExistTarBKsList)
             {
@@ -665,7 +665,7 @@ namespace FenbeVia
                 if (terms.GroupBy(term => term.GetValue("Src", "").ToString().ToLower())
                     .Any(group => !group.Any(term => tar.ToLower().Contains(term.GetValue("Tar", "").ToString().ToLower()))))
                 {
-                    AddFault(TermHash, TermBKNameList, tarBK.Name, src, tar);
+                    AddFault(TermErrors, TermBKNameList, tarBK.Name, src, tar);
                 }
             }
         }
@@ -673,7 +673,7 @@ namespace FenbeVia
         /// <summary>The symbol check: the target is to hold the source's numbers and as many of the marks in Symbols.</summary>
         public void SymbolChecking()
         {
-            SymbolHash.Clear();
+            SymbolErrors.Clear();
             SymbolSrcBKNameList.Clear();
             foreach (Word.Bookmark tarBK in ExistTarBKsList)
             {
@@ -681,7 +681,7 @@ namespace FenbeVia
                 if (Symbols.Any(marks => src.Count(c => marks.IndexOf(c) >= 0) != tar.Count(c => marks.IndexOf(c) >= 0))
                     || Regex.Matches(src, @"\d+").Cast<Match>().Any(number => !tar.Contains(number.Value)))
                 {
-                    AddFault(SymbolHash, SymbolSrcBKNameList, tarBK.Name, src, tar);
+                    AddFault(SymbolErrors, SymbolSrcBKNameList, tarBK.Name, src, tar);
                 }
             }
         }
@@ -689,7 +689,7 @@ namespace FenbeVia
         /// <summary>The length check: the target's words are to be a third to three times the source's.</summary>
         public void LengthChecking()
         {
-            LengthHash.Clear();
+            LengthErrors.Clear();
             LengthSrcBKNameList.Clear();
             foreach (Word.Bookmark tarBK in ExistTarBKsList)
             {
@@ -698,7 +698,7 @@ namespace FenbeVia
                 int srcWords = Words(src), tarWords = Words(tar);
                 if (tarWords * 3 < srcWords || tarWords > srcWords * 3)
                 {
-                    AddFault(LengthHash, LengthSrcBKNameList, tarBK.Name, src.Text, tar.Text);
+                    AddFault(LengthErrors, LengthSrcBKNameList, tarBK.Name, src.Text, tar.Text);
                 }
             }
         }

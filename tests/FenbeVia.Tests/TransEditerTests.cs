@@ -205,13 +205,13 @@ namespace FenbeVia.Tests
             editer.TermChecking();
             editer.SymbolChecking();
             editer.LengthChecking();
-            Assert.Equal("KoalaSrc6", Assert.Single(TransEditer.MissingTransHash).Bk);
+            Assert.Equal("KoalaSrc6", Assert.Single(TransEditer.MissingTransErrors).Bk);
             Assert.Single(editer.BksList);
             Assert.Equal(5, editer.ExistTarBKsList.Count);
-            Assert.Equal("KoalaTar4", Assert.Single(TransEditer.SenTransHash).Bk);
-            Assert.Equal("KoalaTar2", Assert.Single(TransEditer.TermHash).Bk);
-            Assert.Equal("KoalaTar1", Assert.Single(TransEditer.SymbolHash).Bk);
-            Assert.Equal("KoalaTar5", Assert.Single(TransEditer.LengthHash).Bk);
+            Assert.Equal("KoalaTar4", Assert.Single(TransEditer.SenTransErrors).Bk);
+            Assert.Equal("KoalaTar2", Assert.Single(TransEditer.TermErrors).Bk);
+            Assert.Equal("KoalaTar1", Assert.Single(TransEditer.SymbolErrors).Bk);
+            Assert.Equal("KoalaTar5", Assert.Single(TransEditer.LengthErrors).Bk);
             Assert.Equal(6, editer.GetTotalSrcBKNum(editer.Doc.Bookmarks));
         }
     }
