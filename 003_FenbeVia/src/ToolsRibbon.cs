@@ -351,11 +351,11 @@ namespace FenbeVia
         {
             CheckTransObj.Show();
             //置顶窗体
-            IntPtr oldForeWndHandl = FindWindow(null, "译文检查");
-            if (oldForeWndHandl != IntPtr.Zero)
+            IntPtr hWnd = FindWindow(null, "译文检查");
+            if (hWnd != IntPtr.Zero)
             {
-                ShowWindow(oldForeWndHandl, 1);
-                SetForegroundWindow(oldForeWndHandl);
+                ShowWindow(hWnd, 1);
+                SetForegroundWindow(hWnd);
             }
         }
         #endregion
@@ -424,11 +424,11 @@ namespace FenbeVia
                 this.ProcessStart("KnowledgeBase.exe", "");
             }
             //置顶窗体
-            IntPtr oldForeWndHandl = FindWindow(null, "用户知识库");
-            if (oldForeWndHandl != IntPtr.Zero)
+            IntPtr hWnd = FindWindow(null, "用户知识库");
+            if (hWnd != IntPtr.Zero)
             {
-                ShowWindow(oldForeWndHandl, 1);
-                SetForegroundWindow(oldForeWndHandl);
+                ShowWindow(hWnd, 1);
+                SetForegroundWindow(hWnd);
             }
         }
 
