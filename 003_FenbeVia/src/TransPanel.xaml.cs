@@ -149,7 +149,7 @@ namespace FenbeVia
         /// <summary>The language pair changed: TransWnd segments, marks and inserts in it.</summary>
         public void SetTransPanelLan(LangType srcLan, LangType tarLan)
         {
-            TransKernelObj.SetLan((Participles.LangType)(int)srcLan, (Participles.LangType)(int)tarLan);
+            TransKernelObj.SetLan((Participles.LangType)srcLan, (Participles.LangType)tarLan);
             rtxSrc.FontFamily = GetFontFamily(srcLan);
             TransKernelObj.SetFontFamily();
         }
