@@ -34,14 +34,14 @@ namespace FenbeVia
         private void BindStatistics()
         {
             //绑定页数、字数等数据
-            tblPage.SetBinding(TextBlock.TextProperty, new Binding("Pages") {Source =Globals.ThisAddIn.TransEditerObj.DocStatic,StringFormat = "{0:N0}"});
-            tblWord.SetBinding(TextBlock.TextProperty, new Binding("Words") { Source =Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
-            tblChinese.SetBinding(TextBlock.TextProperty, new Binding("FarEastWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
-            tblNotChinese.SetBinding(TextBlock.TextProperty, new Binding("UnFarEastWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
-            tblTotalWords.SetBinding(TextBlock.TextProperty, new Binding("TotalTransWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
-            tblUnTrans.SetBinding(TextBlock.TextProperty, new Binding("UnTransWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
-            tblTransWords.SetBinding(TextBlock.TextProperty, new Binding("TransWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStatic, StringFormat = "{0:N0}" });
-            tblTransPlan.SetBinding(TextBlock.TextProperty, new Binding("TransProgress") { Source =Globals.ThisAddIn.TransEditerObj.DocStatic});
+            tblPage.SetBinding(TextBlock.TextProperty, new Binding("Pages") {Source =Globals.ThisAddIn.TransEditerObj.DocStats,StringFormat = "{0:N0}"});
+            tblWord.SetBinding(TextBlock.TextProperty, new Binding("Words") { Source =Globals.ThisAddIn.TransEditerObj.DocStats, StringFormat = "{0:N0}" });
+            tblChinese.SetBinding(TextBlock.TextProperty, new Binding("FarEastWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStats, StringFormat = "{0:N0}" });
+            tblNotChinese.SetBinding(TextBlock.TextProperty, new Binding("UnFarEastWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStats, StringFormat = "{0:N0}" });
+            tblTotalWords.SetBinding(TextBlock.TextProperty, new Binding("TotalTransWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStats, StringFormat = "{0:N0}" });
+            tblUnTrans.SetBinding(TextBlock.TextProperty, new Binding("UnTransWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStats, StringFormat = "{0:N0}" });
+            tblTransWords.SetBinding(TextBlock.TextProperty, new Binding("TransWords") { Source = Globals.ThisAddIn.TransEditerObj.DocStats, StringFormat = "{0:N0}" });
+            tblTransPlan.SetBinding(TextBlock.TextProperty, new Binding("TransProgress") { Source =Globals.ThisAddIn.TransEditerObj.DocStats});
             
         }
         //更新库信息

@@ -47,7 +47,7 @@ namespace FenbeVia
         /// <summary>The document's translations, source to target.</summary>
         public TransInfo TransInfoObj = new TransInfo();
         /// <summary>The statistics of the pages last asked for (GetComputeStatistics).</summary>
-        public DocStatistics DocStatic = new DocStatistics();
+        public DocStatistics DocStats = new DocStatistics();
         /// <summary>The source bookmarks of the units without a target (CheckMissingTrans).</summary>
         public List<Word.Bookmark> BksList = new List<Word.Bookmark>();
         /// <summary>The target bookmarks of the units that have one (CheckMissingTrans).</summary>
@@ -432,7 +432,7 @@ namespace FenbeVia
 
         #region 文档分析与预翻译
         /// <summary>
-        /// DocStatic of the pages [startPage, endPage): their words, and those of the units on
+        /// DocStats of the pages [startPage, endPage): their words, and those of the units on
         /// them that are to translate and that are translated.
         /// </summary>
         public void GetComputeStatistics(int startPage, int endPage)
@@ -449,11 +449,11 @@ namespace FenbeVia
                     if (HasTar(bk.Name)) trans += words;
                 }
                 Word.Range range = Doc.Range(start, end);
-                DocStatic.Pages = endPage - startPage;
-                DocStatic.Words = range.ComputeStatistics(Word.WdStatistic.wdStatisticWords);
-                DocStatic.FarEastWords = range.ComputeStatistics(Word.WdStatistic.wdStatisticFarEastCharacters);
-                DocStatic.TotalTransWords = total;
-                DocStatic.TransWords = trans;
+                DocStats.Pages = endPage - startPage;
+                DocStats.Words = range.ComputeStatistics(Word.WdStatistic.wdStatisticWords);
+                DocStats.FarEastWords = range.ComputeStatistics(Word.WdStatistic.wdStatisticFarEastCharacters);
+                DocStats.TotalTransWords = total;
+                DocStats.TransWords = trans;
             }
             catch (Exception ex)
             {

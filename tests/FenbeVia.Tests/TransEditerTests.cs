@@ -172,7 +172,7 @@ namespace FenbeVia.Tests
             CommonUtils.PreEndPages = 1;
 
             List<string> changed = new List<string>();
-            editer.DocStatic.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+            editer.DocStats.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
             editer.PreTrans();
             Assert.Equal(new[] { "KoalaSrc1", "KoalaSrc2", "KoalaSrc3" }, editer.SrcBookNameList);
             Assert.Equal(new[] { 1, 1, 0, 0, 0 }, editer.SenCount);
@@ -183,8 +183,8 @@ namespace FenbeVia.Tests
             Assert.Equal("敏捷的棕色狐狸跳过了懒狗。", Text(editer, "KoalaTar1"));
             Assert.False(editer.Doc.Bookmarks.Exists("KoalaTar2") || editer.Doc.Bookmarks.Exists("KoalaTar4"));
             Assert.Empty(editer.bkMoldList);
-            Assert.Equal(20, editer.DocStatic.TotalTransWords);
-            Assert.Equal(9, editer.DocStatic.TransWords);
+            Assert.Equal(20, editer.DocStats.TotalTransWords);
+            Assert.Equal(9, editer.DocStats.TransWords);
             // The pre-translation window shows the derived counts through bindings.
             Assert.Subset(new HashSet<string>(changed), new HashSet<string> { "UnFarEastWords", "UnTransWords", "TransProgress" });
         }
