@@ -341,7 +341,7 @@ namespace EltaRa
             {
                 return new List<string>();
             }
-            json = BulidStructService(json);
+            json = BuildStructService(json);
             var bson = BsonDocument.Parse(json);
             List<string> result = new List<string>();
             var arr = (BsonArray)bson["words"];
@@ -457,7 +457,7 @@ namespace EltaRa
         /// </summary>
         /// <param name="result"></param>
         /// <returns></returns>
-        private string BulidStructService(string result)
+        private string BuildStructService(string result)
         {
             if (result.Contains("X3Jlc3VsdA==\t"))
             {
@@ -705,7 +705,7 @@ namespace EltaRa
             XmlDocument doc = new XmlDocument();
             doc.LoadXml("<soap:Envelope xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" " +
                         "xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"></soap:Envelope>");
-            AddDelaration(doc);
+            AddDeclaration(doc);
             //body
             XmlElement bodyEl = doc.CreateElement("soap", "Body", "http://schemas.xmlsoap.org/soap/envelope/");
 
@@ -781,7 +781,7 @@ namespace EltaRa
         /// 为Xml文件添加XmlDeclaration
         /// </summary>
         /// <param name="doc"></param>
-        private void AddDelaration(XmlDocument doc)
+        private void AddDeclaration(XmlDocument doc)
         {
             XmlDeclaration pi = doc.CreateXmlDeclaration("1.0", "utf-8", null);
             doc.InsertBefore(pi, doc.DocumentElement);

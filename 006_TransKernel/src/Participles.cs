@@ -110,12 +110,12 @@ namespace TransKernel
             if (Regex.IsMatch(text, "\a|[\u3000]"))
                 text = Regex.Replace(text, "\a|[\u3000]", " ");
         
-            string res = BulidStructService(text);
+            string res = BuildStructService(text);
 
             ClearAll();
             if (!string.IsNullOrEmpty(res))
             {
-                // A framed server reply arrives as the JSON that BulidStructService unpacked; the
+                // A framed server reply arrives as the JSON that BuildStructService unpacked; the
                 // service's GetTransParticiple list arrives already parsed, one item per line.
                 List<string> items = res.StartsWith("{\"words\":") ? DataParse(res) : res.Split('\n').ToList();
                 DataStructuring(text, items);
@@ -351,7 +351,7 @@ namespace TransKernel
             return listWords;
         }
 
-        private string BulidStructService(string src)
+        private string BuildStructService(string src)
         {
             string res = "";
 

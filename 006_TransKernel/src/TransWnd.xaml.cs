@@ -130,11 +130,11 @@ namespace TransKernel
 
             if (lboxTrans.Items.Count >= 0 && rect.Visibility == Visibility.Visible)
             {
-                popusTrans.IsOpen = false;
-                popusTrans.PlacementTarget = rect;
+                popupTrans.IsOpen = false;
+                popupTrans.PlacementTarget = rect;
                 if (lboxTrans.Items.Count != 0)
                 {
-                    popusTrans.IsOpen = true;
+                    popupTrans.IsOpen = true;
                 }
             }
         }
@@ -155,10 +155,10 @@ namespace TransKernel
             LastSelectedNum = num;
             SrcTarValues[LastSelectedNum].IsSelected = "True";
 
-            SetTarnsItems(value.TarList);
+            SetTransItems(value.TarList);
         }
 
-        private void SetTarnsItems(List<TarInfo> tars)
+        private void SetTransItems(List<TarInfo> tars)
         {
             List<TarValue> items = new List<TransKernel.TarValue>();
             if (tars != null)
@@ -183,9 +183,9 @@ namespace TransKernel
 
         private void listView_MouseLeave(object sender, MouseEventArgs e)
         {
-            if (popusTrans != null && !popusTrans.IsMouseOver)
+            if (popupTrans != null && !popupTrans.IsMouseOver)
             {
-                popusTrans.IsOpen = false;
+                popupTrans.IsOpen = false;
             }
         }
 
@@ -206,7 +206,7 @@ namespace TransKernel
             WordInfo info = SrcTarValues[LastSelectedNum].Parent;
             if (info != null)
             {
-                popusTrans.IsOpen = false;
+                popupTrans.IsOpen = false;
                 IsShowTransWin = false;
                 
                 string num = string.Empty;
@@ -257,7 +257,7 @@ namespace TransKernel
         private void btnSplit_Click(object sender, RoutedEventArgs e)
         {
             if (LastSelectedNum < 0 || LastSelectedNum >= SrcTarValues.Count) return;
-            popusTrans.IsOpen = false;
+            popupTrans.IsOpen = false;
             IsShowTransWin = false;
 
             List<WordInfo> CurrentSplitList = SrcTarValues[LastSelectedNum].SplitList; 
@@ -284,7 +284,7 @@ namespace TransKernel
 
             // After the split, the first part sits at the old index, so the candidate list shows
             // that part's translations.
-            SetTarnsItems(SrcTarValues[LastSelectedNum].TarList);
+            SetTransItems(SrcTarValues[LastSelectedNum].TarList);
 
             LastSelectedNum = -1;
             IsShowTransWin = true;
@@ -321,12 +321,12 @@ namespace TransKernel
 
         private void Rectangle_MouseEnter(object sender, MouseEventArgs e)
         {
-            popusTrans.IsOpen = false;
+            popupTrans.IsOpen = false;
         }
 
         private void Grid_MouseEnter(object sender, MouseEventArgs e)
         {
-            popusTrans.IsOpen = false;
+            popupTrans.IsOpen = false;
         }
 
         private void Grid_MouseDown(object sender, MouseButtonEventArgs e)
@@ -337,7 +337,7 @@ namespace TransKernel
             SrcTarValues[LastSelectedNum].Tar = tar.tar;
             Thread InsertThread = new Thread(new ParameterizedThreadStart(CallInsertTextThread));
             InsertThread.Start(new string[2] { tar.tar, ((int)ParticiplesObj.TarLan).ToString() });
-            popusTrans.IsOpen = false; 
+            popupTrans.IsOpen = false; 
         }
 
         private void btnWins_Loaded(object sender, RoutedEventArgs e)
@@ -345,11 +345,11 @@ namespace TransKernel
             btnSrcTar = sender as Button;
         }
 
-        private void popusTrans_MouseLeave(object sender, MouseEventArgs e)
+        private void popupTrans_MouseLeave(object sender, MouseEventArgs e)
         {
             if (!this.IsMouseOver)
             { 
-                popusTrans.IsOpen = false;             
+                popupTrans.IsOpen = false;             
             }
         }
 
@@ -848,7 +848,7 @@ namespace TransKernel
             SrcTarValues[LastSelectedNum].Tar = selTar.tar;
             Thread InsertThread = new Thread(new ParameterizedThreadStart(CallInsertTextThread));
             InsertThread.Start(new string[2] { selTar.tar, ((int)ParticiplesObj.TarLan).ToString() });
-            popusTrans.IsOpen = false;            
+            popupTrans.IsOpen = false;            
         }
 
         private void ListBoxItem_MouseEnter(object sender, MouseEventArgs e)
@@ -899,19 +899,19 @@ namespace TransKernel
                     SrcTarValues[LastSelectedNum].IsSelected = "True";
 
                     SrcTarValue value = listView.SelectedItem as SrcTarValue;
-                    SetTarnsItems(value.TarList);
+                    SetTransItems(value.TarList);
 
                     if (lboxTrans.SelectedIndex == -1 && lboxTrans.Items.Count != 0)
                     {
                         lboxTrans.SelectedIndex = 0;
-                        popusTrans.IsOpen = true;
+                        popupTrans.IsOpen = true;
                     }
 
                     return true;
                 }
             }
 
-            if (popusTrans.IsOpen)
+            if (popupTrans.IsOpen)
             {
                 // Up wraps from the first candidate to the last, and Down wraps from the last
                 // candidate to the first.
@@ -944,10 +944,10 @@ namespace TransKernel
 
             if (key == Key.Escape)
             {
-                popusTrans.IsOpen = false; 
+                popupTrans.IsOpen = false; 
             }
 
-            if (key == Key.Space && popusTrans.IsOpen && lboxTrans.Items.Count > 0) 
+            if (key == Key.Space && popupTrans.IsOpen && lboxTrans.Items.Count > 0) 
             {
                 DropSelTar();                
                 return true;
@@ -956,7 +956,7 @@ namespace TransKernel
             // D1 to D9 and NumPad1 to NumPad9 pick candidates 1 to 9, which means list index 0 to
             // 8. A digit beyond the candidate count does nothing and falls through to return
             // false.
-            if (popusTrans.IsOpen && (key >= Key.D1 && key <= Key.D9 || key >= Key.NumPad1 && key <= Key.NumPad9))
+            if (popupTrans.IsOpen && (key >= Key.D1 && key <= Key.D9 || key >= Key.NumPad1 && key <= Key.NumPad9))
             {
                 int num = 0;
                 // Key names look like "D3" or "NumPad3". Removing the prefix leaves the digit.
@@ -983,7 +983,7 @@ namespace TransKernel
 
         private void listView_selectionChange(object sender, SelectionChangedEventArgs e)
         {
-            popusTrans.IsOpen = false;
+            popupTrans.IsOpen = false;
         }
     }
 }
