@@ -37,6 +37,6 @@ namespace FenbeViaTray {
         /// <summary>
         /// Makes the menu visible again after the About item hid it.
         /// </summary>
-        private void TaryMouseRightBtnDown(object sender, RoutedEventArgs e) => syncNI.Visibility = Visibility.Visible;
+        private void TrayMouseRightBtnDown(object sender, RoutedEventArgs e) => syncNI.Visibility = Visibility.Visible;
     }
 }
