@@ -629,7 +629,7 @@ namespace TransKernel
                     family = new FontFamily("Arial");
                 }
               
-                setWordGroupFfontFamily(family);
+                setWordGroupFontFamily(family);
                 rtbSrc.FontFamily = family;
             }
         }
@@ -638,7 +638,7 @@ namespace TransKernel
         /// Only items that already have a generated container are changed. Items outside the
         /// virtualized view keep their font.
         /// </summary>
-        public void setWordGroupFfontFamily(FontFamily fontFamily)
+        public void setWordGroupFontFamily(FontFamily fontFamily)
         {
             ListViewItem item;
             foreach (SrcTarValue wordInfo in listView.Items)
